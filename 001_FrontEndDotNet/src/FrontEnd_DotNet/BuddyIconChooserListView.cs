@@ -1,0 +1,76 @@
+using System;
+using System.Windows.Forms;
+using System.Drawing;
+
+namespace FrontEnd_DotNet
+{
+	/// <summary>
+	/// Used as a step in the process of a user picking an icon/avatar for their backup.
+	/// </summary>
+	public class BuddyIconChooserListView : ListView
+	{
+		private BuddyIconList buddyIconList;
+		private PictureBox pictureBox;
+		private BuddyIconList.BuddyIconId chosen;
+
+		public BuddyIconChooserListView(BuddyIconList buddyIconList,BuddyIconList.BuddyIconId selectedIcon,PictureBox pictureBox)
+		{
+			this.pictureBox = pictureBox;
+
+			View = View.LargeIcon;
+			MultiSelect = false;
+
+			this.buddyIconList = buddyIconList;
+			LargeImageList = buddyIconList.getImageList();
+			HideSelection = false;
+
+			ListViewItem lvi = null;
+			for (int i=0;i<=44;i++)
+			{
+				BuddyIconList.BuddyIconId bii = (BuddyIconList.BuddyIconId)i;
+				lvi = new ListViewItem();
+
+				switch (bii)
+				{
+					// don't display local and network drives
+					case BuddyIconList.BuddyIconId.diskBuddy:
+						// local drives
+						break;
+					case BuddyIconList.BuddyIconId.folderBuddy:
+						// network drives
+						break;
+					default:
+						lvi.ImageIndex = buddyIconList.getIconIndex(bii,true,false,false);
+						Items.Add(lvi);
+						break;
+				}
+			}
+			chosen = selectedIcon;
+
+			SelectedIndexChanged += new EventHandler(this_SelectedIndexChanged);
+
+			setupPictureBox();
+		}
+
+		/// <summary>
+		/// Gets the icon chosen by the user.
+		/// </summary>
+		public BuddyIconList.BuddyIconId getSelectedIcon() {
+			return chosen;
+		}
+
+		private void this_SelectedIndexChanged(object sender,EventArgs e) {
+			ListView.SelectedIndexCollection idx = null;
+			idx = SelectedIndices;
+			if (idx.Count == 1) {
+				chosen = (BuddyIconList.BuddyIconId)idx[0];
+				setupPictureBox();
+			}
+		}
+
+		private void setupPictureBox() {
+			int imageOffset = buddyIconList.getIconIndex(chosen,true,false,false);
+			pictureBox.Image = buddyIconList.getImageList().Images[imageOffset];
+		}
+	}
+}

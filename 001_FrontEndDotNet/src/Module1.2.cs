@@ -1,0 +1,593 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+using FrontEnd_DotNet;
+
+using SafetyNet;
+
+using NativeCollections;
+
+#pragma warning disable 109
+
+internal unsafe partial class Module1 {
+    internal static int CountActivitiesBetween(ActivityCursor *a, ActivityCursor *_Right) {
+        if (*(int*) a == 0 || *(int*) a != *(int*) _Right)
+            _invalid_parameter_noinfo();
+        return (*(int*) ((byte*) a + 4) - *(int*) ((byte*) _Right + 4)) >> 7;
+    }
+
+    internal static void ReleaseActivityIdentity(ActivityID *a) {
+        gbt((NativeBuffer*) ((byte*) a + 4));
+    }
+
+    internal static void ReleaseActivityProgress(ActivityProgress *a) {
+        gbt((NativeBuffer*) a);
+    }
+
+    internal static ActivityCursor* MakeActivityCursor(ActivityCursor *a, Activity *_Ptr, _Container_base_aux *_Pvector)
+    {
+        *(int*) a = 0;
+        if (_Pvector == null || (uint) *(int*) ((byte*) _Pvector + 12) > (uint) _Ptr ||
+            (uint) _Ptr > (uint) *(int*) ((byte*) _Pvector + 16))
+            _invalid_parameter_noinfo();
+        *(int*) a = *(int*) _Pvector;
+        *(int*) ((byte*) a + 4) = (int) _Ptr;
+        return a;
+    }
+
+    internal static void ReleaseInterruptedException(SafetyNet.ThreadInterruptedException *a) {
+        enr((ExceptionWithLine*) a);
+    }
+
+    [SpecialName]
+    internal static GcHandleHolder* CloneGCHandle(GcHandleHolder *a, GcHandleHolder *r) {
+        IntPtr target = new IntPtr(*(int*) r);
+        GCHandle handle = GCHandle.FromIntPtr(target);
+        IntPtr local = (IntPtr) GCHandle.Alloc(handle.Target);
+        *(int*) a = (int) local.ToPointer();
+        return a;
+    }
+
+    internal static string ReadNativeString2(EnWideString* ss) {
+        string str;
+        string target = null;
+        if (gcn(ss))
+            str = "";
+        else {
+            IntPtr ptr = (IntPtr) (void*) gco(ss);
+            target = Marshal.PtrToStringUni(ptr);
+            str = target;
+        }
+        return str;
+    }
+
+    internal static void ShowIncorrectPasswordMessage(WindowsInterface *a) {
+        string str = null;
+        str = "Your password was incorrect. Please try again.";
+        IntPtr target = new IntPtr(*(int*) ((byte*) a + 328));
+        ((WindowsInterfaceHelper) GCHandle.FromIntPtr(target).Target).genericMessageBox(str, false, false, true);
+    }
+
+    internal static void ShowEmailChangedMessage(WindowsInterface *a) {
+        string str = "Email successfully changed.";
+        IntPtr target = new IntPtr(*(int*) ((byte*) a + 328));
+        ((WindowsInterfaceHelper) GCHandle.FromIntPtr(target).Target).genericMessageBox(str, false, false, true);
+    }
+
+    internal static void ShowPasswordChangedMessage(WindowsInterface *a) {
+        string str = "Password successfully changed.";
+        IntPtr target = new IntPtr(*(int*) ((byte*) a + 328));
+        ((WindowsInterfaceHelper) GCHandle.FromIntPtr(target).Target).genericMessageBox(str, false, false, true);
+    }
+
+    internal static int CountEntriesBetween(EntryCursor *a, EntryCursor *_Right) {
+        if (*(int*) a == 0 || *(int*) a != *(int*) _Right)
+            _invalid_parameter_noinfo();
+        return (*(int*) ((byte*) a + 4) - *(int*) ((byte*) _Right + 4)) / 28;
+    }
+
+    internal static string ReadNativeStringCopy(EnWideString* ss) {
+        string str = null;
+        string str1;
+        if (gcn(ss))
+            str1 = "";
+        else {
+            IntPtr ptr = (IntPtr) (void*) gco(ss);
+            str = Marshal.PtrToStringUni(ptr);
+            str1 = str;
+        }
+        return str1;
+    }
+
+    internal static bool AllocateActivityBuffer(ActivityBuffer* a, uint _Capacity) {
+        *(int*) ((byte*) a + 12) = 0;
+        *(int*) ((byte*) a + 16) = 0;
+        *(int*) ((byte*) a + 20) = 0;
+        if (_Capacity == 0u)
+            return false;
+        uint num = 97612893u;
+        if ((num > 0u ? num : 1u) < _Capacity)
+            eyq();
+        else {
+            *(int*) ((byte*) a + 12) = (int) ezf(_Capacity, 0);
+            *(int*) ((byte*) a + 16) = *(int*) ((byte*) a + 12);
+            *(int*) ((byte*) a + 20) = *(int*) ((byte*) a + 12) + (int) _Capacity * 44;
+        }
+        return true;
+    }
+
+    internal static void FreeActivityBuffer(ActivityBuffer *a) {
+        if (*(int*) ((byte*) a + 12) != 0) {
+            _DirectoryStatus.Status* status = (_DirectoryStatus.Status*) *(int*) ((byte*) a + 12);
+            _DirectoryStatus.Status* ptr = (_DirectoryStatus.Status*) *(int*) ((byte*) a + 16);
+            for (_DirectoryStatus.Status* ptr1 = status; ptr1 != ptr; ptr1 = (_DirectoryStatus.Status*) ((byte*) ptr1 + 44))
+                gcc((EnWideString*) ptr1);
+            delete((void*) *(int*) ((byte*) a + 12));
+        }
+        *(int*) ((byte*) a + 12) = 0;
+        *(int*) ((byte*) a + 16) = 0;
+        *(int*) ((byte*) a + 20) = 0;
+    }
+
+    internal static bool IsSameListPosition(ListContainer.const_iterator *a, ListContainer.const_iterator *_Right) {
+        if (*(int*) a == 0 || *(int*) a != *(int*) _Right)
+            _invalid_parameter_noinfo();
+        return *(int*) ((byte*) a + 4) == *(int*) ((byte*) _Right + 4);
+    }
+
+    internal static void DeleteListNode(ListNodeAllocator *a, lz._Node* _Ptr, uint count) {
+        delete((void*) _Ptr);
+    }
+
+    internal static ListContainer.const_iterator* MakeListIterator(ListContainer.const_iterator *a, lz._Node *_Pnode, ListContainer *_Plist)
+    {
+        *(int*) a = 0;
+        *(int*) ((byte*) a + 4) = (int) _Pnode;
+        if (_Plist == null)
+            _invalid_parameter_noinfo();
+        *(int*) a = *(int*) _Plist;
+        return a;
+    }
+
+    internal static void DestroyListTree(ListContainer *a, lz._Node *_Rootnode) {
+        lz._Node *ptr = _Rootnode;
+        while (*(sbyte*) ((byte*) ptr + 45) == 0)
+        {
+            DestroyListTree(a, (lz._Node*) *(int*) ((byte*) ptr + 8));
+            lz._Node *next = (lz._Node*) *(int*) ptr;
+            gcc((EnWideString*) ((byte*) ptr + 12));
+            delete((void*) ptr);
+            ptr = next;
+        }
+    }
+
+    internal static bool IsSameStatusCursor(StatusCursor *a, StatusCursor *_Right) {
+        if (*(int*) a == 0 || *(int*) a != *(int*) _Right)
+            _invalid_parameter_noinfo();
+        return *(int*) ((byte*) a + 4) == *(int*) ((byte*) _Right + 4);
+    }
+
+    internal static StatusCursor* MakeStatusCursor(StatusCursor *a, _DirectoryStatus.Status *_Ptr, _Container_base_aux *_Pvector) {
+        *(int*) a = 0;
+        if (_Pvector == null || (uint) *(int*) ((byte*) _Pvector + 12) > (uint) _Ptr ||
+            (uint) _Ptr > (uint) *(int*) ((byte*) _Pvector + 16))
+            _invalid_parameter_noinfo();
+        *(int*) a = *(int*) _Pvector;
+        *(int*) ((byte*) a + 4) = (int) _Ptr;
+        return a;
+    }
+
+    internal static string ReadNativeStringAlt(EnWideString *ss) {
+        string str;
+        string target = null;
+        if (gcn(ss))
+            str = "";
+        else {
+            IntPtr ptr = (IntPtr) (void*) gco(ss);
+            target = Marshal.PtrToStringUni(ptr);
+            str = target;
+        }
+        return str;
+    }
+
+    internal static void ShowPasswordMismatchMessage(WindowsInterface *a) {
+        string str = "The two passwords do not match. Please try again.";
+        IntPtr target = new IntPtr(*(int*) ((byte*) a + 328));
+        ((WindowsInterfaceHelper) GCHandle.FromIntPtr(target).Target)
+        .genericMessageBox(str, false, false, true);
+    }
+
+    internal static void FreeCallbackHandle(MyCallback *a) {
+        CallbackHandleSlot* slot = (CallbackHandleSlot*) ((byte*) a + 4);
+        IntPtr target = new IntPtr(*(int*) slot);
+        GCHandle.FromIntPtr(target).Free();
+        *(int*) slot = 0;
+    }
+
+    internal static void UpdateProgressBar(MyCallback *a, ActivityProgress *progress) {
+        IntPtr target = new IntPtr(*(int*) ((byte*) a + 4));
+        if (((Control) GCHandle.FromIntPtr(target).Target).IsDisposed)
+            return;
+        target = new IntPtr(*(int*) ((byte*) a + 4));
+        if (!((Control) GCHandle.FromIntPtr(target).Target).Visible)
+            return;
+        target = new IntPtr(*(int*) ((byte*) a + 4));
+        ((ProgressBar) GCHandle.FromIntPtr(target).Target).Value =
+        (int) ((ulong) (*(long*) ((byte*) progress + 32) * 100L) / (ulong) *(long*) ((byte*) progress + 40));
+        Application.DoEvents();
+    }
+
+    internal static void NoOpCallback(MyCallback *a) {
+    }
+
+    internal static void RequireLatestVersionMessage(WindowsInterface *a) {
+        IntPtr target = new IntPtr(*(int*) ((byte*) a + 328));
+        ((WindowsInterfaceHelper) GCHandle.FromIntPtr(target).Target).needLatestVersionMessageHelper();
+    }
+
+    internal static bool TryFindUser(SafetyNet.User *a, UniqueID *id) => SyncUserBackup(a, id, true, null);
+
+    internal static bool RunUserSetupWizard(WindowsInterface *a, SafetyNet.User *user) {
+        UserSetupWizard wizard = null;
+        string text = null;
+        wizard = null;
+        text = "";
+        while (true) {
+            wizard = new UserSetupWizard();
+            wizard.userNameTextBox.Text = text;
+            wizard.passwordTextBox.Text = "";
+            if (wizard.ShowDialog() == DialogResult.OK) {
+                IntPtr target = new IntPtr(*(int*) ((byte*) a + 328));
+                WindowsInterfaceHelper helper = (WindowsInterfaceHelper) GCHandle.FromIntPtr(target).Target;
+                bool flag = Setup.setupUserUI(wizard.userNameTextBox.Text, wizard.passwordTextBox.Text, null, null, false,
+                                              helper.getWindowToShowFrom(), false);
+                text = wizard.userNameTextBox.Text;
+                (wizard).Dispose();
+                if (flag)
+                    return true;
+            }
+            else {
+                (wizard).Dispose();
+                return false;
+            }
+        }
+    }
+
+    internal static string ReadNativeStringSecond(EnWideString *ss) {
+        string str;
+        string target = null;
+        if (gcn(ss))
+            str = "";
+        else {
+            IntPtr ptr = (IntPtr) (void*) gco(ss);
+            target = Marshal.PtrToStringUni(ptr);
+            str = target;
+        }
+        return str;
+    }
+
+    internal static bool IsSameLinkPosition(LinkContainer.const_iterator *a, LinkContainer.const_iterator *_Right) {
+        if (*(int*) a == 0 || *(int*) a != *(int*) _Right)
+            _invalid_parameter_noinfo();
+        return *(int*) ((byte*) a + 4) == *(int*) ((byte*) _Right + 4);
+    }
+
+    internal static LinkContainer.const_iterator* MakeLinkIterator(LinkContainer.const_iterator *a, nc._Node *_Pnode, LinkContainer *_Plist)
+    {
+        *(int*) a = 0;
+        *(int*) ((byte*) a + 4) = (int) _Pnode;
+        if (_Plist == null)
+            _invalid_parameter_noinfo();
+        *(int*) a = *(int*) _Plist;
+        return a;
+    }
+
+    internal static void ResetStatusInfo(StatusInfo *a) {
+    }
+
+    internal static bool TryParseStatusXml(StatusInfo *a, XmlReader *reader) => false;
+
+    internal static string ReadNativeStringThird(EnWideString *ss) {
+        string str;
+        string target = null;
+        if (gcn(ss))
+            str = "";
+        else {
+            IntPtr ptr = (IntPtr) (void*) gco(ss);
+            target = Marshal.PtrToStringUni(ptr);
+            str = target;
+        }
+        return str;
+    }
+
+    internal static bool IsSameTreePosition(TreeContainer.const_iterator *a, TreeContainer.const_iterator *_Right) {
+        if (*(int*) a == 0 || *(int*) a != *(int*) _Right)
+            _invalid_parameter_noinfo();
+        return *(int*) ((byte*) a + 4) == *(int*) ((byte*) _Right + 4);
+    }
+
+    internal static void DeleteTreeNode(TreeNodeAllocator *a, ng._Node* _Ptr, uint count) {
+        delete((void*) _Ptr);
+    }
+
+    internal static TreeContainer.const_iterator* MakeTreeIterator(TreeContainer.const_iterator *a, ng._Node *_Pnode, TreeContainer *_Plist) {
+        *(int*) a = 0;
+        *(int*) ((byte*) a + 4) = (int) _Pnode;
+        if (_Plist == null)
+            _invalid_parameter_noinfo();
+        *(int*) a = *(int*) _Plist;
+        return a;
+    }
+
+    internal static bool AllocateActivityList(ActivityList* a, uint _Capacity) {
+        *(int*) ((byte*) a + 12) = 0;
+        *(int*) ((byte*) a + 16) = 0;
+        *(int*) ((byte*) a + 20) = 0;
+        if (_Capacity == 0u)
+            return false;
+        uint num = 33554431u;
+        if ((num > 0u ? num : 1u) < _Capacity)
+            fcm();
+        else {
+            *(int*) ((byte*) a + 12) = (int) fcn(_Capacity, 0);
+            *(int*) ((byte*) a + 16) = *(int*) ((byte*) a + 12);
+            *(int*) ((byte*) a + 20) = *(int*) ((byte*) a + 12) + (int) _Capacity * 128;
+        }
+        return true;
+    }
+
+    internal static void DeleteActivity(NativeListNode *a, Activity *_Ptr, uint count) {
+        delete((void*) _Ptr);
+    }
+
+    internal static void FreeActivityList(ActivityList *a) {
+        if (*(int*) ((byte*) a + 12) != 0) {
+            Activity* activityPointer = (Activity*) *(int*) ((byte*) a + 12);
+            Activity* activityPointer1 = (Activity*) *(int*) ((byte*) a + 16);
+            for (Activity* pointer = activityPointer; pointer != activityPointer1; pointer = (Activity*) ((byte*) pointer + 128))
+                fcu(pointer);
+            delete((void*) *(int*) ((byte*) a + 12));
+        }
+        *(int*) ((byte*) a + 12) = 0;
+        *(int*) ((byte*) a + 16) = 0;
+        *(int*) ((byte*) a + 20) = 0;
+    }
+
+    internal static bool TryGetThrottleState(SafetyNet.User *a, bool upload, bool *throttledBecauseOfUserActivityOut) {
+        uint num;
+        if (upload)
+            num = GetUserQuota(a, (uint) *(int*) ((byte*) a + 436));
+        else
+            num = GetUserQuota(a, (uint) *(int*) ((byte*) a + 440));
+        if (num == 0u) {
+            *(sbyte*) (throttledBecauseOfUserActivityOut) = 0;
+            return false;
+        }
+
+        *(sbyte*) (throttledBecauseOfUserActivityOut) = ((sbyte) ((*(int*) ((byte*) a + 432) == 0 ? 0 : 1)));
+        return true;
+    }
+
+    internal static bool IsSameSetPosition(SetContainer.const_iterator *a, SetContainer.const_iterator *_Right) {
+        if (*(int*) a == 0 || *(int*) a != *(int*) _Right)
+            _invalid_parameter_noinfo();
+        return *(int*) ((byte*) a + 4) == *(int*) ((byte*) _Right + 4);
+    }
+
+    internal static void DeleteSetNode(SetNodeAllocator *a, np._Node* _Ptr, uint count) {
+        delete((void*) _Ptr);
+    }
+
+    internal static void DestroySetTree(SetContainer *a, np._Node *_Rootnode) {
+        np._Node* ptr = _Rootnode;
+        while (*(sbyte*) ((byte*) ptr + 69) == 0)
+        {
+            DestroySetTree(a, (np._Node*) *(int*) ((byte*) ptr + 8));
+            np._Node* next = (np._Node*) *(int*) ptr;
+            fea(ptr);
+            delete((void*) ptr);
+            ptr = next;
+        }
+    }
+
+    internal static string ReadNativeStringFourth(EnWideString *ss) {
+        string str;
+        string target = null;
+        if (gcn(ss))
+            str = "";
+        else {
+            IntPtr ptr = (IntPtr) (void*) gco(ss);
+            target = Marshal.PtrToStringUni(ptr);
+            str = target;
+        }
+        return str;
+    }
+
+    internal static bool AllocateEntryBuffer(EntryBuffer* a, uint _Capacity) {
+        *(int*) ((byte*) a + 12) = 0;
+        *(int*) ((byte*) a + 16) = 0;
+        *(int*) ((byte*) a + 20) = 0;
+        if (_Capacity == 0u)
+            return false;
+        uint num = 153391689u;
+        if ((num > 0u ? num : 1u) < _Capacity)
+            fek();
+        else {
+            *(int*) ((byte*) a + 12) = (int) fel(_Capacity, 0);
+            *(int*) ((byte*) a + 16) = *(int*) ((byte*) a + 12);
+            *(int*) ((byte*) a + 20) = *(int*) ((byte*) a + 12) + (int) _Capacity * 28;
+        }
+        return true;
+    }
+
+    internal static string ReadNativeStringFifth(EnWideString *ss) {
+        string str;
+        string target = null;
+        if (gcn(ss))
+            str = "";
+        else {
+            IntPtr ptr = (IntPtr) (void*) gco(ss);
+            target = Marshal.PtrToStringUni(ptr);
+            str = target;
+        }
+        return str;
+    }
+
+    internal static void ReportFatalFileError(FileList *files) {
+        ExceptionHandler.fatalError((string)null, 0, "", (Exception) null, files);
+    }
+
+    internal static string ReadNativeStringSixth(EnWideString *ss) {
+        string str;
+        string target = null;
+        if (gcn(ss))
+            str = "";
+        else {
+            IntPtr ptr = (IntPtr) (void*) gco(ss);
+            target = Marshal.PtrToStringUni(ptr);
+            str = target;
+        }
+        return str;
+    }
+
+    internal static void DestroyLinkTree(LinkContainer *a, nc._Node *_Rootnode) {
+        nc._Node *ptr = _Rootnode;
+        while (*(sbyte*) ((byte*) ptr + 69) == 0) {
+            DestroyLinkTree(a, (nc._Node*) *(int*) ((byte*) ptr + 8));
+            nc._Node *next = (nc._Node*) *(int*) ptr;
+            ffv(ptr);
+            delete((void*) ptr);
+            ptr = next;
+        }
+    }
+
+    internal static void DeleteLinkNode(LinkNodeAllocator *a, nc._Node *_Ptr, uint count) {
+        delete((void*) _Ptr);
+    }
+
+    internal static ulong dirSize(DirectoryInfo info) {
+        ulong num = 0uL;
+        FileInfo[] files = info.GetFiles();
+
+        int j;
+        for (int i = 0; i < files.Length; i++) {
+            FileInfo fileInfo = files[i];
+            num = num + (ulong) fileInfo.Length;
+        }
+
+        DirectoryInfo[] directories = info.GetDirectories();
+        for (j = 0; j < directories.Length; j++) {
+            DirectoryInfo dirInfo = directories[j];
+            num = num + dirSize(dirInfo);
+        }
+
+        return num;
+    }
+
+    static internal void callBack_SAFE(int amount, string str)
+    {
+    }
+
+    internal static void RegisterFileChange(FilePath *strVal) {
+        string str = null;
+        msclr.@lock lockObject = null;
+        str = null;
+        msclr.@lock @lock = new msclr.@lock(MainForm.fileChanges);
+        bool lockTaken = false;
+        try {
+            lockObject = @lock;
+            string path = fjl(strVal);
+            str = path;
+
+            if (!MainForm.fileChanges.ContainsKey(str))
+                MainForm.fileChanges.Add(str, (string) null);
+            lockTaken = true;
+        }
+        finally {
+            if (!lockTaken) {
+                ((IDisposable) (lockObject)).Dispose();
+            }
+        }
+        ((IDisposable) (lockObject)).Dispose();
+    }
+
+    internal static void ShowMinimiseBalloon(WindowsInterface *a) {
+        string str = null;
+        if (!fgm("dotNetUI_ShowMinimiseWarning"))
+            return;
+        str =
+        "DalnoVan is still running in the background and protecting your files. Right Click on the icon below if you want to Exit.";
+        IntPtr target = new IntPtr(*(int*) ((byte*) a + 328));
+        ((WindowsInterfaceHelper) GCHandle.FromIntPtr(target).Target).notifyBalloonTip("DalnoVan is running in background", str, null);
+    }
+
+    internal static bool ConfirmExit(WindowsInterface *a) {
+        IntPtr target = new IntPtr(*(int*) ((byte*) a + 328));
+        return ((WindowsInterfaceHelper) GCHandle.FromIntPtr(target).Target).genericMessageBoxBinary("This will exit DalnoVan.\n\nContinue?", "Exit",
+                                                                               "Cancel");
+    }
+
+    internal static bool ConfirmQuitNotification(WindowsInterface *a) {
+        IntPtr target = new IntPtr(*(int*) ((byte*) a + 328));
+        return ((WindowsInterfaceHelper) GCHandle.FromIntPtr(target).Target).showNamedMessageBox("NotifyAboutQuittingSN", null, false)
+               .Equals("Yes");
+    }
+
+    internal static void ShowRunningInBackgroundBalloon(WindowsInterface *a) {
+        string str = null;
+        if (!fgm("dotNetUI_ShowRunningHiddenMessage"))
+            return;
+        str =
+        "DalnoVan is running in the background and protecting your files. Right Click the icon below for more options.";
+        IntPtr target = new IntPtr(*(int*) ((byte*) a + 328));
+        ((WindowsInterfaceHelper) GCHandle.FromIntPtr(target).Target).notifyBalloonTip("DalnoVan is running", str, null);
+    }
+
+    internal static void ShowBuddyConnectMessage(WindowsInterface *a) {
+        string str =
+        "DalnoVan will now try to connect to your buddies to build up a list of your backup files. To speed this process up, you could ask your buddies to come online.";
+        IntPtr target = new IntPtr(*(int*) ((byte*) a + 328));
+        ((WindowsInterfaceHelper) GCHandle.FromIntPtr(target).Target).genericMessageBox(str, false, false, true);
+    }
+
+    internal static void ShowGuestModeMessage(WindowsInterface *a) {
+        string str =
+        "You are running DalnoVan in a special \"guest\" mode which allows files to be restored from your backup buddies using someone else's computer.\n\nIn this mode you will not be able to backup any files and no buddies will be able to backup to you. All you are able to do is recover your files from your buddies and save them to the local computer.";
+        IntPtr target = new IntPtr(*(int*) ((byte*) a + 328));
+        ((WindowsInterfaceHelper) GCHandle.FromIntPtr(target).Target).genericMessageBox(str, false, false, false);
+    }
+
+    internal static PzNodeList._Node *AllocateFactoryNode(NodeFactory *a, uint _Count) => fhb(_Count, 0);
+
+    internal static void DestroyTreeNodes(TreeContainer *a, ng._Node *_Rootnode) {
+        ng._Node *ptr = _Rootnode;
+        while (*(sbyte*) ((byte*) ptr + 177) == 0) {
+            DestroyTreeNodes(a, (ng._Node*) *(int*) ((byte*) ptr + 8));
+            ng._Node *next = (ng._Node*) *(int*) ptr;
+
+            fbt((nh*) ((byte*) ptr + 16));
+            delete((void*) ptr);
+            ptr = next;
+        }
+    }
+
+    internal static void DestroyMapTree(MapContainer *a, PpNodeList._Node *_Rootnode) {
+        PpNodeList._Node *ptr = _Rootnode;
+        while (*(sbyte*) ((byte*) ptr + 97) == 0) {
+            DestroyMapTree(a, (PpNodeList._Node*) *(int*) ((byte*) ptr + 8));
+            PpNodeList._Node *next = (PpNodeList._Node*) *(int*) ptr;
+            fht(ptr);
+            delete((void*) ptr);
+            ptr = next;
+        }
+    }
+
+    internal static bool IsSameMapPosition(MapContainer.const_iterator *a, MapContainer.const_iterator *_Right) {
+        if (*(int*) a == 0 || *(int*) a != *(int*) _Right)
+            _invalid_parameter_noinfo();
+        return *(int*) ((byte*) a + 4) == *(int*) ((byte*) _Right + 4);
+    }
+}
