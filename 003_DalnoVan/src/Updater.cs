@@ -9,6 +9,7 @@ using System.Drawing;
 using System.Diagnostics;
 using System.Security.Principal;
 using System.ComponentModel;
+using System.Runtime.InteropServices;
 
 namespace DalnoVan
 {
@@ -499,12 +500,13 @@ namespace DalnoVan
 
             foreach (System.Diagnostics.Process p in System.Diagnostics.Process.GetProcesses())
             {
-                if (p.ProcessName == DALNOVAN_EXE_PROCESSNAME && !p.HasExited)
+                bool monoProgram = exeFullName.Equals(monoProgramPath(p), StringComparison.InvariantCultureIgnoreCase);
+                if ((p.ProcessName == DALNOVAN_EXE_PROCESSNAME || monoProgram) && !p.HasExited)
                 {
                     try
                     {
                         System.Diagnostics.ProcessModule mainModule = p.MainModule;
-                        if (mainModule.FileName.Equals(exeFullName, StringComparison.InvariantCultureIgnoreCase))
+                        if (mainModule.FileName.Equals(exeFullName, StringComparison.InvariantCultureIgnoreCase) || monoProgram)
                         {
                             if (kill) p.Kill();
                             return true;
@@ -516,6 +518,31 @@ namespace DalnoVan
                 }
             }
             return false;
+        }
+
+        [DllImport("libc")]
+        private static extern int readlink(string path, byte[] buffer, int size);
+
+        // Under Mono a program's process is named and moduled after the runtime; the program is
+        // the runtime's first argument, relative to the folder the process started in.
+        private static string monoProgramPath(System.Diagnostics.Process p)
+        {
+            try
+            {
+                string proc = "/proc/" + p.Id;
+                string[] cmdline = File.ReadAllText(proc + "/cmdline").Split('\0');
+                byte[] cwd = new byte[4096];
+                int length = readlink(proc + "/cwd", cwd, cwd.Length);
+                if (cmdline.Length < 2 || length < 0)
+                {
+                    return null;
+                }
+                return Path.GetFullPath(Path.Combine(Encoding.UTF8.GetString(cwd, 0, length), cmdline[1]));
+            }
+            catch (Exception)
+            {
+                return null;
+            }
         }
 
         private static void stopRunningDalnoVan()

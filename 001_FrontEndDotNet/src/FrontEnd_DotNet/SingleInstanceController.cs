@@ -5,7 +5,7 @@ namespace FrontEnd_DotNet
 	using Microsoft.VisualBasic.ApplicationServices;
 	using Form = System.Windows.Forms.Form;
 
-	internal class SingleInstanceController : WindowsFormsApplicationBase
+	internal partial class SingleInstanceController : WindowsFormsApplicationBase
 	{
 		public static Form setupDialog;
 

@@ -1,0 +1,139 @@
+/*
+ * Test helpers: a folder set up as an installation of the programs, a data folder of its own for
+ * each run, the programs started as their users start them, and waiting for a condition.
+ */
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DalnoVan.Tests
+{
+	internal static class Helpers
+	{
+		public static string TestFolder
+		{
+			get { return Path.GetDirectoryName(typeof(Helpers).Assembly.Location); }
+		}
+
+		public static string RepositoryFolder
+		{
+			get
+			{
+				string dir = TestFolder;
+				while (!Directory.Exists(Path.Combine(dir, "stubs")))
+				{
+					dir = Path.GetDirectoryName(dir);
+				}
+				return dir;
+			}
+		}
+
+		public static string UpdateHostFolder
+		{
+			get { return Path.Combine(RepositoryFolder, "stubs", "updatehost"); }
+		}
+
+		public static string NewFolder()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "dalnovan-test-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			return dir;
+		}
+
+		/// <summary>
+		/// A folder holding the client, the library and the updater, as an installation has them.
+		/// </summary>
+		public static string NewInstallation()
+		{
+			string dir = NewFolder();
+			foreach (string file in Directory.GetFiles(TestFolder))
+			{
+				string name = Path.GetFileName(file);
+				if (name.StartsWith("DalnoVan", StringComparison.Ordinal) && !name.StartsWith("DalnoVan.Tests", StringComparison.Ordinal)
+					|| name.StartsWith("System.", StringComparison.Ordinal) || name == "VERSION")
+				{
+					File.Copy(file, Path.Combine(dir, name));
+				}
+			}
+			Run("chmod", "+x DalnoVan.exe DalnoVanUpdater.exe", dir, null).WaitForExit();
+			return dir;
+		}
+
+		/// <summary>
+		/// Starts a program in a folder, with its own data folder when one is given.
+		/// </summary>
+		public static Process Run(string program, string arguments, string folder, string dataFolder)
+		{
+			ProcessStartInfo info = new ProcessStartInfo(program, arguments);
+			info.WorkingDirectory = folder;
+			info.UseShellExecute = false;
+			if (dataFolder != null)
+			{
+				info.EnvironmentVariables["XDG_DATA_HOME"] = dataFolder;
+				info.EnvironmentVariables["XDG_CONFIG_HOME"] = dataFolder;
+			}
+			return Process.Start(info);
+		}
+
+		public static bool WaitFor(Func<bool> condition, int seconds)
+		{
+			DateTime end = DateTime.Now.AddSeconds(seconds);
+			while (DateTime.Now < end)
+			{
+				if (condition())
+					return true;
+				Thread.Sleep(100);
+			}
+			return condition();
+		}
+
+		/// <summary>
+		/// The id of a running process whose command line holds the given words in that order, or
+		/// 0 when none runs.
+		/// </summary>
+		public static int FindProcess(params string[] words)
+		{
+			string wanted = string.Join("\0", words);
+			foreach (string dir in Directory.GetDirectories("/proc"))
+			{
+				int pid;
+				if (!int.TryParse(Path.GetFileName(dir), out pid))
+					continue;
+				try
+				{
+					if (File.ReadAllText(Path.Combine(dir, "cmdline")).Contains(wanted))
+						return pid;
+				}
+				catch (Exception)
+				{
+				}
+			}
+			return 0;
+		}
+
+		/// <summary>
+		/// Waits until a window with that title shows, the sign that a client has started.
+		/// </summary>
+		public static bool WaitForWindow(string title, int seconds)
+		{
+			return WaitFor(() =>
+			{
+				ProcessStartInfo info = new ProcessStartInfo("xdotool", "search --name \"^" + title + "$\"");
+				info.UseShellExecute = false;
+				info.RedirectStandardOutput = true;
+				Process search = Process.Start(info);
+				search.StandardOutput.ReadToEnd();
+				search.WaitForExit();
+				return search.ExitCode == 0;
+			}, seconds);
+		}
+
+		public static string FileUrl(string folder)
+		{
+			return "file://" + folder.TrimEnd('/') + "/";
+		}
+	}
+}
