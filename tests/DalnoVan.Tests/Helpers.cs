@@ -131,6 +131,24 @@ namespace DalnoVan.Tests
 			}, seconds);
 		}
 
+		/// <summary>
+		/// A member of an object that the code keeps to itself (a control, a handler).
+		/// </summary>
+		public static T Get<T>(object target, string field)
+		{
+			return (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
+		}
+
+		public static object Call(object target, string method, params object[] arguments)
+		{
+			foreach (System.Reflection.MethodInfo info in target.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public))
+			{
+				if (info.Name == method && info.GetParameters().Length == arguments.Length)
+					return info.Invoke(target, arguments);
+			}
+			throw new MissingMethodException(method);
+		}
+
 		public static string FileUrl(string folder)
 		{
 			return "file://" + folder.TrimEnd('/') + "/";

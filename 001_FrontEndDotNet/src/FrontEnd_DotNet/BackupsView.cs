@@ -407,7 +407,7 @@ namespace FrontEnd_DotNet {
         tag = (BVItem)foundChild2.Tag;
         if(tag != null && path.StartsWith(tag.path, StringComparison.Ordinal)) {
           path = path.Substring(tag.path.Length);
-          if(path.StartsWith("\\", StringComparison.Ordinal)) {
+          if(path.StartsWith(Path.DirectorySeparatorChar.ToString(), StringComparison.Ordinal)) {
             path = path.Substring(1);
           }
           treeView1.SelectedNode = foundChild2;
@@ -424,7 +424,7 @@ namespace FrontEnd_DotNet {
 
       // Split it up into elements and then expand the matching children of the TreeNode found above
       list1 = new char[1];
-      list1[0] = '\\';
+      list1[0] = Path.DirectorySeparatorChar;
       sp = path.Split(list1, StringSplitOptions.RemoveEmptyEntries);
       list = new List<string>(sp);
       enum2 = list.GetEnumerator();
@@ -523,7 +523,7 @@ namespace FrontEnd_DotNet {
         if(showAllFiles && currentDir.Equals(currentRoot)) {
           // Navigate up from the drivename to My Computer
           navigate("");
-        } else if(currentDir.Contains("\\")) {
+        } else if(currentDir.Contains(Path.DirectorySeparatorChar.ToString())) {
           if(currentDir.StartsWith("\\\\", StringComparison.Ordinal) && currentDir.LastIndexOf('\\') == 1) {
             navigate("");
           } else {

@@ -20,7 +20,7 @@ using System.Reflection;
 namespace FrontEnd_DotNet
 {
     // Contains utility code plus constants that come from DotNet
-    public class DotNetUtils
+    public partial class DotNetUtils
     {
         public static void setupControl(Control control)
         {

@@ -32,5 +32,13 @@ namespace FrontEnd_DotNet
 				Environment.Exit(1);
 			}
 		}
+
+		/// <summary>
+		/// The engine's fatal file errors end the same way.
+		/// </summary>
+		internal static unsafe void fatalError (string file, int line, string message, Exception exception, SafetyNet.FileList* files)
+		{
+			fatalError(file, line, message, exception, 0);
+		}
 	}
 }

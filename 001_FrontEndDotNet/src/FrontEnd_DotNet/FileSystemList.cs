@@ -59,9 +59,9 @@ namespace FrontEnd_DotNet
         {
             switch (level)
             {
-                case BackedUpLevel.BACKEDUPLEVEL_FULL: return (byte)2; 
-                case BackedUpLevel.BACKEDUPLEVEL_PARTIAL: return (byte)1; 
-                case BackedUpLevel.BACKEDUPLEVEL_NONE: return (byte)0; 
+                case BackedUpLevel.FULLY_BACKED_UP: return (byte)2; 
+                case BackedUpLevel.MINIMALLY_BACKED_UP: return (byte)1; 
+                case BackedUpLevel.NOT_BACKED_UP: return (byte)0; 
             }
             return null;
         }
@@ -306,9 +306,9 @@ namespace FrontEnd_DotNet
             BVItem retVal = null;
             retVal = new BVItem();
             retVal.name = drive;
-            if (!retVal.name.EndsWith("\\", StringComparison.Ordinal))
+            if (!retVal.name.EndsWith(Path.DirectorySeparatorChar.ToString(), StringComparison.Ordinal))
             {
-                retVal.name += "\\";
+                retVal.name += Path.DirectorySeparatorChar;
             }
             retVal.path = drive;
             retVal.iconOverlay = null;              // setIconOverlay will set this

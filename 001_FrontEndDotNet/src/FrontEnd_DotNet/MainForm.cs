@@ -1,7 +1,7 @@
 /*
  * The main window "DalnoVan" with its tray icon. It is the program's main form: the start creates
- * it with the command line, and it joins the pages, menus and the engine together. Closing the
- * window hides it to the tray; Exit ends the program.
+ * it with the command line; it starts the engine, sets up the account on a first run, and joins the
+ * pages, menus and dialogs together. Closing the window hides it to the tray; Exit ends the program.
  */
 namespace FrontEnd_DotNet
 {
@@ -9,9 +9,12 @@ namespace FrontEnd_DotNet
 	using System.Collections.Generic;
 	using System.ComponentModel;
 	using System.Drawing;
+	using System.IO;
+	using System.Threading;
 	using System.Windows.Forms;
+	using SafetyNet;
 
-	public partial class MainForm : System.Windows.Forms.Form
+	public unsafe partial class MainForm : System.Windows.Forms.Form
 	{
 		/// <summary>
 		/// Paths of changed files reported by the engine, also the lock for itself.
@@ -20,17 +23,48 @@ namespace FrontEnd_DotNet
 
 		private static MainForm staticInstance;
 
-		private IContainer components;
-		private NotifyIcon notifyIcon;
+		/// <summary>
+		/// The engine, its network side and the state the windows share.
+		/// </summary>
+		public Engine actor;
+		public BackgroundNet backgroundNet;
+		public UIState uiState;
+
+		private BackupsView backupsView;
 		private bool hiddenMode;
+		private bool guestMode;
+		private bool noUpdateCheck;
+		private bool uninstallAtStart;
 		private bool exiting;
+		private volatile bool refreshWanted;
 
 		public MainForm(ICollection<string> commandLine)
 		{
 			staticInstance = this;
+			foreach (string argument in commandLine)
+			{
+				if (argument.StartsWith("-updateHost=", StringComparison.Ordinal))
+					Updater.urlOverride = argument.Substring("-updateHost=".Length);
+			}
 			this.hiddenMode = commandLine.Contains("-hide");
+			this.guestMode = commandLine.Contains("-guest");
+			this.noUpdateCheck = commandLine.Contains("-noupdatecheck");
+			this.uninstallAtStart = commandLine.Contains("-uninstall");
 			DotNetUtils.setupForm(this);
 			InitializeComponent();
+			WindowsInterfaceHelper.init(this, notifyIcon, guestMode, hiddenMode);
+			createWindowsInterface();
+			actor = Engine.Load(guestMode);
+			uiState = new UIState();
+			backgroundNet = new BackgroundNet();
+			if (uiState.upnpContext.getState())
+				backgroundNet.StartBackupManager();
+			if (actor.UserName == null && !setUpAccount())
+				Environment.Exit(0);
+			createPages();
+			actor.Changed += delegate { refreshWanted = true; };
+			actor.Start();
+			refreshWanted = true;
 		}
 
 		public static MainForm instance()
@@ -38,11 +72,53 @@ namespace FrontEnd_DotNet
 			return staticInstance;
 		}
 
+		/// <summary>
+		/// The engine's native user interface object, which reaches the helper through the GCHandle
+		/// at +328; Module1 tells the user everything through it.
+		/// </summary>
+		private static void createWindowsInterface()
+		{
+			WindowsInterface* windowsInterface = (WindowsInterface*)NativeHeap.Allocate(332);
+			GcHandleSlot* slot = (GcHandleSlot*)((byte*)windowsInterface + 328);
+			Module1.AllocateGcHandleSlot(slot);
+			Module1.SetGcHandleSlotTarget(slot, WindowsInterfaceHelper.instance());
+			Module1.windowsInterface = windowsInterface;
+			Module1.cmu = windowsInterface;
+		}
+
+		/// <summary>
+		/// A first run without an account: the setup wizard, until it succeeds or the user gives up.
+		/// </summary>
+		private bool setUpAccount()
+		{
+			if (Module1.RunUserSetupWizard(Module1.windowsInterface, actor.user))
+				return true;
+			WindowsInterfaceHelper.instance().showNamedMessageBox("UserRefuseSetupNewAccount");
+			return false;
+		}
+
+		private void createPages()
+		{
+			this.backupsView = new BackupsView(this, guestMode);
+			this.backupsView.Dock = DockStyle.Fill;
+			this.backupsPage.Controls.Add(this.backupsView);
+			this.backupsView.refresh();
+		}
+
+		private void pages_SelectedIndexChanged(object sender, EventArgs e)
+		{
+			if (pages.SelectedTab == backupsPage)
+				backupsView.refresh();
+		}
+
 		public void Exit(bool ask)
 		{
 			Exit(ask, false);
 		}
 
+		/// <summary>
+		/// Ends the program, after asking when told to, and runs the updater when told to.
+		/// </summary>
 		public void Exit(bool ask, bool runUpdate)
 		{
 			if (InvokeRequired)
@@ -50,13 +126,77 @@ namespace FrontEnd_DotNet
 				Invoke(new Action<bool, bool>(Exit), ask, runUpdate);
 				return;
 			}
+			if (ask && !(Module1.ConfirmExit(Module1.windowsInterface) && Module1.ConfirmQuitNotification(Module1.windowsInterface)))
+				return;
+			exiting = true;
+			actor.Stop();
+			actor.Save();
+			notifyIcon.Visible = false;
+			if (runUpdate)
+				Updater.runUpdater();
+			Application.Exit();
+		}
+
+		/// <summary>
+		/// Removes all backups, the account and the settings, then ends the program.
+		/// </summary>
+		public void __Uninstall()
+		{
+			if (InvokeRequired)
+			{
+				Invoke(new MethodInvoker(__Uninstall));
+				return;
+			}
+			if (!Module1.ConfirmRemoveAllBackups(Module1.windowsInterface))
+				return;
+			while (AccountService.Delete(actor.UserName, actor.Password) == AccountResult.CANNOT_CONNECT
+				&& Module1.ConfirmRetryUninstall(Module1.windowsInterface))
+			{
+			}
+			actor.Stop();
+			actor.RemoveAllBackups();
+			foreach (string file in Directory.GetFiles(Engine.DataFolder))
+				File.Delete(file);
 			exiting = true;
 			notifyIcon.Visible = false;
 			Application.Exit();
 		}
 
-		public void __Uninstall()
+		public bool ignoreExtension(string ext)
 		{
+			return backupsView.ignoreExtension(ext);
+		}
+
+		/// <summary>
+		/// Files in folders with this name are ignored from now on, and their backups removed.
+		/// </summary>
+		public bool ignorePartialDir(string name)
+		{
+			if (name.Contains("*") || name.Contains("?") || name.StartsWith("\\", StringComparison.Ordinal) || name.EndsWith("\\", StringComparison.Ordinal))
+			{
+				Module1.ShowInvalidDirectoryMessage(Module1.windowsInterface);
+				return false;
+			}
+			if (!Module1.ConfirmRemoveBackupsInFolder(Module1.windowsInterface, name))
+				return false;
+			actor.IgnoreFolder(name);
+			backupsView.refresh();
+			return true;
+		}
+
+		/// <summary>
+		/// Asks the updater whether there is an update, and when there is, whether to run it.
+		/// </summary>
+		private void checkForUpdates(bool sayWhenNone)
+		{
+			bool needed = Updater.isUpdateNeeded();
+			Invoke(new MethodInvoker(delegate
+			{
+				if (needed && WindowsInterfaceHelper.instance().questionUpdateDalnoVan())
+					Exit(false, true);
+				else if (!needed && sayWhenNone)
+					WindowsInterfaceHelper.instance().genericMessageBox("You have the latest version of DalnoVan.");
+			}));
 		}
 
 		/// <summary>
@@ -78,15 +218,95 @@ namespace FrontEnd_DotNet
 			{
 				e.Cancel = true;
 				Hide();
+				Module1.ShowMinimiseBalloon(Module1.windowsInterface);
 				return;
 			}
 			base.OnFormClosing(e);
 		}
 
-		private void notifyIcon_DoubleClick(object sender, EventArgs e)
+		/// <summary>
+		/// What the start leaves until the window's messages run.
+		/// </summary>
+		private void startTimer_Tick(object sender, EventArgs e)
+		{
+			startTimer.Stop();
+			if (guestMode)
+				Module1.ShowGuestModeMessage(Module1.windowsInterface);
+			if (hiddenMode)
+				Module1.ShowRunningInBackgroundBalloon(Module1.windowsInterface);
+			if (uninstallAtStart)
+				__Uninstall();
+			else if (!noUpdateCheck)
+				new Thread(() => checkForUpdates(false)) { IsBackground = true }.Start();
+		}
+
+		/// <summary>
+		/// The engine's changes reach the window here, on its thread.
+		/// </summary>
+		private void refreshTimer_Tick(object sender, EventArgs e)
+		{
+			if (!refreshWanted)
+				return;
+			refreshWanted = false;
+			refreshState();
+			List<string> folders = new List<string>();
+			lock (fileChanges)
+			{
+				foreach (string file in fileChanges.Keys)
+				{
+					if (!folders.Contains(Path.GetDirectoryName(file)))
+						folders.Add(Path.GetDirectoryName(file));
+				}
+				fileChanges.Clear();
+			}
+			if (folders.Count > 0)
+				backupsView.directoriesChanged(folders);
+		}
+
+		/// <summary>
+		/// The tray icon and the pause commands follow the engine's state.
+		/// </summary>
+		private void refreshState()
+		{
+			if (actor.Paused)
+				setTray(BBIcons.systrayBBIconPaused, "DalnoVan - backups paused");
+			else if (!actor.Locations().Exists(l => l.Online))
+				setTray(BBIcons.systrayBBIconOffline, "DalnoVan - no backup locations online");
+			else if (actor.Figures().Pending.Count > 0)
+				setTray(BBIcons.systrayBBIconNotBackedUp, "DalnoVan - backing up");
+			else
+				setTray(BBIcons.systrayBBIconBackedUp, "DalnoVan - all backed up");
+			pauseMenuItem.Text = trayPauseMenuItem.Text = actor.Paused ? "Resume Backups" : "Pause Backups";
+		}
+
+		private void setTray(Icon icon, string text)
+		{
+			notifyIcon.Icon = icon;
+			notifyIcon.Text = text;
+		}
+
+		private void showWindow(object sender, EventArgs e)
 		{
 			Show();
 			Activate();
+		}
+
+		private void pauseMenuItem_Click(object sender, EventArgs e)
+		{
+			if (actor.Paused)
+				actor.Resume();
+			else
+				actor.Pause();
+		}
+
+		private void updatesMenuItem_Click(object sender, EventArgs e)
+		{
+			new Thread(() => checkForUpdates(true)) { IsBackground = true }.Start();
+		}
+
+		private void exitMenuItem_Click(object sender, EventArgs e)
+		{
+			Exit(true);
 		}
 
 		protected override void Dispose(bool disposing)
@@ -98,28 +318,127 @@ namespace FrontEnd_DotNet
 			base.Dispose(disposing);
 		}
 
+		private IContainer components;
+		private NotifyIcon notifyIcon;
+		private ContextMenuStrip trayMenu;
+		private ToolStripMenuItem trayOpenMenuItem;
+		private ToolStripMenuItem trayPauseMenuItem;
+		private ToolStripMenuItem trayExitMenuItem;
+		private MenuStrip mainMenu;
+		private ToolStripMenuItem fileMenu;
+		private ToolStripMenuItem pauseMenuItem;
+		private ToolStripMenuItem updatesMenuItem;
+		private ToolStripMenuItem exitMenuItem;
+		private TabControl pages;
+		private TabPage backupsPage;
+		private System.Windows.Forms.Timer startTimer;
+		private System.Windows.Forms.Timer refreshTimer;
+
 		private void InitializeComponent()
 		{
 			this.components = new Container();
 			this.notifyIcon = new NotifyIcon(this.components);
+			this.trayMenu = new ContextMenuStrip(this.components);
+			this.trayOpenMenuItem = new ToolStripMenuItem();
+			this.trayPauseMenuItem = new ToolStripMenuItem();
+			this.trayExitMenuItem = new ToolStripMenuItem();
+			this.mainMenu = new MenuStrip();
+			this.fileMenu = new ToolStripMenuItem();
+			this.pauseMenuItem = new ToolStripMenuItem();
+			this.updatesMenuItem = new ToolStripMenuItem();
+			this.exitMenuItem = new ToolStripMenuItem();
+			this.pages = new TabControl();
+			this.backupsPage = new TabPage();
+			this.startTimer = new System.Windows.Forms.Timer(this.components);
+			this.refreshTimer = new System.Windows.Forms.Timer(this.components);
+			this.trayMenu.SuspendLayout();
+			this.mainMenu.SuspendLayout();
+			this.pages.SuspendLayout();
 			this.SuspendLayout();
 			// 
 			// notifyIcon
 			// 
+			this.notifyIcon.ContextMenuStrip = this.trayMenu;
 			this.notifyIcon.Icon = BBIcons.systrayBBIconBackedUp;
 			this.notifyIcon.Text = "DalnoVan";
 			this.notifyIcon.Visible = true;
-			this.notifyIcon.DoubleClick += new EventHandler(this.notifyIcon_DoubleClick);
+			this.notifyIcon.DoubleClick += new EventHandler(this.showWindow);
+			this.notifyIcon.BalloonTipClicked += new EventHandler(this.showWindow);
+			// 
+			// trayMenu
+			// 
+			this.trayMenu.Items.AddRange(new ToolStripItem[] {
+				this.trayOpenMenuItem,
+				this.trayPauseMenuItem,
+				this.trayExitMenuItem});
+			this.trayMenu.Name = "trayMenu";
+			this.trayOpenMenuItem.Name = "trayOpenMenuItem";
+			this.trayOpenMenuItem.Text = "Open DalnoVan";
+			this.trayOpenMenuItem.Click += new EventHandler(this.showWindow);
+			this.trayPauseMenuItem.Name = "trayPauseMenuItem";
+			this.trayPauseMenuItem.Text = "Pause Backups";
+			this.trayPauseMenuItem.Click += new EventHandler(this.pauseMenuItem_Click);
+			this.trayExitMenuItem.Name = "trayExitMenuItem";
+			this.trayExitMenuItem.Text = "Exit";
+			this.trayExitMenuItem.Click += new EventHandler(this.exitMenuItem_Click);
+			// 
+			// mainMenu
+			// 
+			this.mainMenu.Items.AddRange(new ToolStripItem[] {
+				this.fileMenu});
+			this.mainMenu.Name = "mainMenu";
+			this.fileMenu.DropDownItems.AddRange(new ToolStripItem[] {
+				this.pauseMenuItem,
+				this.updatesMenuItem,
+				new ToolStripSeparator(),
+				this.exitMenuItem});
+			this.fileMenu.Name = "fileMenu";
+			this.fileMenu.Text = "&File";
+			this.pauseMenuItem.Name = "pauseMenuItem";
+			this.pauseMenuItem.Text = "Pause Backups";
+			this.pauseMenuItem.Click += new EventHandler(this.pauseMenuItem_Click);
+			this.updatesMenuItem.Name = "updatesMenuItem";
+			this.updatesMenuItem.Text = "Check for Updates";
+			this.updatesMenuItem.Click += new EventHandler(this.updatesMenuItem_Click);
+			this.exitMenuItem.Name = "exitMenuItem";
+			this.exitMenuItem.Text = "Exit";
+			this.exitMenuItem.Click += new EventHandler(this.exitMenuItem_Click);
+			// 
+			// pages
+			// 
+			this.pages.Controls.Add(this.backupsPage);
+			this.pages.Dock = DockStyle.Fill;
+			this.pages.Name = "pages";
+			this.pages.SelectedIndexChanged += new EventHandler(this.pages_SelectedIndexChanged);
+			this.backupsPage.Name = "backupsPage";
+			this.backupsPage.Text = "Backups";
+			// 
+			// startTimer, refreshTimer
+			// 
+			this.startTimer.Interval = 100;
+			this.startTimer.Enabled = true;
+			this.startTimer.Tick += new EventHandler(this.startTimer_Tick);
+			this.refreshTimer.Interval = 500;
+			this.refreshTimer.Enabled = true;
+			this.refreshTimer.Tick += new EventHandler(this.refreshTimer_Tick);
 			// 
 			// MainForm
 			// 
 			this.AutoScaleDimensions = new SizeF(96F, 96F);
 			this.AutoScaleMode = AutoScaleMode.Dpi;
 			this.ClientSize = new Size(760, 520);
+			this.Controls.Add(this.pages);
+			this.Controls.Add(this.mainMenu);
+			this.MainMenuStrip = this.mainMenu;
 			this.Name = "MainForm";
 			this.StartPosition = FormStartPosition.CenterScreen;
 			this.Text = "DalnoVan";
+			this.trayMenu.ResumeLayout(false);
+			this.mainMenu.ResumeLayout(false);
+			this.mainMenu.PerformLayout();
+			this.pages.ResumeLayout(false);
 			this.ResumeLayout(false);
+			this.PerformLayout();
 		}
 	}
 }

@@ -7,13 +7,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using NativeCollections;
 using helper;
-using helper_general;
-using SafetyNet.helper;
-using Backup.helper;
 using MessageBoxExLib;
-using DalnoVan.helper;
 
-internal class WindowsInterfaceHelper {
+internal partial class WindowsInterfaceHelper {
 
   protected static WindowsInterfaceHelper staticObj;
 
@@ -710,7 +706,7 @@ internal class WindowsInterfaceHelper {
     fileList = new List<string>();
     dirs = new List<string>();
     Module1.toLists(files, fileList, dirs);
-    BackupsView.deleteFilesAndDirs(fileList, dirs, getWindowToShowFrom(), SafetyNet._WatchedFilesType.WFT_C, true);
+    BackupsView.deleteFilesAndDirs(fileList, dirs, getWindowToShowFrom(), SafetyNet._WatchedFilesType.WATCHED_TYPE_ORIGINALS, true);
     Module1.NotifyAssociationsChanged();
   }
 

@@ -1,0 +1,70 @@
+/*
+ * Starts the client in the test process as its start does, on the UI thread, with a data folder of
+ * its own and, unless a test wants a first run, an account already set up.
+ */
+using System;
+using System.Collections.Generic;
+using System.IO;
+using FrontEnd_DotNet;
+using SafetyNet;
+
+namespace DalnoVan.Tests
+{
+	internal static class Client
+	{
+		public const string User = "alice";
+		public const string Password = "secret1";
+
+		public static MainForm Form { get; private set; }
+
+		public static string DataFolder { get; private set; }
+
+		public static MainForm Start(bool withAccount, params string[] arguments)
+		{
+			Stop();
+			DataFolder = Helpers.NewFolder();
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataFolder);
+			if (withAccount)
+			{
+				AccountService.Create(User, Password, null);
+				Engine.Load(false).SetCredentials(User, Password);
+			}
+			List<string> commandLine = new List<string>(arguments);
+			commandLine.Add("-noupdatecheck");
+			Ui.Answer();
+			Form = Ui.Run(() =>
+			{
+				MainForm form = new MainForm(commandLine);
+				form.Show();
+				return form;
+			});
+			return Form;
+		}
+
+		public static void Stop()
+		{
+			if (Form == null)
+				return;
+			Ui.Run(() =>
+			{
+				Form.actor.Stop();
+				Form.Dispose();
+			});
+			Form = null;
+		}
+
+		/// <summary>
+		/// A folder of files to back up and a folder that serves as a local backup location.
+		/// </summary>
+		public static string NewFiles(params string[] files)
+		{
+			string folder = Helpers.NewFolder();
+			foreach (string file in files)
+			{
+				Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(folder, file)));
+				File.WriteAllText(Path.Combine(folder, file), "contents of " + file);
+			}
+			return folder;
+		}
+	}
+}

@@ -1,0 +1,54 @@
+/*
+ * The native layer under Module1's own code: a file path the engine stores reads back through
+ * fjl and ReadNativeString, and a progress callback moves its ProgressBar.
+ */
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using NativeCollections;
+using SafetyNet;
+using Xunit;
+
+namespace DalnoVan.Tests
+{
+	public unsafe class NativeLayerTests
+	{
+		[Fact]
+		public void AFilePathReadsBackThroughFjlAndReadNativeString()
+		{
+			string text = @"C:\Users\Zoë\Documents\report 2.txt";
+			FilePath* path = (FilePath*)NativeHeap.Allocate(28);
+			Assert.Equal("", Module1.fjl(path));
+			NativeString.Assign((EnWideString*)path, text);
+			Assert.Equal(text, Module1.fjl(path));
+			Assert.Equal(text, Module1.ReadNativeString((EnWideString*)path));
+			Module1.gcc((EnWideString*)path);
+			Assert.Equal("", Module1.fjl(path));
+			Module1.delete(path);
+		}
+
+		[Fact]
+		public void UpdateProgressBarShowsTheDonePartOfTheActivity()
+		{
+			Ui.Run(() =>
+			{
+				Form form = new Form();
+				ProgressBar bar = new ProgressBar();
+				form.Controls.Add(bar);
+				form.Show();
+				FrontEnd_DotNet.MyCallback* callback = (FrontEnd_DotNet.MyCallback*)NativeHeap.Allocate(8);
+				*(int*)((byte*)callback + 4) = (int)GCHandle.ToIntPtr(GCHandle.Alloc(bar));
+				ActivityProgress* progress = (ActivityProgress*)NativeHeap.Allocate((uint)sizeof(ActivityProgress));
+				*(long*)((byte*)progress + 32) = 30;
+				*(long*)((byte*)progress + 40) = 40;
+
+				Module1.UpdateProgressBar(callback, progress);
+
+				Assert.Equal(75, bar.Value);
+				Module1.FreeCallbackHandle(callback);
+				Module1.delete(progress);
+				Module1.delete(callback);
+				form.Dispose();
+			});
+		}
+	}
+}
