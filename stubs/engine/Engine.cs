@@ -101,6 +101,11 @@ namespace SafetyNet
 		public readonly bool GuestMode;
 
 		/// <summary>
+		/// True when the data was damaged and the engine had to start without it.
+		/// </summary>
+		public readonly bool Repaired;
+
+		/// <summary>
 		/// Raised, on any thread, when the figures, the locations or the backups change.
 		/// </summary>
 		public event EventHandler Changed;
@@ -119,18 +124,27 @@ namespace SafetyNet
 		{
 			GuestMode = guestMode;
 			data = new EngineData();
-			if (File.Exists(DataFile))
+			try
 			{
-				using (FileStream stream = File.OpenRead(DataFile))
+				if (File.Exists(DataFile))
 				{
-					data = (EngineData)new XmlSerializer(typeof(EngineData)).Deserialize(stream);
+					using (FileStream stream = File.OpenRead(DataFile))
+					{
+						data = (EngineData)new XmlSerializer(typeof(EngineData)).Deserialize(stream);
+					}
 				}
+			}
+			catch (InvalidOperationException)
+			{
+				// A damaged database is put aside and the engine starts afresh
+				File.Copy(DataFile, DataFile + ".damaged", true);
+				Repaired = true;
 			}
 			lock (Settings.values)
 			{
 				Settings.values.Clear();
 				foreach (SettingData setting in data.Settings)
-					Settings.values[setting.Name] = setting.Value;
+					Settings.values[setting.Name] = setting.Value ?? "";
 			}
 			foreach (LocationData location in data.Locations)
 				indexLocation(location);

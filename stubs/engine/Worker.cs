@@ -79,6 +79,15 @@ namespace SafetyNet
 			}
 		}
 
+		/// <summary>
+		/// A file as the worker sees it, its time to the millisecond, as its versions keep it.
+		/// </summary>
+		private static ScannedFile scannedFile(FileInfo info)
+		{
+			long ticks = info.LastWriteTime.Ticks;
+			return new ScannedFile { Size = info.Length, Time = new DateTime(ticks - ticks % TimeSpan.TicksPerMillisecond) };
+		}
+
 		private void enumerate(string folder, BackupSetData set, Dictionary<string, ScannedFile> found)
 		{
 			bool hidden = Settings.GetBool("hiddenFiles");
@@ -89,7 +98,7 @@ namespace SafetyNet
 					FileInfo info = new FileInfo(file);
 					if (set.Exclusions.Contains(file) || isIgnored(file) || !hidden && (info.Attributes & FileAttributes.Hidden) != 0)
 						continue;
-					found[file] = new ScannedFile { Size = info.Length, Time = info.LastWriteTime };
+					found[file] = scannedFile(info);
 				}
 				foreach (string sub in Directory.GetDirectories(folder))
 				{
@@ -112,7 +121,7 @@ namespace SafetyNet
 			foreach (BackupSetData set in BackupSets)
 			{
 				if (File.Exists(set.Path))
-					found[set.Path] = new ScannedFile { Size = new FileInfo(set.Path).Length, Time = File.GetLastWriteTime(set.Path) };
+					found[set.Path] = scannedFile(new FileInfo(set.Path));
 				else if (Directory.Exists(set.Path))
 					enumerate(set.Path, set, found);
 			}
@@ -150,12 +159,12 @@ namespace SafetyNet
 				if (workPaused || stopping)
 					break;
 				Figures figures = Figures();
-				if (figures.SpaceUsed >= figures.SpaceAllowed)
-					break;
-				if (figures.SpaceUsed * 10 > figures.SpaceAllowed * 9 && !warnedLowSpace && Module1.windowsInterface != null)
+				if (figures.SpaceUsed + file.Value.Size > figures.SpaceAllowed)
 				{
+					if (!warnedLowSpace && Module1.windowsInterface != null)
+						Module1.ShowLowSpaceBalloonTip(Module1.windowsInterface);
 					warnedLowSpace = true;
-					Module1.ShowLowSpaceBalloonTip(Module1.windowsInterface);
+					break;
 				}
 				if (isPausedGroup(file.Key))
 					continue;
@@ -203,7 +212,7 @@ namespace SafetyNet
 				return;
 			foreach (LocationData location in targets)
 			{
-				DateTime time = DateTime.Now;
+				DateTime time = info.Time;
 				string stored = StoredPath(UserBackupsFolder(location.Folder, data.UserName), file, time);
 				try
 				{

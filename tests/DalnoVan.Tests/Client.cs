@@ -21,17 +21,33 @@ namespace DalnoVan.Tests
 
 		public static MainForm Start(bool withAccount, params string[] arguments)
 		{
+			Prepare(withAccount);
+			return Run(arguments);
+		}
+
+		/// <summary>
+		/// A data folder of its own, with an account set up when wanted.
+		/// </summary>
+		public static void Prepare(bool withAccount)
+		{
 			Stop();
 			DataFolder = Helpers.NewFolder();
 			Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataFolder);
+			Engine engine = Engine.Load(false);
+			// One copy, so that a test's one location is enough and the engine doesn't warn
+			Settings.SetInt("backupCopies", 1);
+			engine.Save();
 			if (withAccount)
 			{
 				AccountService.Create(User, Password, null);
-				Engine.Load(false).SetCredentials(User, Password);
+				engine.SetCredentials(User, Password);
 			}
+		}
+
+		public static MainForm Run(params string[] arguments)
+		{
 			List<string> commandLine = new List<string>(arguments);
 			commandLine.Add("-noupdatecheck");
-			Ui.Answer();
 			Form = Ui.Run(() =>
 			{
 				MainForm form = new MainForm(commandLine);

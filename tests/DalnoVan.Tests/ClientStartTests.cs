@@ -11,8 +11,9 @@ namespace DalnoVan.Tests
 		public void ExitOnTheCommandLineClosesTheRunningClient()
 		{
 			string installation = Helpers.NewInstallation();
-			string data = Helpers.NewFolder();
-			Process client = Helpers.Run(Path.Combine(installation, "DalnoVan.exe"), "", installation, data);
+			Client.Prepare(true);
+			string data = Client.DataFolder;
+			Process client = Helpers.Run(Path.Combine(installation, "DalnoVan.exe"), "-noupdatecheck", installation, data);
 			Assert.True(Helpers.WaitForWindow("DalnoVan", 30));
 
 			Process second = Helpers.Run(Path.Combine(installation, "DalnoVan.exe"), "-exit", installation, data);

@@ -15,6 +15,8 @@ namespace DalnoVan.Tests
 		private static Control marshal;
 		private static readonly Queue<object> answers = new Queue<object>();
 		private static readonly List<Form> seen = new List<Form>();
+		private static readonly Dictionary<Form, MethodInvoker> pending = new Dictionary<Form, MethodInvoker>();
+		private static Exception answerError;
 
 		/// <summary>
 		/// The texts of every dialog shown since the last Answer call, one string per dialog.
@@ -60,6 +62,9 @@ namespace DalnoVan.Tests
 				try { result = func(); }
 				catch (Exception e) { error = e; }
 			}));
+			if (error == null)
+				error = answerError;
+			answerError = null;
 			if (error != null)
 				throw new Exception("On the UI thread: " + error.Message, error);
 			return result;
@@ -95,6 +100,20 @@ namespace DalnoVan.Tests
 
 		private static void answerDialogs()
 		{
+			// Answered after the timer's tick, so that a dialog the answer opens is answered too,
+			// and only while the dialog is the one in front (another dialog above it disables it)
+			foreach (KeyValuePair<Form, MethodInvoker> answer in new Dictionary<Form, MethodInvoker>(pending))
+			{
+				if (answer.Key.Enabled)
+				{
+					pending.Remove(answer.Key);
+					marshal.BeginInvoke(new MethodInvoker(() =>
+					{
+						try { answer.Value(); }
+						catch (Exception e) { answerError = e; }
+					}));
+				}
+			}
 			foreach (Form form in new List<Form>(OpenModalForms()))
 			{
 				if (seen.Contains(form))
@@ -105,14 +124,13 @@ namespace DalnoVan.Tests
 					Shown.Add(form.Text + ": " + textsOf(form) + messageBoxText(form));
 					object answer = answers.Count > 0 ? answers.Dequeue() : null;
 					Button button = answer as string != null ? findButton(form, (string)answer) : null;
-					// Answered after the timer's tick, so that a dialog the answer opens is answered too
 					Form dialog = form;
 					if (answer is Action<Form>)
-						marshal.BeginInvoke((Action<Form>)answer, dialog);
+						pending.Add(dialog, () => ((Action<Form>)answer)(dialog));
 					else if (button != null)
-						marshal.BeginInvoke(new MethodInvoker(button.PerformClick));
+						pending.Add(dialog, button.PerformClick);
 					else
-						marshal.BeginInvoke(new MethodInvoker(dialog.Close));
+						pending.Add(dialog, dialog.Close);
 				}
 			}
 		}

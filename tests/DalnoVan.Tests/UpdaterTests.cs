@@ -43,7 +43,8 @@ namespace DalnoVan.Tests
 		public void AnUpdateStopsTheClientInstallsThePatchAndStartsItAgain()
 		{
 			string installation = Helpers.NewInstallation();
-			string data = Helpers.NewFolder();
+			Client.Prepare(true);
+			string data = Client.DataFolder;
 			string newVersion = File.ReadAllText(Path.Combine(Helpers.UpdateHostFolder, "VERSION"));
 			Process client = Helpers.Run(Path.Combine(installation, "DalnoVan.exe"), "", installation, data);
 			Assert.True(Helpers.WaitForWindow("DalnoVan", 30));

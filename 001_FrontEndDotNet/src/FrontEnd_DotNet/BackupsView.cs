@@ -1384,8 +1384,8 @@ namespace FrontEnd_DotNet {
             }
           }
         } 
-        str = (itemx as ListViewItem).SubItems[this.column].ToString();
-        str2 = ((itemy as ListViewItem).SubItems[this.column]).ToString();
+        str = (itemx as ListViewItem).SubItems[this.column].Text;
+        str2 = ((itemy as ListViewItem).SubItems[this.column]).Text;
         rc = string.Compare(str, str2);
         if(this.bAscending == true) {
           return rc;

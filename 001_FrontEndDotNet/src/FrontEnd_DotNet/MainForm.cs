@@ -55,6 +55,12 @@ namespace FrontEnd_DotNet
 			WindowsInterfaceHelper.init(this, notifyIcon, guestMode, hiddenMode);
 			createWindowsInterface();
 			actor = Engine.Load(guestMode);
+			if (actor.Repaired)
+			{
+				Module1.ShowDatabaseRepairMessage(Module1.windowsInterface);
+				Module1.ShowLostBackupDataMessage(Module1.windowsInterface);
+				Module1.ShowLostCredentialsMessage(Module1.windowsInterface);
+			}
 			uiState = new UIState();
 			backgroundNet = new BackgroundNet();
 			if (uiState.upnpContext.getState())
