@@ -31,7 +31,9 @@ namespace DalnoVan.Tests
 		private void start(bool backedUp)
 		{
 			files = Client.NewFiles("docs/a.txt", "docs/b.jpg", "c.txt");
-			view = Helpers.Get<BackupsView>(Client.Start(true), "backupsView");
+			MainForm form = Client.Start(true);
+			view = Helpers.Get<BackupsView>(form, "backupsView");
+			Ui.Run(() => Helpers.Get<TabControl>(form, "pages").SelectedTab = Helpers.Get<TabPage>(form, "backupsPage"));
 			list = Helpers.Get<ListView>(view, "listView1");
 			tree = Helpers.Get<TreeView>(view, "treeView1");
 			Assert.Null(engine.AddLocalLocation(Helpers.NewFolder(), "Stick", 42, true));

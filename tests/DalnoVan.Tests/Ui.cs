@@ -1,7 +1,8 @@
 /*
  * Runs test code on one UI thread with a message loop, as the program runs its windows, and
  * answers the modal dialogs that the code under test shows: each dialog's texts are recorded, and
- * the button named by the next queued answer is clicked (a dialog with no answer queued is closed).
+ * the button named by the next queued answer is clicked (a dialog with no answer queued is closed;
+ * one without buttons, such as a busy window, is left to close by itself).
  */
 using System;
 using System.Collections.Generic;
@@ -57,11 +58,18 @@ namespace DalnoVan.Tests
 			}
 			T result = default(T);
 			Exception error = null;
-			marshal.Invoke(new MethodInvoker(() =>
+			IAsyncResult call = marshal.BeginInvoke(new MethodInvoker(() =>
 			{
 				try { result = func(); }
 				catch (Exception e) { error = e; }
 			}));
+			if (!call.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(120)))
+			{
+				string open = "";
+				foreach (Form form in Application.OpenForms)
+					open += " [" + form.Text + "]";
+				throw new TimeoutException("The UI thread is still busy; open windows:" + open + "; dialogs seen: " + string.Join(" | ", Shown));
+			}
 			if (error == null)
 				error = answerError;
 			answerError = null;
@@ -119,6 +127,9 @@ namespace DalnoVan.Tests
 				if (seen.Contains(form))
 					continue;
 				seen.Add(form);
+				// A window without buttons (busy, progress) goes by itself: it takes no answer
+				if (!hasButton(form))
+					continue;
 				lock (answers)
 				{
 					Shown.Add(form.Text + ": " + textsOf(form) + messageBoxText(form));
@@ -161,6 +172,16 @@ namespace DalnoVan.Tests
 				text += textsOf(child);
 			}
 			return text;
+		}
+
+		private static bool hasButton(Control control)
+		{
+			foreach (Control child in control.Controls)
+			{
+				if (child is Button || hasButton(child))
+					return true;
+			}
+			return false;
 		}
 
 		public static Button findButton(Control control, string text)

@@ -108,14 +108,14 @@ namespace FrontEnd_DotNet
 			}
 			else
 			{
-				if (Module1.HasAnyChanges(Changes) && !WindowsInterfaceHelper.instance().confirmBackupChangesWhichHaveDeletions())
+				if (Module1.HasDeletions(Changes) && !WindowsInterfaceHelper.instance().confirmBackupChangesWhichHaveDeletions())
 				{
 					// don't apply the changes
 					return;
 				}
 				// This is read before the busy dialog runs applyChangesAsync, so it reflects the
 				// change set as it stood before applying.
-				bool newBackupsAdded = Module1.IsChangeSetEmpty(Changes);
+				bool newBackupsAdded = Module1.HasAdditions(Changes);
     
 				BusyDialog.ShowBusyDialog(new System.ComponentModel.DoWorkEventHandler(applyChangesAsync), null, form, "Applying changes");
                 

@@ -41,6 +41,7 @@ namespace FrontEnd_DotNet
 						break;
 					default:
 						lvi.ImageIndex = buddyIconList.getIconIndex(bii,true,false,false);
+						lvi.Tag = bii;
 						Items.Add(lvi);
 						break;
 				}
@@ -63,7 +64,7 @@ namespace FrontEnd_DotNet
 			ListView.SelectedIndexCollection idx = null;
 			idx = SelectedIndices;
 			if (idx.Count == 1) {
-				chosen = (BuddyIconList.BuddyIconId)idx[0];
+				chosen = (BuddyIconList.BuddyIconId)Items[idx[0]].Tag;
 				setupPictureBox();
 			}
 		}

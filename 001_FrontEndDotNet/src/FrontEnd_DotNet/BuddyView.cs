@@ -53,8 +53,6 @@ namespace FrontEnd_DotNet
 				// 79, because the cast truncates 79.5.
 				TheListView.TileSize = new Size((int)(160 * DotNetUtils.getScaleRatio(this).Width), (int)(53 * DotNetUtils.getScaleRatio(this).Height));
 
-				TheListView.DoubleClick += new EventHandler(TheListView_DoubleClick);
-
 				addNormalColumns();
 
 				//Set up the context menu for when you click on a user

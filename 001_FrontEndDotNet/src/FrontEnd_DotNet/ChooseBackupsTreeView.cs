@@ -156,7 +156,7 @@ namespace FrontEnd_DotNet
             
         }
 
-        protected class SizeBuilder
+        protected partial class SizeBuilder
         {
             public long size;
             public long count;

@@ -265,7 +265,7 @@ namespace FrontEnd_DotNet {
 		/// the contents of this method with the code editor.
 		/// </summary>
 		private void InitializeComponent() {
-			System.Resources.ComponentResourceManager resources = new System.Resources.ComponentResourceManager(typeof(HomePanel));
+			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(HomePanel));
 			this.label5 = new System.Windows.Forms.Label();
 			this.mySpaceProgress = new System.Windows.Forms.ProgressBar();
 			this.mySpaceLabel = new System.Windows.Forms.Label();

@@ -29,8 +29,11 @@ namespace FrontEnd_DotNet
 		public Engine actor;
 		public BackgroundNet backgroundNet;
 		public UIState uiState;
+		public JabberChat jabberChat;
 
+		private HomePanel homePanel;
 		private BackupsView backupsView;
+		private BuddyView buddyView;
 		private bool hiddenMode;
 		private bool guestMode;
 		private bool noUpdateCheck;
@@ -68,6 +71,7 @@ namespace FrontEnd_DotNet
 			if (actor.UserName == null && !setUpAccount())
 				Environment.Exit(0);
 			createPages();
+			startChat();
 			actor.Changed += delegate { refreshWanted = true; };
 			actor.Start();
 			refreshWanted = true;
@@ -105,10 +109,61 @@ namespace FrontEnd_DotNet
 
 		private void createPages()
 		{
+			this.homePanel = new HomePanel();
+			this.homePanel.Dock = DockStyle.Fill;
+			this.homePanel.ChooseBackups += new HomePanel.NoArgsDel(this.chooseBackups);
+			this.homePanel.AddBuddies += delegate { buddyView.addNewBackupLocation(); };
+			this.homePanel.BrowseBackups += delegate { pages.SelectedTab = backupsPage; };
+			this.homePanel.IncreaseBackupSpace += delegate { showOptions(OptionsDialog.Show.BACKUP_SPACE); };
+			this.homePanel.ChangeBandwidthThrottle += delegate { showOptions(OptionsDialog.Show.BANDWIDTH_LIMITS); };
+			this.homePanel.ResumeBackups += delegate { actor.Resume(); };
+			this.homePage.Controls.Add(this.homePanel);
+			this.homePanel.BringToFront();
 			this.backupsView = new BackupsView(this, guestMode);
 			this.backupsView.Dock = DockStyle.Fill;
 			this.backupsPage.Controls.Add(this.backupsView);
 			this.backupsView.refresh();
+			this.buddyView = new BuddyView();
+			this.buddyView.Dock = DockStyle.Fill;
+			this.buddiesPage.Controls.Add(this.buddyView);
+			this.buddyView.update();
+		}
+
+		/// <summary>
+		/// The chat, signed in with the account, through the proxy set when there is one.
+		/// </summary>
+		private void startChat()
+		{
+			string proxy = Settings.GetInt("proxyMode") == 2 ? Settings.GetString("proxyHost") : null;
+			jabberChat = new JabberChat(this, actor.UserName, actor.Password, Settings.GetString("chatServer"), proxy, Settings.GetInt("proxyPort"));
+			buddyView.jabberChat = jabberChat;
+		}
+
+		private void chooseBackups()
+		{
+			using (ChooseBackupsForm form = new ChooseBackupsForm())
+			{
+				form.ShowDialog(this);
+			}
+			backupsView.refresh();
+		}
+
+		private void showOptions(OptionsDialog.Show show)
+		{
+			using (OptionsDialog options = new OptionsDialog(this, show))
+			{
+				options.ShowDialog(this);
+			}
+			refreshWanted = true;
+		}
+
+		private void importBackups(bool others)
+		{
+			using (ImportOthersBackupsDialog import = new ImportOthersBackupsDialog(others))
+			{
+				import.ShowDialog(this);
+			}
+			backupsView.refresh();
 		}
 
 		private void pages_SelectedIndexChanged(object sender, EventArgs e)
@@ -137,6 +192,7 @@ namespace FrontEnd_DotNet
 			exiting = true;
 			actor.Stop();
 			actor.Save();
+			jabberChat.Dispose();
 			notifyIcon.Visible = false;
 			if (runUpdate)
 				Updater.runUpdater();
@@ -206,16 +262,13 @@ namespace FrontEnd_DotNet
 		}
 
 		/// <summary>
-		/// Started with -hide, the window stays hidden at first and only the tray icon shows.
+		/// Started with -hide, the window goes as soon as it shows, and only the tray icon stays.
 		/// </summary>
-		protected override void SetVisibleCore(bool value)
+		protected override void OnShown(EventArgs e)
 		{
-			if (hiddenMode && !IsHandleCreated)
-			{
-				CreateHandle();
-				value = false;
-			}
-			base.SetVisibleCore(value);
+			base.OnShown(e);
+			if (hiddenMode)
+				Hide();
 		}
 
 		protected override void OnFormClosing(FormClosingEventArgs e)
@@ -255,6 +308,11 @@ namespace FrontEnd_DotNet
 				return;
 			refreshWanted = false;
 			refreshState();
+			homePanel.refreshData(true);
+			buddyView.update();
+			BuddyView.fillBuddyTiles(buddyStrip.TheListView);
+			buddyStripLeft.Enabled = buddyStrip.canScrollLeft();
+			buddyStripRight.Enabled = buddyStrip.canScrollRight();
 			List<string> folders = new List<string>();
 			lock (fileChanges)
 			{
@@ -315,6 +373,18 @@ namespace FrontEnd_DotNet
 			Exit(true);
 		}
 
+		private void buddyStripLeft_Click(object sender, EventArgs e)
+		{
+			buddyStrip.scrollLeft();
+			refreshWanted = true;
+		}
+
+		private void buddyStripRight_Click(object sender, EventArgs e)
+		{
+			buddyStrip.scrollRight();
+			refreshWanted = true;
+		}
+
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing && components != null)
@@ -335,8 +405,21 @@ namespace FrontEnd_DotNet
 		private ToolStripMenuItem pauseMenuItem;
 		private ToolStripMenuItem updatesMenuItem;
 		private ToolStripMenuItem exitMenuItem;
+		private ToolStripMenuItem trayOptionsMenuItem;
+		private ToolStripMenuItem chooseBackupsMenuItem;
+		private ToolStripMenuItem importMineMenuItem;
+		private ToolStripMenuItem importOthersMenuItem;
+		private ToolStripMenuItem toolsMenu;
+		private ToolStripMenuItem optionsMenuItem;
+		private ToolStripMenuItem buddyDetailsMenuItem;
 		private TabControl pages;
+		private TabPage homePage;
 		private TabPage backupsPage;
+		private TabPage buddiesPage;
+		private Panel buddyStripPanel;
+		private BuddyListView buddyStrip;
+		private Button buddyStripLeft;
+		private Button buddyStripRight;
 		private System.Windows.Forms.Timer startTimer;
 		private System.Windows.Forms.Timer refreshTimer;
 
@@ -348,13 +431,26 @@ namespace FrontEnd_DotNet
 			this.trayOpenMenuItem = new ToolStripMenuItem();
 			this.trayPauseMenuItem = new ToolStripMenuItem();
 			this.trayExitMenuItem = new ToolStripMenuItem();
+			this.trayOptionsMenuItem = new ToolStripMenuItem();
+			this.chooseBackupsMenuItem = new ToolStripMenuItem();
+			this.importMineMenuItem = new ToolStripMenuItem();
+			this.importOthersMenuItem = new ToolStripMenuItem();
+			this.toolsMenu = new ToolStripMenuItem();
+			this.optionsMenuItem = new ToolStripMenuItem();
+			this.buddyDetailsMenuItem = new ToolStripMenuItem();
 			this.mainMenu = new MenuStrip();
 			this.fileMenu = new ToolStripMenuItem();
 			this.pauseMenuItem = new ToolStripMenuItem();
 			this.updatesMenuItem = new ToolStripMenuItem();
 			this.exitMenuItem = new ToolStripMenuItem();
 			this.pages = new TabControl();
+			this.homePage = new TabPage();
 			this.backupsPage = new TabPage();
+			this.buddiesPage = new TabPage();
+			this.buddyStripPanel = new Panel();
+			this.buddyStrip = new BuddyListView();
+			this.buddyStripLeft = new Button();
+			this.buddyStripRight = new Button();
 			this.startTimer = new System.Windows.Forms.Timer(this.components);
 			this.refreshTimer = new System.Windows.Forms.Timer(this.components);
 			this.trayMenu.SuspendLayout();
@@ -376,6 +472,7 @@ namespace FrontEnd_DotNet
 			this.trayMenu.Items.AddRange(new ToolStripItem[] {
 				this.trayOpenMenuItem,
 				this.trayPauseMenuItem,
+				this.trayOptionsMenuItem,
 				this.trayExitMenuItem});
 			this.trayMenu.Name = "trayMenu";
 			this.trayOpenMenuItem.Name = "trayOpenMenuItem";
@@ -384,6 +481,9 @@ namespace FrontEnd_DotNet
 			this.trayPauseMenuItem.Name = "trayPauseMenuItem";
 			this.trayPauseMenuItem.Text = "Pause Backups";
 			this.trayPauseMenuItem.Click += new EventHandler(this.pauseMenuItem_Click);
+			this.trayOptionsMenuItem.Name = "trayOptionsMenuItem";
+			this.trayOptionsMenuItem.Text = "Options...";
+			this.trayOptionsMenuItem.Click += delegate { showOptions(OptionsDialog.Show.ALL); };
 			this.trayExitMenuItem.Name = "trayExitMenuItem";
 			this.trayExitMenuItem.Text = "Exit";
 			this.trayExitMenuItem.Click += new EventHandler(this.exitMenuItem_Click);
@@ -391,15 +491,41 @@ namespace FrontEnd_DotNet
 			// mainMenu
 			// 
 			this.mainMenu.Items.AddRange(new ToolStripItem[] {
-				this.fileMenu});
+				this.fileMenu,
+				this.toolsMenu});
 			this.mainMenu.Name = "mainMenu";
 			this.fileMenu.DropDownItems.AddRange(new ToolStripItem[] {
+				this.chooseBackupsMenuItem,
+				this.importMineMenuItem,
+				this.importOthersMenuItem,
+				new ToolStripSeparator(),
 				this.pauseMenuItem,
 				this.updatesMenuItem,
 				new ToolStripSeparator(),
 				this.exitMenuItem});
 			this.fileMenu.Name = "fileMenu";
 			this.fileMenu.Text = "&File";
+			this.chooseBackupsMenuItem.Name = "chooseBackupsMenuItem";
+			this.chooseBackupsMenuItem.Text = "Choose Backups...";
+			this.chooseBackupsMenuItem.Click += delegate { chooseBackups(); };
+			this.importMineMenuItem.Name = "importMineMenuItem";
+			this.importMineMenuItem.Text = "Import My Backups...";
+			this.importMineMenuItem.Click += delegate { importBackups(false); };
+			this.importOthersMenuItem.Name = "importOthersMenuItem";
+			this.importOthersMenuItem.Text = "Import Others' Backups...";
+			this.importOthersMenuItem.Click += delegate { importBackups(true); };
+			this.toolsMenu.DropDownItems.AddRange(new ToolStripItem[] {
+				this.optionsMenuItem,
+				this.buddyDetailsMenuItem});
+			this.toolsMenu.Name = "toolsMenu";
+			this.toolsMenu.Text = "&Tools";
+			this.optionsMenuItem.Name = "optionsMenuItem";
+			this.optionsMenuItem.Text = "Options...";
+			this.optionsMenuItem.Click += delegate { showOptions(OptionsDialog.Show.ALL); };
+			this.buddyDetailsMenuItem.Name = "buddyDetailsMenuItem";
+			this.buddyDetailsMenuItem.Text = "Buddy Details";
+			this.buddyDetailsMenuItem.CheckOnClick = true;
+			this.buddyDetailsMenuItem.Click += delegate { buddyView.flipDebugMode(); buddyView.update(); };
 			this.pauseMenuItem.Name = "pauseMenuItem";
 			this.pauseMenuItem.Text = "Pause Backups";
 			this.pauseMenuItem.Click += new EventHandler(this.pauseMenuItem_Click);
@@ -412,12 +538,40 @@ namespace FrontEnd_DotNet
 			// 
 			// pages
 			// 
+			this.pages.Controls.Add(this.homePage);
 			this.pages.Controls.Add(this.backupsPage);
+			this.pages.Controls.Add(this.buddiesPage);
 			this.pages.Dock = DockStyle.Fill;
 			this.pages.Name = "pages";
 			this.pages.SelectedIndexChanged += new EventHandler(this.pages_SelectedIndexChanged);
+			this.homePage.Controls.Add(this.buddyStripPanel);
+			this.homePage.Name = "homePage";
+			this.homePage.Text = "Home";
 			this.backupsPage.Name = "backupsPage";
 			this.backupsPage.Text = "Backups";
+			this.buddiesPage.Name = "buddiesPage";
+			this.buddiesPage.Text = "Buddies";
+			// 
+			// buddyStripPanel: the buddies as tiles, slid left and right where they overflow
+			// 
+			this.buddyStripPanel.Controls.Add(this.buddyStrip);
+			this.buddyStripPanel.Controls.Add(this.buddyStripLeft);
+			this.buddyStripPanel.Controls.Add(this.buddyStripRight);
+			this.buddyStripPanel.Dock = DockStyle.Bottom;
+			this.buddyStripPanel.Height = 60;
+			this.buddyStripPanel.Name = "buddyStripPanel";
+			this.buddyStrip.Dock = DockStyle.Fill;
+			this.buddyStrip.Name = "buddyStrip";
+			this.buddyStripLeft.Dock = DockStyle.Left;
+			this.buddyStripLeft.Name = "buddyStripLeft";
+			this.buddyStripLeft.Text = "<";
+			this.buddyStripLeft.Width = 24;
+			this.buddyStripLeft.Click += new EventHandler(this.buddyStripLeft_Click);
+			this.buddyStripRight.Dock = DockStyle.Right;
+			this.buddyStripRight.Name = "buddyStripRight";
+			this.buddyStripRight.Text = ">";
+			this.buddyStripRight.Width = 24;
+			this.buddyStripRight.Click += new EventHandler(this.buddyStripRight_Click);
 			// 
 			// startTimer, refreshTimer
 			// 
@@ -432,7 +586,7 @@ namespace FrontEnd_DotNet
 			// 
 			this.AutoScaleDimensions = new SizeF(96F, 96F);
 			this.AutoScaleMode = AutoScaleMode.Dpi;
-			this.ClientSize = new Size(760, 520);
+			this.ClientSize = new Size(760, 600);
 			this.Controls.Add(this.pages);
 			this.Controls.Add(this.mainMenu);
 			this.MainMenuStrip = this.mainMenu;

@@ -4,7 +4,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
 using bbfrontend;
-using WindowsInterfaceHelper = FrontEnd_DotNet.Helpers.WindowsInterfaceHelper;
+using WindowsInterfaceHelper = FrontEnd_DotNet.WindowsInterfaceHelper;
 using SafetyNet;
 using System.Collections.Generic;
 using System.Globalization;
@@ -2370,7 +2370,7 @@ namespace FrontEnd_DotNet
 			}
 			catch(Exception ex){
 				error = ex;
-				Helpers.ExceptionHandler.fatalError("Caught error in OptionsDialog::changeUPnPStatusAsync", error);
+				ExceptionHandler.fatalError("Caught error in OptionsDialog::changeUPnPStatusAsync", error);
 			}
 		}
 
@@ -2399,17 +2399,17 @@ namespace FrontEnd_DotNet
 		}
 
 		private void limitDownloadsText_Leave(object sender, System.EventArgs e) {
-			TextBox tb = (TextBox)sender;
+			NumericUpDown tb = (NumericUpDown)sender;
 			try {
 				int val = int.Parse(tb.Text, CultureInfo.CurrentCulture);
 				if (val < (int)MagicNumbers.minKbpsLimit) {
 					MessageBox.Show(this, "Must be at least 100 Kilobits/second");
-					tb.Text = MagicNumbers.minKbpsLimit.ToString(CultureInfo.CurrentCulture);
+					tb.Value = MagicNumbers.minKbpsLimit;
 				}
 			}
 			catch (System.FormatException) {
 				MessageBox.Show(this, "Please enter a valid number");
-				tb.Text = MagicNumbers.minKbpsLimit.ToString(CultureInfo.CurrentCulture);
+				tb.Value = MagicNumbers.minKbpsLimit;
 			}
 		}
 

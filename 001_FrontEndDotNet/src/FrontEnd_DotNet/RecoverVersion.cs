@@ -120,24 +120,24 @@ namespace FrontEnd_DotNet
 			// columnHeader1
 			// 
 			this.columnHeader1.Text = "Date";
-			this.columnHeader1.Width = 150;
+			this.columnHeader1.Width = 165;
 			// 
 			// columnHeader2
 			// 
 			this.columnHeader2.Text = "Size";
-			this.columnHeader2.Width = 80;
+			this.columnHeader2.Width = 75;
 			// 
 			// columnHeader3
 			// 
 			this.columnHeader3.Text = "Location";
-			this.columnHeader3.Width = 120;
+			this.columnHeader3.Width = 115;
 			// 
 			// restoreButton
 			// 
 			this.restoreButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-			this.restoreButton.Location = new System.Drawing.Point(232, 229);
+			this.restoreButton.Location = new System.Drawing.Point(227, 229);
 			this.restoreButton.Name = "restoreButton";
-			this.restoreButton.Size = new System.Drawing.Size(75, 23);
+			this.restoreButton.Size = new System.Drawing.Size(80, 23);
 			this.restoreButton.TabIndex = 2;
 			this.restoreButton.Text = "Restore...";
 			this.restoreButton.UseVisualStyleBackColor = true;

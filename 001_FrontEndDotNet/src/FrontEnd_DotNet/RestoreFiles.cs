@@ -43,38 +43,53 @@ namespace FrontEnd_DotNet
 				return null;
 			}
 
+			string errors = null;
 			using (ProgressWindow window = new ProgressWindow())
 			{
 				if (details.parentForm == null)
 				{
 					window.StartPosition = FormStartPosition.CenterScreen;
 				}
-				window.Show(details.parentForm);
-				window.Refresh();
+				window.Shown += delegate
+				{
+					try
+					{
+						window.Refresh();
+						errors = restore(details, window.progressBar);
+					}
+					finally
+					{
+						window.Close();
+					}
+				};
+				window.ShowDialog(details.parentForm);
+			}
+			return errors;
+		}
 
-				MyCallback* callback = (MyCallback*)NativeHeap.Allocate(8);
-				ActivityProgress* progress = (ActivityProgress*)NativeHeap.Allocate(72);
-				*(int*)((byte*)callback + 4) = GCHandle.ToIntPtr(GCHandle.Alloc(window.progressBar)).ToInt32();
-				IntPtr callbackPtr = (IntPtr)callback, progressPtr = (IntPtr)progress;
-				try
-				{
-					return Engine.Instance.Restore(details.files, details.directories, details.rootDir, details.recoverTo, details.date,
-						delegate(long done, long total)
-						{
-							byte* p = (byte*)progressPtr;
-							*(long*)(p + 32) = done;
-							*(long*)(p + 40) = total;
-							Module1.UpdateProgressBar((MyCallback*)callbackPtr, (ActivityProgress*)p);
-						});
-				}
-				finally
-				{
-					Module1.FreeCallbackHandle(callback);
-					Module1.ReleaseActivityProgress(progress);
-					NativeHeap.Free(progress);
-					NativeHeap.Free(callback);
-					window.Close();
-				}
+		private static unsafe string restore(RecoverFilesThreadDetails details, ProgressBar progressBar)
+		{
+			MyCallback* callback = (MyCallback*)NativeHeap.Allocate(8);
+			ActivityProgress* progress = (ActivityProgress*)NativeHeap.Allocate(72);
+			*(int*)((byte*)callback + 4) = GCHandle.ToIntPtr(GCHandle.Alloc(progressBar)).ToInt32();
+			IntPtr callbackPtr = (IntPtr)callback, progressPtr = (IntPtr)progress;
+			try
+			{
+				return Engine.Instance.Restore(details.files, details.directories, details.rootDir, details.recoverTo, details.date,
+					delegate(long done, long total)
+					{
+						byte* p = (byte*)progressPtr;
+						*(long*)(p + 32) = done;
+						*(long*)(p + 40) = total;
+						Module1.UpdateProgressBar((MyCallback*)callbackPtr, (ActivityProgress*)p);
+					});
+			}
+			finally
+			{
+				Module1.FreeCallbackHandle(callback);
+				Module1.ReleaseActivityProgress(progress);
+				NativeHeap.Free(progress);
+				NativeHeap.Free(callback);
 			}
 		}
 
@@ -134,10 +149,11 @@ namespace FrontEnd_DotNet
 				this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
 				this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
 				this.ClientSize = new System.Drawing.Size(320, 70);
+				// The border first: Mono takes the title bar out of the client area otherwise
+				this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 				this.ControlBox = false;
 				this.Controls.Add(this.label1);
 				this.Controls.Add(this.progressBar);
-				this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 				this.MaximizeBox = false;
 				this.MinimizeBox = false;
 				this.Name = "ProgressWindow";

@@ -122,15 +122,15 @@ namespace FrontEnd_DotNet
 			// 
 			this.folderTextBox.Location = new System.Drawing.Point(30, 67);
 			this.folderTextBox.Name = "folderTextBox";
-			this.folderTextBox.Size = new System.Drawing.Size(220, 20);
+			this.folderTextBox.Size = new System.Drawing.Size(215, 20);
 			this.folderTextBox.TabIndex = 2;
 			this.folderTextBox.TextChanged += new System.EventHandler(this.updateControls);
 			// 
 			// browseButton
 			// 
-			this.browseButton.Location = new System.Drawing.Point(256, 65);
+			this.browseButton.Location = new System.Drawing.Point(251, 65);
 			this.browseButton.Name = "browseButton";
-			this.browseButton.Size = new System.Drawing.Size(75, 23);
+			this.browseButton.Size = new System.Drawing.Size(80, 23);
 			this.browseButton.TabIndex = 3;
 			this.browseButton.Text = "Browse...";
 			this.browseButton.UseVisualStyleBackColor = true;
@@ -172,11 +172,11 @@ namespace FrontEnd_DotNet
 			// 
 			// datePicker
 			// 
-			this.datePicker.CustomFormat = "d MMMM yyyy  HH:mm";
+			this.datePicker.CustomFormat = "d MMM yyyy HH:mm";
 			this.datePicker.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
-			this.datePicker.Location = new System.Drawing.Point(118, 43);
+			this.datePicker.Location = new System.Drawing.Point(130, 43);
 			this.datePicker.Name = "datePicker";
-			this.datePicker.Size = new System.Drawing.Size(180, 20);
+			this.datePicker.Size = new System.Drawing.Size(200, 20);
 			this.datePicker.TabIndex = 2;
 			// 
 			// okButton
