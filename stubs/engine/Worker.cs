@@ -57,7 +57,8 @@ namespace SafetyNet
 				return;
 			stopping = true;
 			wake.Set();
-			worker.Join();
+			// The worker may be waiting for the user's answer, asked on the thread that stops it
+			worker.Join(10000);
 			worker = null;
 		}
 

@@ -61,6 +61,7 @@ namespace DalnoVan.Tests
 		{
 			if (Form == null)
 				return;
+			Ui.WaitForDialogs();
 			Ui.Run(() =>
 			{
 				Form.actor.Stop();

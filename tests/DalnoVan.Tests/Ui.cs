@@ -67,7 +67,7 @@ namespace DalnoVan.Tests
 			{
 				string open = "";
 				foreach (Form form in Application.OpenForms)
-					open += " [" + form.Text + "]";
+					open += " [" + form.GetType().Name + " '" + form.Text + "' modal=" + form.Modal + " enabled=" + form.Enabled + "]";
 				throw new TimeoutException("The UI thread is still busy; open windows:" + open + "; dialogs seen: " + string.Join(" | ", Shown));
 			}
 			if (error == null)
@@ -91,6 +91,14 @@ namespace DalnoVan.Tests
 					answers.Enqueue(button);
 				Shown.Clear();
 			}
+		}
+
+		/// <summary>
+		/// Waits until the dialogs shown have had their answers and gone.
+		/// </summary>
+		public static void WaitForDialogs()
+		{
+			Helpers.WaitFor(() => Run(() => pending.Count == 0 && new List<Form>(OpenModalForms()).Count == 0), 30);
 		}
 
 		/// <summary>
