@@ -86,6 +86,11 @@ namespace DalnoVan.Tests
 		/// </summary>
 		private void select(params string[] names)
 		{
+			// After the engine's scans and the page's refresh for the changes they found, which
+			// list the folder again
+			Ui.Pump(300);
+			Assert.True(Helpers.WaitFor(() => !engine.Busy && Ui.Run(() => MainForm.fileChanges.Count == 0), 30));
+			Ui.Pump(600);
 			Ui.Run(() =>
 			{
 				list.Focus();

@@ -63,7 +63,9 @@ namespace DalnoVan.Tests
 		}
 
 		/// <summary>
-		/// Starts a program in a folder, with its own data folder when one is given.
+		/// Starts a program in a folder, with its own data folder when one is given, which also
+		/// serves as its temporary folder: the client's single-instance socket lives there, so
+		/// that clients of other test runs on the machine don't take this one's second starts.
 		/// </summary>
 		public static Process Run(string program, string arguments, string folder, string dataFolder)
 		{
@@ -74,6 +76,7 @@ namespace DalnoVan.Tests
 			{
 				info.EnvironmentVariables["XDG_DATA_HOME"] = dataFolder;
 				info.EnvironmentVariables["XDG_CONFIG_HOME"] = dataFolder;
+				info.EnvironmentVariables["TMPDIR"] = dataFolder;
 			}
 			return Process.Start(info);
 		}

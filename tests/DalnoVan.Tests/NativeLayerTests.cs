@@ -1,7 +1,10 @@
 /*
  * The native layer under Module1's own code: a file path the engine stores reads back through
- * fjl and ReadNativeString, and a progress callback moves its ProgressBar.
+ * fjl and ReadNativeString, a progress callback moves its ProgressBar, and the pause command holds
+ * the engine's work through CreatePauseAndResumeWork until ReleasePauseAndResumeWork.
  */
+using System;
+using System.IO;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using NativeCollections;
@@ -10,8 +13,13 @@ using Xunit;
 
 namespace DalnoVan.Tests
 {
-	public unsafe class NativeLayerTests
+	public unsafe class NativeLayerTests : IDisposable
 	{
+		public void Dispose()
+		{
+			Client.Stop();
+		}
+
 		[Fact]
 		public void AFilePathReadsBackThroughFjlAndReadNativeString()
 		{
@@ -49,6 +57,24 @@ namespace DalnoVan.Tests
 				Module1.delete(callback);
 				form.Dispose();
 			});
+		}
+
+		[Fact]
+		public void PausingHoldsTheBackupWorkUntilResumed()
+		{
+			string files = Client.NewFiles("a.txt");
+			Client.Start(true);
+			Engine engine = Client.Form.actor;
+			Ui.Run(() => Helpers.Get<ToolStripMenuItem>(Client.Form, "pauseMenuItem").PerformClick());
+			Assert.True(engine.Paused);
+			engine.AddLocalLocation(Helpers.NewFolder(), "Stick", 42, true);
+			engine.AddToBackupSets(files);
+			Ui.Pump(3000);
+			Assert.False(engine.ContainsBackups(Path.Combine(files, "a.txt")));
+
+			Ui.Run(() => Helpers.Get<ToolStripMenuItem>(Client.Form, "pauseMenuItem").PerformClick());
+			Assert.False(engine.Paused);
+			Assert.True(Helpers.WaitFor(() => engine.ContainsBackups(Path.Combine(files, "a.txt")), 30));
 		}
 	}
 }

@@ -14,6 +14,7 @@ namespace DalnoVan.Tests
 	internal static class Ui
 	{
 		private static Control marshal;
+		private static SynchronizationContext uiContext;
 		private static readonly Queue<object> answers = new Queue<object>();
 		private static readonly List<Form> seen = new List<Form>();
 		private static readonly Dictionary<Form, MethodInvoker> pending = new Dictionary<Form, MethodInvoker>();
@@ -31,6 +32,7 @@ namespace DalnoVan.Tests
 			{
 				marshal = new Control();
 				IntPtr handle = marshal.Handle;
+				uiContext = SynchronizationContext.Current;
 				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
 				timer.Interval = 50;
 				timer.Tick += delegate { answerDialogs(); };
@@ -60,6 +62,9 @@ namespace DalnoVan.Tests
 			Exception error = null;
 			IAsyncResult call = marshal.BeginInvoke(new MethodInvoker(() =>
 			{
+				// The call comes with the test thread's context: the UI thread's own is put back,
+				// since a BackgroundWorker reports back through it
+				SynchronizationContext.SetSynchronizationContext(uiContext);
 				try { result = func(); }
 				catch (Exception e) { error = e; }
 			}));
