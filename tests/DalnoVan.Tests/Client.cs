@@ -17,6 +17,8 @@ namespace DalnoVan.Tests
 
 		public static MainForm Form { get; private set; }
 
+		private static readonly List<System.Windows.Forms.NotifyIcon> trayIcons = new List<System.Windows.Forms.NotifyIcon>();
+
 		public static string DataFolder { get; private set; }
 
 		public static MainForm Start(bool withAccount, params string[] arguments)
@@ -51,6 +53,7 @@ namespace DalnoVan.Tests
 			Form = Ui.Run(() =>
 			{
 				MainForm form = new MainForm(commandLine);
+				trayIcons.Add(Helpers.Get<System.Windows.Forms.NotifyIcon>(form, "notifyIcon"));
 				form.Show();
 				return form;
 			});
@@ -66,6 +69,11 @@ namespace DalnoVan.Tests
 			{
 				Form.actor.Stop();
 				Form.Dispose();
+				// Also the icons of clients that ended by themselves: one left to the finalizer
+				// fails at the end of the test run when it still shows a balloon
+				foreach (System.Windows.Forms.NotifyIcon icon in trayIcons)
+					icon.Dispose();
+				trayIcons.Clear();
 			});
 			Form = null;
 		}
