@@ -68,6 +68,8 @@ namespace DalnoVan.Tests
 			Ui.Run(() =>
 			{
 				Form.actor.Stop();
+				// As Exit does; a client left connected tries the chat server until the run ends
+				Form.jabberChat.Dispose();
 				Form.Dispose();
 				// Also the icons of clients that ended by themselves: one left to the finalizer
 				// fails at the end of the test run when it still shows a balloon

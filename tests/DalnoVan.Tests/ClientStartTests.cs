@@ -34,16 +34,6 @@ namespace DalnoVan.Tests
 			FrontEnd_DotNet.Updater.urlOverride = null;
 		}
 
-		/// <summary>
-		/// Presses a key in the one shown window of that title; false while none shows.
-		/// </summary>
-		private static bool press(string title, string key)
-		{
-			Process xdotool = Helpers.Run("xdotool", "search --onlyvisible --name \"^" + title + "$\" windowfocus --sync key " + key, "/", null);
-			xdotool.WaitForExit();
-			return xdotool.ExitCode == 0;
-		}
-
 		[Fact]
 		public void AnUpdateFoundAtStartIsInstalledWhenTheUserAgrees()
 		{
@@ -56,12 +46,14 @@ namespace DalnoVan.Tests
 			string updateHost = "-updateHost=" + Helpers.FileUrl(host);
 			// Hidden, so that the question is the one window that shows
 			Process client = Helpers.Run(Path.Combine(installation, "DalnoVan.exe"), "-hide " + updateHost, installation, data);
-			Assert.True(Helpers.WaitFor(() => press("DalnoVan", "Return"), 60));
+			Assert.True(Helpers.WaitFor(() => Helpers.Press("DalnoVan", "Return"), 60));
 
 			Assert.True(client.WaitForExit(60000));
 			Assert.True(Helpers.WaitFor(() => File.ReadAllText(Path.Combine(installation, "VERSION")) == File.ReadAllText(Path.Combine(host, "VERSION")), 60));
 			Assert.True(Helpers.WaitFor(() => Helpers.FindProcess(updateHost, "-noupdatecheck") != 0, 30));
 			int restarted = Helpers.FindProcess(updateHost, "-noupdatecheck");
+			// Its window is there once it answers second starts
+			Assert.True(Helpers.WaitForWindow("DalnoVan", 30));
 			Helpers.Run(Path.Combine(installation, "DalnoVan.exe"), "-exit", installation, data).WaitForExit();
 			Assert.True(Helpers.WaitFor(() => !Directory.Exists("/proc/" + restarted), 30));
 		}
@@ -74,11 +66,11 @@ namespace DalnoVan.Tests
 			string data = Client.DataFolder;
 			Process client = Helpers.Run(Path.Combine(installation, "DalnoVan.exe"), "-hide -noupdatecheck", installation, data);
 			Assert.True(Helpers.WaitForWindow("DalnoVan", 30));
-			Assert.True(Helpers.WaitFor(() => !press("DalnoVan", "shift"), 30));
+			Assert.True(Helpers.WaitFor(() => !Helpers.Press("DalnoVan", "shift"), 30));
 
 			Process second = Helpers.Run(Path.Combine(installation, "DalnoVan.exe"), "-noupdatecheck", installation, data);
 			Assert.True(second.WaitForExit(30000));
-			Assert.True(Helpers.WaitFor(() => press("DalnoVan", "shift"), 30));
+			Assert.True(Helpers.WaitFor(() => Helpers.Press("DalnoVan", "shift"), 30));
 			Assert.False(client.HasExited);
 			Helpers.Run(Path.Combine(installation, "DalnoVan.exe"), "-exit", installation, data).WaitForExit();
 			Assert.True(client.WaitForExit(30000));
@@ -94,7 +86,7 @@ namespace DalnoVan.Tests
 			Assert.True(Helpers.WaitForWindow("DalnoVan", 30));
 
 			Helpers.Run(Path.Combine(installation, "DalnoVan.exe"), "-uninstall", installation, data).WaitForExit();
-			Assert.True(Helpers.WaitFor(() => press("DalnoVan", "Return"), 30));
+			Assert.True(Helpers.WaitFor(() => Helpers.Press("DalnoVan", "Return"), 30));
 			Assert.True(client.WaitForExit(30000));
 			Assert.Empty(Directory.GetFiles(Path.Combine(data, "DalnoVan")));
 		}

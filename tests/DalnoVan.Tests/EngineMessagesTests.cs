@@ -135,10 +135,9 @@ namespace DalnoVan.Tests
 		{
 			string installation = Helpers.NewInstallation();
 			Process client = Helpers.Run(Path.Combine(installation, "DalnoVan.exe"), "-noupdatecheck", installation, Helpers.NewFolder());
-			Assert.True(Helpers.WaitForWindow("DalnoVan Setup", 30));
-			Helpers.Run("xdotool", "search --name \"DalnoVan Setup\" windowfocus --sync key Escape", "/", null).WaitForExit();
-			Assert.True(Helpers.WaitForWindow("DalnoVan", 30));
-			Helpers.Run("xdotool", "search --name \"^DalnoVan$\" windowfocus --sync key Return", "/", null).WaitForExit();
+			Assert.True(Helpers.WaitFor(() => Helpers.Press("DalnoVan Setup", "Escape"), 30));
+			// The message box, the one window of that name shown: the main window isn't yet
+			Assert.True(Helpers.WaitFor(() => Helpers.Press("DalnoVan", "Return"), 30));
 			Assert.True(client.WaitForExit(30000));
 		}
 	}

@@ -13,6 +13,32 @@ namespace DalnoVan.Tests
 {
 	internal static class Helpers
 	{
+		private static string display;
+
+		/// <summary>
+		/// The X display of the programs the tests start, a server of their own, so that their
+		/// windows are told apart from the windows of the clients that run in the test process.
+		/// </summary>
+		private static string Display
+		{
+			get
+			{
+				if (display != null)
+					return display;
+				int number = 200;
+				while (File.Exists("/tmp/.X" + number + "-lock"))
+					number++;
+				ProcessStartInfo info = new ProcessStartInfo("Xvfb", ":" + number + " -screen 0 1280x1024x24 -nolisten tcp");
+				info.UseShellExecute = false;
+				info.RedirectStandardOutput = true;
+				info.RedirectStandardError = true;
+				Process server = Process.Start(info);
+				AppDomain.CurrentDomain.ProcessExit += delegate { server.Kill(); };
+				WaitFor(() => File.Exists("/tmp/.X11-unix/X" + number), 30);
+				return display = ":" + number;
+			}
+		}
+
 		public static string TestFolder
 		{
 			get { return Path.GetDirectoryName(typeof(Helpers).Assembly.Location); }
@@ -72,6 +98,7 @@ namespace DalnoVan.Tests
 			ProcessStartInfo info = new ProcessStartInfo(program, arguments);
 			info.WorkingDirectory = folder;
 			info.UseShellExecute = false;
+			info.EnvironmentVariables["DISPLAY"] = Display;
 			if (dataFolder != null)
 			{
 				info.EnvironmentVariables["XDG_DATA_HOME"] = dataFolder;
@@ -124,14 +151,20 @@ namespace DalnoVan.Tests
 		{
 			return WaitFor(() =>
 			{
-				ProcessStartInfo info = new ProcessStartInfo("xdotool", "search --name \"^" + title + "$\"");
-				info.UseShellExecute = false;
-				info.RedirectStandardOutput = true;
-				Process search = Process.Start(info);
-				search.StandardOutput.ReadToEnd();
+				Process search = Run("xdotool", "search --name \"^" + title + "$\"", "/", null);
 				search.WaitForExit();
 				return search.ExitCode == 0;
 			}, seconds);
+		}
+
+		/// <summary>
+		/// Presses a key in the one shown window of that title; false while none shows.
+		/// </summary>
+		public static bool Press(string title, string key)
+		{
+			Process xdotool = Run("xdotool", "search --onlyvisible --name \"^" + title + "$\" windowfocus --sync key " + key, "/", null);
+			xdotool.WaitForExit();
+			return xdotool.ExitCode == 0;
 		}
 
 		/// <summary>

@@ -57,6 +57,8 @@ namespace DalnoVan.Tests
 			Assert.True(Helpers.WaitFor(() => Helpers.FindProcess("DalnoVan.exe", "-hide", "-noupdatecheck") != 0, 30));
 
 			int restarted = Helpers.FindProcess("DalnoVan.exe", "-hide", "-noupdatecheck");
+			// Its window is there once it answers second starts
+			Assert.True(Helpers.WaitForWindow("DalnoVan", 30));
 			Helpers.Run(Path.Combine(installation, "DalnoVan.exe"), "-exit", installation, data).WaitForExit();
 			Assert.True(Helpers.WaitFor(() => !Directory.Exists("/proc/" + restarted), 30));
 		}
