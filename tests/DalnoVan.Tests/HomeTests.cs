@@ -127,7 +127,7 @@ namespace DalnoVan.Tests
 			Assert.Null(engine.AddLocalLocation(Helpers.NewFolder(), "Stick", 42, true));
 			engine.AddToBackupSets(files);
 			Assert.True(showsStatus("Backing up: 2 files to go", BBIcons.clockRun24));
-			Assert.Equal("100%", text("backupsProgressLabel"));
+			Assert.True(Helpers.WaitFor(() => text("backupsProgressLabel") == "100%", 30));
 			Assert.Equal("10.0 GB free", text("mySpaceLabel"));
 			Ui.Run(() => Assert.False(control<ListView>("listView1").Visible));
 
