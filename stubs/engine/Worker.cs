@@ -6,6 +6,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Threading;
 
@@ -41,6 +42,33 @@ namespace SafetyNet
 			get { return firstScanDone; }
 		}
 
+		private static string ProcessFile
+		{
+			get { return Path.Combine(DataFolder, "engine.pid"); }
+		}
+
+		/// <summary>
+		/// The engine of another client runs on this data folder: the process that started its
+		/// work, named in engine.pid, still runs.
+		/// </summary>
+		public bool RunningElsewhere
+		{
+			get
+			{
+				int other;
+				if (!File.Exists(ProcessFile) || !int.TryParse(File.ReadAllText(ProcessFile), out other) || other == Process.GetCurrentProcess().Id)
+					return false;
+				try
+				{
+					return !Process.GetProcessById(other).HasExited;
+				}
+				catch (ArgumentException)
+				{
+					return false;
+				}
+			}
+		}
+
 		public void Start()
 		{
 			if (GuestMode || worker != null)
@@ -49,6 +77,7 @@ namespace SafetyNet
 			worker = new Thread(work);
 			worker.IsBackground = true;
 			worker.Start();
+			File.WriteAllText(ProcessFile, Process.GetCurrentProcess().Id.ToString());
 		}
 
 		public void Stop()
@@ -60,6 +89,8 @@ namespace SafetyNet
 			// The worker may be waiting for the user's answer, asked on the thread that stops it
 			worker.Join(10000);
 			worker = null;
+			if (File.Exists(ProcessFile))
+				File.Delete(ProcessFile);
 		}
 
 		/// <summary>

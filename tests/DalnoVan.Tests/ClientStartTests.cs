@@ -77,6 +77,25 @@ namespace DalnoVan.Tests
 		}
 
 		[Fact]
+		public void AStartBesideAClientThatDoesNotAnswerSaysSoAndEnds()
+		{
+			string installation = Helpers.NewInstallation();
+			Client.Prepare(true);
+			string data = Client.DataFolder;
+			Process client = Helpers.Run(Path.Combine(installation, "DalnoVan.exe"), "-hide -noupdatecheck", installation, data);
+			Assert.True(Helpers.WaitFor(() => File.Exists(Path.Combine(data, "DalnoVan", "engine.pid")), 30));
+
+			// Another temporary folder: the second start doesn't reach the running one's socket
+			Process second = Helpers.Run("env", "TMPDIR=" + Helpers.NewFolder() + " mono DalnoVan.exe -noupdatecheck", installation, data);
+			// Its message, beside the running one's balloon of the same title
+			string answer = "for w in $(xdotool search --onlyvisible --name ^DalnoVan$); do xdotool windowfocus --sync $w key Return; done";
+			Assert.True(Helpers.WaitFor(() => Helpers.Run("bash", "-c '" + answer + "'", "/", null).WaitForExit(10000) && second.HasExited, 30));
+			Assert.False(client.HasExited);
+			Helpers.Run(Path.Combine(installation, "DalnoVan.exe"), "-exit", installation, data).WaitForExit();
+			Assert.True(client.WaitForExit(30000));
+		}
+
+		[Fact]
 		public void UninstallOnTheCommandLineRemovesAllAndEndsTheRunningClient()
 		{
 			string installation = Helpers.NewInstallation();

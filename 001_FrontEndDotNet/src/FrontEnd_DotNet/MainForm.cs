@@ -58,6 +58,12 @@ namespace FrontEnd_DotNet
 			WindowsInterfaceHelper.init(this, notifyIcon, guestMode, hiddenMode);
 			createWindowsInterface();
 			actor = Engine.Load(guestMode);
+			if (actor.RunningElsewhere)
+			{
+				// A client that doesn't answer second starts still runs on this data folder
+				Module1.ReportAlreadyRunningInstance(Module1.windowsInterface);
+				Environment.Exit(0);
+			}
 			if (actor.Repaired)
 			{
 				Module1.ShowDatabaseRepairMessage(Module1.windowsInterface);
