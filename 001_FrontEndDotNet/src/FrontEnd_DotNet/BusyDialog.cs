@@ -69,7 +69,11 @@ namespace FrontEnd_DotNet
 		{
 			error = e.Error;
 			done = true;
-			Close();
+			// Started where no message loop's context was current, the worker reports on its own thread
+			if (InvokeRequired)
+				BeginInvoke(new MethodInvoker(Close));
+			else
+				Close();
 		}
 
 		/// <summary>
