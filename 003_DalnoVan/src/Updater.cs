@@ -500,10 +500,11 @@ namespace DalnoVan
 
             foreach (System.Diagnostics.Process p in System.Diagnostics.Process.GetProcesses())
             {
-                bool monoProgram = exeFullName.Equals(monoProgramPath(p), StringComparison.InvariantCultureIgnoreCase);
-                if ((p.ProcessName == DALNOVAN_EXE_PROCESSNAME || monoProgram) && !p.HasExited)
+                // A process that has ended since GetProcesses has no name to read: it isn't the client
+                try
                 {
-                    try
+                    bool monoProgram = exeFullName.Equals(monoProgramPath(p), StringComparison.InvariantCultureIgnoreCase);
+                    if ((p.ProcessName == DALNOVAN_EXE_PROCESSNAME || monoProgram) && !p.HasExited)
                     {
                         System.Diagnostics.ProcessModule mainModule = p.MainModule;
                         if (mainModule.FileName.Equals(exeFullName, StringComparison.InvariantCultureIgnoreCase) || monoProgram)
@@ -512,9 +513,9 @@ namespace DalnoVan
                             return true;
                         }
                     }
-                    catch (Exception)
-                    {
-                    }
+                }
+                catch (Exception)
+                {
                 }
             }
             return false;

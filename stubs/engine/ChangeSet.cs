@@ -132,9 +132,14 @@ namespace SafetyNet
 			return false;
 		}
 
+		/// <summary>
+		/// Applies the sets; what they no longer include loses its backups, as the question asked
+		/// before a change set with deletions says.
+		/// </summary>
 		public void Apply()
 		{
 			engine.setBackupSets(sets.ConvertAll(Engine.copySet));
+			engine.RemoveBackups(file => Engine.Includes(original, file) && !Engine.Includes(sets, file));
 		}
 	}
 }

@@ -19,6 +19,7 @@ namespace DalnoVan.Tests
 	{
 		private readonly string config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
 		private string files;
+		private string location;
 		private ChooseBackupsTreeView view;
 		private SpecialTreeView tree;
 
@@ -34,9 +35,21 @@ namespace DalnoVan.Tests
 		{
 			files = Client.NewFiles("docs/a.txt", "settings/x.conf", "b.txt");
 			Client.Start(true);
-			Assert.Null(engine.AddLocalLocation(Helpers.NewFolder(), "Stick", 42, true));
+			location = Helpers.NewFolder();
+			Assert.Null(engine.AddLocalLocation(location, "Stick", 42, true));
 			if (backedUp)
+			{
 				engine.AddToBackupSets(files);
+				Assert.True(Helpers.WaitFor(() => engine.Level(files) == BackedUpLevel.FULLY_BACKED_UP, 30));
+			}
+		}
+
+		/// <summary>
+		/// The copies of a file that the location folder holds.
+		/// </summary>
+		private string[] copies(string name)
+		{
+			return Directory.GetFiles(location, name + "*", SearchOption.AllDirectories);
 		}
 
 		public void Dispose()
@@ -149,6 +162,9 @@ namespace DalnoVan.Tests
 			Assert.Equal(3, Ui.Shown.Count);
 			Assert.Contains("You have chosen to remove some backups", Ui.Shown[1]);
 			Assert.Equal(new[] { Path.Combine(files, "docs") }, engine.BackupSets[0].Exclusions);
+			Assert.Empty(copies("a.txt"));
+			Assert.False(engine.ContainsBackups(Path.Combine(files, "docs")));
+			Assert.Single(copies("b.txt"));
 		}
 
 		[Fact]

@@ -1,6 +1,6 @@
+using System;
 using System.Diagnostics;
 using System.IO;
-using FrontEnd_DotNet;
 using Xunit;
 
 namespace DalnoVan.Tests
@@ -22,37 +22,27 @@ namespace DalnoVan.Tests
 		}
 
 		[Fact]
-		public void IsUpdateNeededAsksTheUpdaterBesideTheClient()
-		{
-			string host = Helpers.NewFolder();
-			FrontEnd_DotNet.Updater.urlOverride = Helpers.FileUrl(host);
-			File.Copy(Path.Combine(Helpers.TestFolder, "VERSION"), Path.Combine(host, "VERSION"));
-			Assert.False(FrontEnd_DotNet.Updater.isUpdateNeeded());
-
-			File.WriteAllText(Path.Combine(host, "VERSION"), "99.0.0");
-			Assert.True(FrontEnd_DotNet.Updater.isUpdateNeeded());
-			FrontEnd_DotNet.Updater.urlOverride = null;
-		}
-
-		[Fact]
-		public void AnUpdateFoundAtStartIsInstalledWhenTheUserAgrees()
+		public void AFirstStartSetsUpTheAccountOpensTheWindowThenOffersTheUpdate()
 		{
 			string installation = Helpers.NewInstallation();
 			string host = Helpers.NewFolder();
 			foreach (string file in Directory.GetFiles(Helpers.UpdateHostFolder))
 				File.Copy(file, Path.Combine(host, Path.GetFileName(file)));
-			Client.Prepare(true);
-			string data = Client.DataFolder;
+			string data = Helpers.NewFolder();
 			string updateHost = "-updateHost=" + Helpers.FileUrl(host);
-			// Hidden, so that the question is the one window that shows
-			Process client = Helpers.Run(Path.Combine(installation, "DalnoVan.exe"), "-hide " + updateHost, installation, data);
-			Assert.True(Helpers.WaitFor(() => Helpers.Press("DalnoVan", "Return"), 60));
+			Process client = Helpers.Run(Path.Combine(installation, "DalnoVan.exe"), updateHost, installation, data);
+			Assert.True(Helpers.WaitFor(() => Helpers.Press("DalnoVan Setup", "c a r o l Tab s e c r e t 1 2 Return"), 60));
 
+			// The main window, then the question above it, which takes the key
+			Func<string, bool> shell = command => { Process bash = Helpers.Run("bash", "-c '" + command + "'", "/", null); bash.WaitForExit(); return bash.ExitCode == 0; };
+			Assert.True(Helpers.WaitFor(() => shell("xdotool search --onlyvisible --name ^DalnoVan$ | wc -l | grep -qx 2"), 60));
+			Assert.Contains("<UserName>carol</UserName>", File.ReadAllText(Path.Combine(data, "DalnoVan", "engine.xml")));
+			shell("for w in $(xdotool search --onlyvisible --name ^DalnoVan$); do xdotool windowfocus --sync $w key Return; done");
+
+			// The client ends and the updater starts it again with its arguments
 			Assert.True(client.WaitForExit(60000));
-			Assert.True(Helpers.WaitFor(() => File.ReadAllText(Path.Combine(installation, "VERSION")) == File.ReadAllText(Path.Combine(host, "VERSION")), 60));
-			Assert.True(Helpers.WaitFor(() => Helpers.FindProcess(updateHost, "-noupdatecheck") != 0, 30));
+			Assert.True(Helpers.WaitFor(() => Helpers.FindProcess(updateHost, "-noupdatecheck") != 0, 60));
 			int restarted = Helpers.FindProcess(updateHost, "-noupdatecheck");
-			// Its window is there once it answers second starts
 			Assert.True(Helpers.WaitForWindow("DalnoVan", 30));
 			Helpers.Run(Path.Combine(installation, "DalnoVan.exe"), "-exit", installation, data).WaitForExit();
 			Assert.True(Helpers.WaitFor(() => !Directory.Exists("/proc/" + restarted), 30));

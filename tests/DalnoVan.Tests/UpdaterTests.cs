@@ -49,11 +49,19 @@ namespace DalnoVan.Tests
 			Process client = Helpers.Run(Path.Combine(installation, "DalnoVan.exe"), "", installation, data);
 			Assert.True(Helpers.WaitForWindow("DalnoVan", 30));
 
-			// The updater hands the work to a copy of itself in the temporary folder.
-			Assert.Equal(6, RunUpdater(installation, "-restart -rargs -hide, -updateHost=" + Helpers.FileUrl(Helpers.UpdateHostFolder), data));
-
-			Assert.True(client.WaitForExit(60000));
-			Assert.True(Helpers.WaitFor(() => File.ReadAllText(Path.Combine(installation, "VERSION")) == newVersion, 30));
+			// Processes that end while the updater looks through the running ones for the client
+			Process ending = Helpers.Run("bash", "-c 'while :; do /bin/true; done'", "/", null);
+			try
+			{
+				// The updater hands the work to a copy of itself in the temporary folder.
+				Assert.Equal(6, RunUpdater(installation, "-restart -rargs -hide, -updateHost=" + Helpers.FileUrl(Helpers.UpdateHostFolder), data));
+				Assert.True(client.WaitForExit(60000));
+				Assert.True(Helpers.WaitFor(() => File.ReadAllText(Path.Combine(installation, "VERSION")) == newVersion, 30));
+			}
+			finally
+			{
+				ending.Kill();
+			}
 			Assert.True(Helpers.WaitFor(() => Helpers.FindProcess("DalnoVan.exe", "-hide", "-noupdatecheck") != 0, 30));
 
 			int restarted = Helpers.FindProcess("DalnoVan.exe", "-hide", "-noupdatecheck");

@@ -81,6 +81,8 @@ namespace FrontEnd_DotNet
 			actor.Changed += delegate { refreshWanted = true; };
 			actor.Start();
 			refreshWanted = true;
+			// Not before: the setup wizard's messages would run it before the window has a handle
+			startTimer.Start();
 		}
 
 		public static MainForm instance()
@@ -582,7 +584,6 @@ namespace FrontEnd_DotNet
 			// startTimer, refreshTimer
 			// 
 			this.startTimer.Interval = 100;
-			this.startTimer.Enabled = true;
 			this.startTimer.Tick += new EventHandler(this.startTimer_Tick);
 			this.refreshTimer.Interval = 500;
 			this.refreshTimer.Enabled = true;
