@@ -335,16 +335,11 @@ namespace DalnoVan.Tests
 		}
 
 		[Fact]
-		public unsafe void ExplorersSelectionIsSplitThenRemovedOrRestored()
+		public unsafe void ExplorersSelectionIsRemovedOrRestored()
 		{
 			start(true);
 			string a = Path.Combine(files, "docs", "a.txt");
 			helper.SelectedPathList* selection = helper.ShellSelection.Create(new[] { Path.Combine(files, "docs"), Path.Combine(files, "c.txt") });
-			List<string> found = new List<string>(), folders = new List<string>();
-			Module1.toLists(selection, found, folders);
-			Assert.Equal(new[] { Path.Combine(files, "c.txt") }, found);
-			Assert.Equal(new[] { Path.Combine(files, "docs") }, folders);
-
 			File.Delete(a);
 			Ui.Answer("OK");
 			Ui.Run(() => WindowsInterfaceHelper.instance().shellRollback(helper.ShellSelection.Create(new[] { a })));

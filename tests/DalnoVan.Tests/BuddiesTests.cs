@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -10,6 +11,31 @@ using Xunit;
 
 namespace DalnoVan.Tests
 {
+	/// <summary>
+	/// A Prosody server started for a test by scripts/prosody.sh, with the accounts alice and bob.
+	/// </summary>
+	public class ProsodyServer : IDisposable
+	{
+		private readonly string folder = Helpers.NewFolder();
+
+		public ProsodyServer()
+		{
+			Assert.Equal(0, script(folder + " alice:alice-secret bob:bob-secret"));
+		}
+
+		public void Dispose()
+		{
+			script("stop " + folder);
+		}
+
+		private static int script(string arguments)
+		{
+			Process process = Helpers.Run("bash", Path.Combine(Helpers.RepositoryFolder, "scripts", "prosody.sh") + " " + arguments, Helpers.RepositoryFolder, null);
+			process.WaitForExit();
+			return process.ExitCode;
+		}
+	}
+
 	/// <summary>
 	/// The Buddies page and the home page's strip of buddies, from the client's start: tiles, the
 	/// context menu's commands on locations and buddies, and chat.
@@ -314,7 +340,8 @@ namespace DalnoVan.Tests
 				JabberChat bob = Ui.Run(() =>
 				{
 					Form bobs = new Form();
-					IntPtr handle = bobs.Handle;
+					// Created, as JabberChat calls on it from the connection's thread
+					_ = bobs.Handle;
 					return new JabberChat(bobs, "bob", "bob-secret", "localhost", null, 0);
 				});
 				Assert.True(Helpers.WaitFor(() => Helpers.Get<JabberClient>(form.jabberChat, "client").IsAuthenticated && Helpers.Get<JabberClient>(bob, "client").IsAuthenticated, 20));

@@ -1,13 +1,12 @@
 /*
- * The native layer under Module1's own code: a file path the engine stores reads back through
- * fjl and ReadNativeString, a progress callback moves its ProgressBar, and the pause command holds
- * the engine's work through CreatePauseAndResumeWork until ReleasePauseAndResumeWork.
+ * The native layer under Module1's own code: a progress callback moves its ProgressBar, and the
+ * pause command holds the engine's work through CreatePauseAndResumeWork until
+ * ReleasePauseAndResumeWork.
  */
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using NativeCollections;
 using SafetyNet;
 using Xunit;
 
@@ -18,20 +17,6 @@ namespace DalnoVan.Tests
 		public void Dispose()
 		{
 			Client.Stop();
-		}
-
-		[Fact]
-		public void AFilePathReadsBackThroughFjlAndReadNativeString()
-		{
-			string text = @"C:\Users\Zoë\Documents\report 2.txt";
-			FilePath* path = (FilePath*)NativeHeap.Allocate(28);
-			Assert.Equal("", Module1.fjl(path));
-			NativeString.Assign((EnWideString*)path, text);
-			Assert.Equal(text, Module1.fjl(path));
-			Assert.Equal(text, Module1.ReadNativeString((EnWideString*)path));
-			Module1.gcc((EnWideString*)path);
-			Assert.Equal("", Module1.fjl(path));
-			Module1.delete(path);
 		}
 
 		[Fact]

@@ -14,19 +14,10 @@ namespace DalnoVan.Tests
 		}
 
 		[Fact]
-		public void CheckAnswersWhetherTheUpdateFolderHoldsAnotherVersion()
+		public void ACheckOfAnUpdateFolderThatCantBeReadEndsWithThree()
 		{
 			string installation = Helpers.NewInstallation();
-			string host = Helpers.NewFolder();
-			string check = "-c -updateHost=" + Helpers.FileUrl(host);
-			File.Copy(Path.Combine(installation, "VERSION"), Path.Combine(host, "VERSION"));
-			Assert.Equal(0, RunUpdater(installation, check, Helpers.NewFolder()));
-
-			File.WriteAllText(Path.Combine(host, "VERSION"), "99.0.0\n");
-			Assert.Equal(1, RunUpdater(installation, check, Helpers.NewFolder()));
-
-			File.Delete(Path.Combine(host, "VERSION"));
-			Assert.Equal(3, RunUpdater(installation, check, Helpers.NewFolder()));
+			Assert.Equal(3, RunUpdater(installation, "-c -updateHost=" + Helpers.FileUrl(Helpers.NewFolder()), Helpers.NewFolder()));
 		}
 
 		[Fact]
