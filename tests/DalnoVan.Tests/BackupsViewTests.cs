@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -178,7 +179,37 @@ namespace DalnoVan.Tests
 				Assert.Equal("3 files", Helpers.Get<Label>(view, "selectedItemCount").Text);
 				Assert.Equal("3/3 (100%)", Helpers.Get<Label>(view, "fullPercent").Text);
 				Assert.Same(BBIcons.statusIconFully16, Helpers.Get<PictureBox>(view, "selectedItemFullyIcon").Image);
+				Assert.True(shown("selectedItemName") && shown("selectedItemCount") && shown("restoreBackupsLink") && shown("deleteBackupsLink"));
+
+				// A click on the folder's node in the tree, which shows the folder shown in the list
+				tree.Focus();
+				Helpers.Call(view, "treeView1_AfterSelect", tree, new TreeViewEventArgs(tree.SelectedNode, TreeViewAction.ByMouse));
+				Assert.Equal(Path.GetFileName(files), Helpers.Get<Label>(view, "selectedItemName").Text);
+				Assert.Equal("3 files", Helpers.Get<Label>(view, "selectedItemCount").Text);
+				Assert.True(shown("selectedItemName") && shown("selectedItemCount") && shown("restoreBackupsLink") && shown("deleteBackupsLink"));
 			});
+
+			string other = Helpers.NewFolder();
+			go(Path.GetDirectoryName(other));
+			select(Path.GetFileName(other));
+			Ui.Run(() =>
+			{
+				Assert.Equal("Not backed up.", Helpers.Get<Label>(view, "label1").Text);
+				Assert.True(shown("selectedItemName") && shown("label1") && shown("addToBackupsLink"));
+			});
+		}
+
+		/// <summary>
+		/// Whether the control's middle shows in the status panel, and not under its inner panel unless
+		/// it is one of the inner panel's own.
+		/// </summary>
+		private bool shown(string name)
+		{
+			Control control = Helpers.Get<Control>(view, name), panel = Helpers.Get<Control>(view, "panel1"), inner = Helpers.Get<Control>(view, "statusInnerPanel");
+			Rectangle bounds = control.RectangleToScreen(control.ClientRectangle);
+			Point middle = new Point(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2);
+			return control.Visible && panel.RectangleToScreen(panel.ClientRectangle).Contains(middle)
+				&& (control.Parent == inner || !inner.RectangleToScreen(inner.ClientRectangle).Contains(middle));
 		}
 
 		[Fact]

@@ -129,6 +129,9 @@ namespace FrontEnd_DotNet
 			this.homePanel.BringToFront();
 			this.backupsView = new BackupsView(this, guestMode);
 			this.backupsView.Dock = DockStyle.Fill;
+			// The page has its size in the window before the view docks in it: in the page's first, tiny
+			// size the view puts its status panel left of the page, and Mono doesn't move it back while hidden
+			this.backupsPage.Size = this.pages.DisplayRectangle.Size;
 			this.backupsPage.Controls.Add(this.backupsView);
 			this.backupsView.refresh();
 			this.buddyView = new BuddyView();
