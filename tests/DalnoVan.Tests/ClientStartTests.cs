@@ -1,4 +1,3 @@
-using System;
 using System.Diagnostics;
 using System.IO;
 using Xunit;
@@ -34,10 +33,9 @@ namespace DalnoVan.Tests
 			Assert.True(Helpers.WaitFor(() => Helpers.Press("DalnoVan Setup", "c a r o l Tab s e c r e t 1 2 Return"), 60));
 
 			// The main window, then the question above it, which takes the key
-			Func<string, bool> shell = command => { Process bash = Helpers.Run("bash", "-c '" + command + "'", "/", null); bash.WaitForExit(); return bash.ExitCode == 0; };
-			Assert.True(Helpers.WaitFor(() => shell("xdotool search --onlyvisible --name ^DalnoVan$ | wc -l | grep -qx 2"), 60));
+			Assert.True(Helpers.WaitFor(() => Helpers.Shell("xdotool search --onlyvisible --name ^DalnoVan$ | wc -l | grep -qx 2"), 60));
 			Assert.Contains("<UserName>carol</UserName>", File.ReadAllText(Path.Combine(data, "DalnoVan", "engine.xml")));
-			shell("for w in $(xdotool search --onlyvisible --name ^DalnoVan$); do xdotool windowfocus --sync $w key Return; done");
+			Helpers.PressAll("DalnoVan", "Return");
 
 			// The client ends and the updater starts it again with its arguments
 			Assert.True(client.WaitForExit(60000));
@@ -78,8 +76,11 @@ namespace DalnoVan.Tests
 			// Another temporary folder: the second start doesn't reach the running one's socket
 			Process second = Helpers.Run("env", "TMPDIR=" + Helpers.NewFolder() + " mono DalnoVan.exe -noupdatecheck", installation, data);
 			// Its message, beside the running one's balloon of the same title
-			string answer = "for w in $(xdotool search --onlyvisible --name ^DalnoVan$); do xdotool windowfocus --sync $w key Return; done";
-			Assert.True(Helpers.WaitFor(() => Helpers.Run("bash", "-c '" + answer + "'", "/", null).WaitForExit(10000) && second.HasExited, 30));
+			Assert.True(Helpers.WaitFor(() =>
+			{
+				Helpers.PressAll("DalnoVan", "Return");
+				return second.HasExited;
+			}, 30));
 			Assert.False(client.HasExited);
 			Helpers.Run(Path.Combine(installation, "DalnoVan.exe"), "-exit", installation, data).WaitForExit();
 			Assert.True(client.WaitForExit(30000));

@@ -168,6 +168,25 @@ namespace DalnoVan.Tests
 		}
 
 		/// <summary>
+		/// Presses a key in every shown window of that one-word title: the one in front takes it,
+		/// where a dialog and the window it belongs to have the same title.
+		/// </summary>
+		public static void PressAll(string title, string key)
+		{
+			Shell("for w in $(xdotool search --onlyvisible --name ^" + title + "$); do xdotool windowfocus --sync $w key " + key + "; done");
+		}
+
+		/// <summary>
+		/// Runs a shell command line on the tests' display; true when it succeeds.
+		/// </summary>
+		public static bool Shell(string command)
+		{
+			Process bash = Run("bash", "-c '" + command + "'", "/", null);
+			bash.WaitForExit();
+			return bash.ExitCode == 0;
+		}
+
+		/// <summary>
 		/// A member of an object that the code keeps to itself (a control, a handler).
 		/// </summary>
 		public static T Get<T>(object target, string field)
