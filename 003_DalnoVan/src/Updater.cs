@@ -17,7 +17,7 @@ namespace DalnoVan
     {
         private static int[] VPATCH_OK_CODES = new int[] { 1250, 1240 };
 
-        private static string URL_BASE = "http://updates.example/"; 
+        private static string URL_BASE = "https://updates.example/"; 
 
         // constants
         private const string LOCAL_VERSION_FILE = "VERSION";
@@ -211,6 +211,7 @@ namespace DalnoVan
 
         private static ExitCode doUpdate()
         {
+            getLocalVersion();
             startProgressDialog();
 
             stopRunningDalnoVan();
@@ -227,7 +228,10 @@ namespace DalnoVan
                 errorMessage("A problem occurred downloading the update. DalnoVan will retry automatically next time you restart.");
                 return ExitCode.UPDATE_FAILED_DOWNLOAD_ERROR;
             }
-            outFile.Close();
+            finally
+            {
+                outFile.Close();
+            }
 
 
             String patchDirectory = Directory.GetCurrentDirectory();
@@ -258,8 +262,6 @@ namespace DalnoVan
         private static void downloadPatch(FileStream outFile, UpdateProgressBarDelegate del)
         {
 
-            WebClient webClient = new WebClient();
-
             string patchURL = URL_BASE + ONLINE_PATCH_DIR;
 
             if (!URL_BASE.StartsWith("file:///"))
@@ -267,21 +269,24 @@ namespace DalnoVan
                 patchURL = patchURL + "?version=" + version;
             }
 
-            Stream stream = webClient.OpenRead(patchURL);
-            string length = webClient.ResponseHeaders.Get("Content-Length");
-            long fileSize = (length != null) ? long.Parse(length) : -1;
-            byte[] buffer = new byte[BUF_SIZE];
-
-            int bytes;
-            long totalRead = 0;
-            while ((bytes = stream.Read(buffer, 0, BUF_SIZE)) != 0)
+            using (WebClient webClient = new WebClient())
+            using (Stream stream = webClient.OpenRead(patchURL))
             {
-                outFile.Write(buffer, 0, bytes);
-                totalRead += bytes;
-                if (fileSize != -1)
+                string length = webClient.ResponseHeaders.Get("Content-Length");
+                long fileSize = (length != null) ? long.Parse(length) : -1;
+                byte[] buffer = new byte[BUF_SIZE];
+
+                int bytes;
+                long totalRead = 0;
+                while ((bytes = stream.Read(buffer, 0, BUF_SIZE)) != 0)
                 {
-                    int percentComplete = (int)(totalRead * 100 / fileSize);
-                    dialog.Invoke(del, percentComplete);
+                    outFile.Write(buffer, 0, bytes);
+                    totalRead += bytes;
+                    if (fileSize != -1)
+                    {
+                        int percentComplete = (int)(totalRead * 100 / fileSize);
+                        dialog.Invoke(del, percentComplete);
+                    }
                 }
             }
         }

@@ -1,5 +1,10 @@
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using Xunit;
 
 namespace DalnoVan.Tests
@@ -11,6 +16,54 @@ namespace DalnoVan.Tests
 			Process updater = Helpers.Run(Path.Combine(installation, "DalnoVanUpdater.exe"), arguments, installation, data);
 			updater.WaitForExit();
 			return updater.ExitCode;
+		}
+
+		/// <summary>
+		/// A web server on this machine, for the updater as its update server or its proxy: it
+		/// serves the files of the folder by name, and keeps the first line of every request.
+		/// </summary>
+		private static List<string> Serve(string folder, out int port)
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			List<string> requests = new List<string>();
+			new Thread(() =>
+			{
+				while (true)
+				{
+					using (TcpClient client = listener.AcceptTcpClient())
+					using (NetworkStream stream = client.GetStream())
+					{
+						StreamReader reader = new StreamReader(stream, Encoding.ASCII);
+						string request = reader.ReadLine();
+						lock (requests)
+							requests.Add(request);
+						while (!string.IsNullOrEmpty(reader.ReadLine()))
+						{
+						}
+						string file = Path.Combine(folder, Path.GetFileName(request.Split(' ')[1].Split('?')[0]));
+						byte[] body = File.Exists(file) ? File.ReadAllBytes(file) : new byte[0];
+						byte[] head = Encoding.ASCII.GetBytes((File.Exists(file) ? "HTTP/1.1 200 OK" : "HTTP/1.1 404 Not Found")
+							+ "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+						stream.Write(head, 0, head.Length);
+						stream.Write(body, 0, body.Length);
+					}
+				}
+			}) { IsBackground = true }.Start();
+			return requests;
+		}
+
+		[Fact]
+		public void TheUpdateServerIsAskedOverHttpsUnlessAHostIsGiven()
+		{
+			string installation = Helpers.NewInstallation();
+			int port;
+			List<string> requests = Serve(Helpers.UpdateHostFolder, out port);
+			string proxy = "http://127.0.0.1:" + port;
+			Process updater = Helpers.Run("env", "http_proxy=" + proxy + " https_proxy=" + proxy + " mono DalnoVanUpdater.exe -c", installation, Helpers.NewFolder());
+			updater.WaitForExit();
+			Assert.Equal(new[] { "CONNECT updates.example:443 HTTP/1.1" }, requests);
 		}
 
 		[Fact]
@@ -37,6 +90,9 @@ namespace DalnoVan.Tests
 			Client.Prepare(true);
 			string data = Client.DataFolder;
 			string newVersion = File.ReadAllText(Path.Combine(Helpers.UpdateHostFolder, "VERSION"));
+			string oldVersion = File.ReadAllText(Path.Combine(installation, "VERSION")).Trim();
+			int port;
+			List<string> requests = Serve(Helpers.UpdateHostFolder, out port);
 			Process client = Helpers.Run(Path.Combine(installation, "DalnoVan.exe"), "", installation, data);
 			Assert.True(Helpers.WaitForWindow("DalnoVan", 30));
 
@@ -45,9 +101,11 @@ namespace DalnoVan.Tests
 			try
 			{
 				// The updater hands the work to a copy of itself in the temporary folder.
-				Assert.Equal(6, RunUpdater(installation, "-restart -rargs -hide, -updateHost=" + Helpers.FileUrl(Helpers.UpdateHostFolder), data));
+				Assert.Equal(6, RunUpdater(installation, "-restart -rargs -hide, -updateHost=http://127.0.0.1:" + port + "/", data));
 				Assert.True(client.WaitForExit(60000));
 				Assert.True(Helpers.WaitFor(() => File.ReadAllText(Path.Combine(installation, "VERSION")) == newVersion, 30));
+				// The copy that updates asks for the patch of the installed version
+				Assert.Contains("GET /patch?version=" + oldVersion + " HTTP/1.1", requests);
 			}
 			finally
 			{
