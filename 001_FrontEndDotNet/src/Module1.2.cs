@@ -215,8 +215,9 @@ internal unsafe partial class Module1 {
         if (!((Control) GCHandle.FromIntPtr(target).Target).Visible)
             return;
         target = new IntPtr(*(int*) ((byte*) a + 4));
+        long total = *(long*) ((byte*) progress + 40);
         ((ProgressBar) GCHandle.FromIntPtr(target).Target).Value =
-        (int) ((ulong) (*(long*) ((byte*) progress + 32) * 100L) / (ulong) *(long*) ((byte*) progress + 40));
+        total == 0 ? 0 : (int) ((ulong) (*(long*) ((byte*) progress + 32) * 100L) / (ulong) total);
         Application.DoEvents();
     }
 

@@ -316,7 +316,7 @@ namespace DalnoVan
 
             for (int i = 1; i < args.Length; i++)
             {
-                argBuilder.Append(args[i] + " ");
+                argBuilder.Append("\"" + args[i] + "\" ");
             }
 
             argBuilder.Append(" -relocate ");
@@ -337,7 +337,7 @@ namespace DalnoVan
 
             for (int i = 1; i < args.Length; i++)
             {
-                argBuilder.Append(args[i] + " ");
+                argBuilder.Append("\"" + args[i] + "\" ");
             }
 
             argBuilder.Append(" -elevate ");
@@ -480,7 +480,7 @@ namespace DalnoVan
                 {
                     if(arg.Length > 0)
                     {
-                        argSB.Append(arg + " ");
+                        argSB.Append("\"" + arg + "\" ");
                     }
                 }
 

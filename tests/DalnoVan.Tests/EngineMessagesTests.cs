@@ -86,6 +86,10 @@ namespace DalnoVan.Tests
 			NotifyIcon tray = WindowsInterfaceHelper.instance().notifyIcon;
 			Assert.True(Helpers.WaitFor(() => Ui.Run(() => tray.BalloonTipTitle) == "DalnoVan - running out of space", 30));
 			Assert.False(engine.ContainsBackups(files));
+			// Its click opens the window, even where the window was hidden
+			Ui.Run(() => Client.Form.Hide());
+			Ui.Run(() => ((EventHandler)tray.Tag)(tray, EventArgs.Empty));
+			Assert.True(Ui.Run(() => Client.Form.Visible));
 		}
 
 		[Fact]

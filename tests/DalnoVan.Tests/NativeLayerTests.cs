@@ -37,6 +37,11 @@ namespace DalnoVan.Tests
 				Module1.UpdateProgressBar(callback, progress);
 
 				Assert.Equal(75, bar.Value);
+				// An activity with no work yet
+				*(long*)((byte*)progress + 32) = 0;
+				*(long*)((byte*)progress + 40) = 0;
+				Module1.UpdateProgressBar(callback, progress);
+				Assert.Equal(0, bar.Value);
 				Module1.FreeCallbackHandle(callback);
 				Module1.delete(progress);
 				Module1.delete(callback);

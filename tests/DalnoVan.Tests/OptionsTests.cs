@@ -95,7 +95,8 @@ namespace DalnoVan.Tests
 				get<NumericUpDown>("backupAllowance").Value = 25;
 				get<ToolStripButton>("userBut").PerformClick();
 				Assert.Equal("alice", get<Label>("usernameLabel").Text);
-				get<ListView>("icons").Items[5].Selected = true;
+				ListView icons = get<ListView>("icons");
+				icons.Items[icons.Items.Count - 1].Selected = true;
 				get<ToolStripButton>("buddiesBut").PerformClick();
 				get<ComboBox>("proxyPeerSetting").SelectedIndex = 0;
 				get<ToolStripButton>("networkBut").PerformClick();
@@ -109,6 +110,7 @@ namespace DalnoVan.Tests
 				dialog.backupLocationTextBox.Text = buddyBackups;
 			});
 			int icon = Ui.Run(() => (int)get<BuddyIconChooserListView>("icons").getSelectedIcon());
+			Assert.Equal((int)BuddyIconList.BuddyIconId.bbWebstore, icon);
 			click("button1");
 			Assert.Contains("only take effect after DalnoVan is restarted", Ui.Shown[0]);
 

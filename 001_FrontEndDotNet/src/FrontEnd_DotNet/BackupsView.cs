@@ -281,7 +281,7 @@ namespace FrontEnd_DotNet {
 
       uint total = full + min + not;
       uint backedUpMinimally = full + min;
-      selectedItemCount.Text = string.Format(CultureInfo.CurrentCulture, "{0:#,#} files", new object[] { total });
+      selectedItemCount.Text = string.Format(CultureInfo.CurrentCulture, "{0:#,0} files", new object[] { total });
 
       int percmin = 100;
       int percfull = 100;

@@ -323,6 +323,7 @@ namespace FrontEnd_DotNet
 
 			addOverlayToImage(bmp, overlay, small);
 			Icon res = Icon.FromHandle(bmp.GetHicon());
+			bmp.Dispose();
 
 			return res;
 		}
@@ -363,12 +364,18 @@ namespace FrontEnd_DotNet
 		/// </summary>
 		public static Image ConvertToGrayscale(Image source, [MarshalAs(UnmanagedType.U1)] bool lighten)
 		{
-			return ConvertToGrayscale(new Bitmap(source), lighten);
+			using (Bitmap copy = new Bitmap(source))
+			{
+				return ConvertToGrayscale(copy, lighten);
+			}
 		}
 
 		public static Image ConvertToGrayscale(Image source)
 		{
-			return ConvertToGrayscale(new Bitmap(source), false);
+			using (Bitmap copy = new Bitmap(source))
+			{
+				return ConvertToGrayscale(copy, false);
+			}
 		}
 
 		/// <summary>

@@ -44,17 +44,18 @@ namespace FrontEnd_DotNet
 				args.Append("-restart ");
 				if (restartArgs != null)
 				{
-					args.Append(" -rargs ");
+					args.Append(" -rargs \"");
 					for (i = 0; i < restartArgs.Length; i++)
 					{
 						args.Append(restartArgs[i].Trim());
 						args.Append(",");
 					}
+					args.Append("\"");
 				}
 			}
 			if (Updater.urlOverride != null)
 			{
-				args.Append(" -updateHost=" + Updater.urlOverride + " ");
+				args.Append(" \"-updateHost=" + Updater.urlOverride + "\" ");
 			}
 			info.WorkingDirectory = Directory.GetParent(updaterBinary).FullName;
 			info.UseShellExecute = false;

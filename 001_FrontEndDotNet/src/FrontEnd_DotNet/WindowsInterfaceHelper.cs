@@ -558,7 +558,7 @@ internal partial class WindowsInterfaceHelper {
 
   public void notifyBalloonTipHandler_showMainForm(object source, EventArgs args) {
     System.Windows.Forms.Form form = null;
-    form = getWindowToShowFrom();
+    form = getWindowToInvokeFrom();
     if(form != null) {
       form.Visible = true;
       form.Activate();
