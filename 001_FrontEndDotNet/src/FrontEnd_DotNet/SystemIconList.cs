@@ -372,10 +372,7 @@ namespace FrontEnd_DotNet
 
 		public static Image ConvertToGrayscale(Image source)
 		{
-			using (Bitmap copy = new Bitmap(source))
-			{
-				return ConvertToGrayscale(copy, false);
-			}
+			return ConvertToGrayscale(source, false);
 		}
 
 		/// <summary>
