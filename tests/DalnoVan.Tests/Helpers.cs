@@ -25,17 +25,14 @@ namespace DalnoVan.Tests
 			{
 				if (display != null)
 					return display;
-				int number = 200;
-				while (File.Exists("/tmp/.X" + number + "-lock"))
-					number++;
-				ProcessStartInfo info = new ProcessStartInfo("Xvfb", ":" + number + " -screen 0 1280x1024x24 -nolisten tcp");
+				// Xvfb picks a free display and writes its number once it takes connections
+				ProcessStartInfo info = new ProcessStartInfo("Xvfb", "-displayfd 1 -screen 0 1280x1024x24 -nolisten tcp");
 				info.UseShellExecute = false;
 				info.RedirectStandardOutput = true;
 				info.RedirectStandardError = true;
 				Process server = Process.Start(info);
 				AppDomain.CurrentDomain.ProcessExit += delegate { server.Kill(); };
-				WaitFor(() => File.Exists("/tmp/.X11-unix/X" + number), 30);
-				return display = ":" + number;
+				return display = ":" + server.StandardOutput.ReadLine();
 			}
 		}
 
