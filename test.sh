@@ -7,10 +7,6 @@ export MONO_IOMAP=all
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 results=tests/bin/results.xml
 rm -f "$results"
-# An X server of the tests' own, on a display that it finds free and tells once it takes connections
-coproc XVFB { exec Xvfb -displayfd 1 -screen 0 1280x1024x24 -nolisten tcp 2>/dev/null; }
-trap 'kill $XVFB_PID' EXIT
-read -r number <&"${XVFB[0]}"
-DISPLAY=":$number" mono "$runner" tests/bin/DalnoVan.Tests.dll -noappdomain -xml "$results" "$@"
+xvfb-run -a -s "-screen 0 1280x1024x24" mono "$runner" tests/bin/DalnoVan.Tests.dll -noappdomain -xml "$results" "$@"
 # A run that a client ended (Environment.Exit in the test process) leaves no results
 test -s "$results"

@@ -25,8 +25,10 @@ namespace DalnoVan.Tests
 			{
 				if (display != null)
 					return display;
-				// Xvfb picks a free display and writes its number once it takes connections
-				ProcessStartInfo info = new ProcessStartInfo("Xvfb", "-displayfd 1 -screen 0 1280x1024x24 -nolisten tcp");
+				// Xvfb picks a free display and writes its number once it takes connections. It doesn't
+				// reset when its last client leaves, which would drop a program that is just connecting,
+				// such as the client that the updater starts again as it ends.
+				ProcessStartInfo info = new ProcessStartInfo("Xvfb", "-displayfd 1 -noreset -screen 0 1280x1024x24 -nolisten tcp");
 				info.UseShellExecute = false;
 				info.RedirectStandardOutput = true;
 				info.RedirectStandardError = true;
