@@ -54,7 +54,7 @@ namespace DalnoVan
         private static Stage stage = Stage.INITIAL;
         private static bool dialogLoaded = false;
         private static bool startDalnoVanAfterUpdate = false;
-        private static string startBuddyArgs = null;
+        private static string startDalnoVanArgs = null;
 
 
         [STAThread]
@@ -64,8 +64,8 @@ namespace DalnoVan
             ExitCode result = update();
             if (startDalnoVanAfterUpdate && stage == Stage.RELOCATE)
             {
-                startBuddyArgs += ",-noupdatecheck";
-                restartDalnoVan(Directory.GetCurrentDirectory(), startBuddyArgs);
+                startDalnoVanArgs += ",-noupdatecheck";
+                restartDalnoVan(Directory.GetCurrentDirectory(), startDalnoVanArgs);
             }
 
             if (notifyIcon != null)
@@ -89,10 +89,9 @@ namespace DalnoVan
         private delegate void CloseFormDel(System.Windows.Forms.Form c);
         private static void CloseControl(System.Windows.Forms.Form c)
         {
-            CloseFormDel myDelegate = new CloseFormDel(CloseControl);
             if (c.InvokeRequired)
             {
-                c.Invoke(myDelegate, new object[] { c });
+                c.Invoke(new CloseFormDel(CloseControl), new object[] { c });
             }
             else
             {
@@ -120,7 +119,7 @@ namespace DalnoVan
                     }
                     else if (args[i].Equals("-rargs"))
                     {
-                        startBuddyArgs = args[(i + 1)];
+                        startDalnoVanArgs = args[i + 1];
                         i++;
                     }
                     else if (args[i].Equals("-relocate"))
@@ -218,10 +217,10 @@ namespace DalnoVan
 
             String patchTmpPath = Path.GetTempPath() + "\\" + LOCAL_PATCH_FILENAME;// default patch exe path to be /tmp dir
             FileStream outFile = new FileStream(patchTmpPath, FileMode.Create, FileAccess.Write);
-            UpdateProgressBarDelegate schti = new UpdateProgressBarDelegate(updateProgressBar);
+            UpdateProgressBarDelegate updateProgress = new UpdateProgressBarDelegate(updateProgressBar);
             try
             {
-                downloadPatch(outFile, schti);
+                downloadPatch(outFile, updateProgress);
             }
             catch (WebException)
             {
@@ -254,8 +253,7 @@ namespace DalnoVan
             pstartinfo.Arguments = PATCH_ARGS;
             pstartinfo.WorkingDirectory = patchDirectory;
             pstartinfo.UseShellExecute = false;
-            System.Diagnostics.Process p = System.Diagnostics.Process.Start(pstartinfo);
-            return p;
+            return System.Diagnostics.Process.Start(pstartinfo);
 
         }
 
@@ -284,7 +282,7 @@ namespace DalnoVan
                     totalRead += bytes;
                     if (fileSize != -1)
                     {
-                        int percentComplete = (int)(totalRead * 100 / fileSize);
+                        int percentComplete = (int)(totalRead * DOWNLOAD_PERCENT_MAX / fileSize);
                         dialog.Invoke(del, percentComplete);
                     }
                 }
@@ -293,9 +291,7 @@ namespace DalnoVan
 
         private static void startProgressDialog()
         {
-            ThreadStart ts = new ThreadStart(dialogThread);
-            Thread thr = new Thread(ts);
-            thr.Start();
+            new Thread(new ThreadStart(dialogThread)).Start();
 
             while (!dialogLoaded)
             {
@@ -392,14 +388,10 @@ namespace DalnoVan
         
         private static String getOnlineVersion()
         {
-            String onlineVersion;
-
             // get the version number
             WebClient webClient = new WebClient();
             byte[] response = webClient.DownloadData(URL_BASE + ONLINE_VERSION_FILE);
-            Encoding encoding = Encoding.UTF8;
-            onlineVersion = encoding.GetString(response).Trim();
-            return onlineVersion;
+            return Encoding.UTF8.GetString(response).Trim();
         }
 
         private static NotifyIcon notifyIcon = null;
@@ -575,10 +567,7 @@ namespace DalnoVan
                     break;
                 }
 
-                DateTime now = DateTime.Now;
-                TimeSpan tmpspan = now.Subtract(startTime);
-
-                if (tmpspan.TotalSeconds > 20)
+                if (DateTime.Now.Subtract(startTime).TotalSeconds > 20)
                 {
                     isBBExeRunning(true);
                 }
