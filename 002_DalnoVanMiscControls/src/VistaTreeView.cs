@@ -8,9 +8,7 @@ namespace DalnoVan.MiscControls {
 	public class VistaTreeView:TreeView {
 		private bool isVista;
 		public VistaTreeView() {
-			Version v = Environment.OSVersion.Version;
-
-			if (v.Major >= 6) {
+			if (Environment.OSVersion.Version.Major >= 6) {
 				isVista = true;
 			}
 		}
