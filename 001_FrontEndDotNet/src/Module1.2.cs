@@ -20,11 +20,11 @@ internal unsafe partial class Module1 {
     }
 
     internal static void ReleaseActivityIdentity(ActivityID *a) {
-        gbt((NativeBuffer*) ((byte*) a + 4));
+        DestroyString((NativeBuffer*) ((byte*) a + 4));
     }
 
     internal static void ReleaseActivityProgress(ActivityProgress *a) {
-        gbt((NativeBuffer*) a);
+        DestroyString((NativeBuffer*) a);
     }
 
     internal static ActivityCursor* MakeActivityCursor(ActivityCursor *a, Activity *_Ptr, _Container_base_aux *_Pvector)
@@ -39,7 +39,7 @@ internal unsafe partial class Module1 {
     }
 
     internal static void ReleaseInterruptedException(SafetyNet.ThreadInterruptedException *a) {
-        enr((ExceptionWithLine*) a);
+        ReleaseExceptionWithLine((ExceptionWithLine*) a);
     }
 
     [SpecialName]
@@ -51,13 +51,13 @@ internal unsafe partial class Module1 {
         return a;
     }
 
-    internal static string ReadNativeString2(EnWideString* ss) {
+    internal static string ReadNativeString2(WideString* ss) {
         string str;
         string target = null;
-        if (gcn(ss))
+        if (IsWideStringEmpty(ss))
             str = "";
         else {
-            IntPtr ptr = (IntPtr) (void*) gco(ss);
+            IntPtr ptr = (IntPtr) (void*) WideStringChars(ss);
             target = Marshal.PtrToStringUni(ptr);
             str = target;
         }
@@ -83,26 +83,26 @@ internal unsafe partial class Module1 {
         ((WindowsInterfaceHelper) GCHandle.FromIntPtr(target).Target).genericMessageBox(str, false, false, true);
     }
 
-    internal static int CountEntriesBetween(EntryCursor *a, EntryCursor *_Right) {
+    internal static int CountStringsBetween(StringCursor *a, StringCursor *_Right) {
         if (*(int*) a == 0 || *(int*) a != *(int*) _Right)
             _invalid_parameter_noinfo();
         return (*(int*) ((byte*) a + 4) - *(int*) ((byte*) _Right + 4)) / 28;
     }
 
-    internal static string ReadNativeStringCopy(EnWideString* ss) {
+    internal static string ReadNativeStringCopy(WideString* ss) {
         string str = null;
         string str1;
-        if (gcn(ss))
+        if (IsWideStringEmpty(ss))
             str1 = "";
         else {
-            IntPtr ptr = (IntPtr) (void*) gco(ss);
+            IntPtr ptr = (IntPtr) (void*) WideStringChars(ss);
             str = Marshal.PtrToStringUni(ptr);
             str1 = str;
         }
         return str1;
     }
 
-    internal static bool AllocateActivityBuffer(ActivityBuffer* a, uint _Capacity) {
+    internal static bool AllocateDirectoryStatusVector(DirectoryStatusVector* a, uint _Capacity) {
         *(int*) ((byte*) a + 12) = 0;
         *(int*) ((byte*) a + 16) = 0;
         *(int*) ((byte*) a + 20) = 0;
@@ -110,21 +110,21 @@ internal unsafe partial class Module1 {
             return false;
         uint num = 97612893u;
         if ((num > 0u ? num : 1u) < _Capacity)
-            eyq();
+            ThrowDirectoryStatusVectorTooLong();
         else {
-            *(int*) ((byte*) a + 12) = (int) ezf(_Capacity, 0);
+            *(int*) ((byte*) a + 12) = (int) AllocateDirectoryStatusArray(_Capacity, 0);
             *(int*) ((byte*) a + 16) = *(int*) ((byte*) a + 12);
             *(int*) ((byte*) a + 20) = *(int*) ((byte*) a + 12) + (int) _Capacity * 44;
         }
         return true;
     }
 
-    internal static void FreeActivityBuffer(ActivityBuffer *a) {
+    internal static void FreeDirectoryStatusVector(DirectoryStatusVector *a) {
         if (*(int*) ((byte*) a + 12) != 0) {
             _DirectoryStatus.Status* status = (_DirectoryStatus.Status*) *(int*) ((byte*) a + 12);
             _DirectoryStatus.Status* ptr = (_DirectoryStatus.Status*) *(int*) ((byte*) a + 16);
             for (_DirectoryStatus.Status* ptr1 = status; ptr1 != ptr; ptr1 = (_DirectoryStatus.Status*) ((byte*) ptr1 + 44))
-                gcc((EnWideString*) ptr1);
+                DestroyWideString((WideString*) ptr1);
             delete((void*) *(int*) ((byte*) a + 12));
         }
         *(int*) ((byte*) a + 12) = 0;
@@ -138,11 +138,11 @@ internal unsafe partial class Module1 {
         return *(int*) ((byte*) a + 4) == *(int*) ((byte*) _Right + 4);
     }
 
-    internal static void DeleteListNode(ListNodeAllocator *a, lz._Node* _Ptr, uint count) {
+    internal static void DeleteListNode(ListNodeAllocator *a, ListContainerNodes._Node* _Ptr, uint count) {
         delete((void*) _Ptr);
     }
 
-    internal static ListContainer.const_iterator* MakeListIterator(ListContainer.const_iterator *a, lz._Node *_Pnode, ListContainer *_Plist)
+    internal static ListContainer.const_iterator* MakeListIterator(ListContainer.const_iterator *a, ListContainerNodes._Node *_Pnode, ListContainer *_Plist)
     {
         *(int*) a = 0;
         *(int*) ((byte*) a + 4) = (int) _Pnode;
@@ -152,13 +152,13 @@ internal unsafe partial class Module1 {
         return a;
     }
 
-    internal static void DestroyListTree(ListContainer *a, lz._Node *_Rootnode) {
-        lz._Node *ptr = _Rootnode;
+    internal static void DestroyListTree(ListContainer *a, ListContainerNodes._Node *_Rootnode) {
+        ListContainerNodes._Node *ptr = _Rootnode;
         while (*(sbyte*) ((byte*) ptr + 45) == 0)
         {
-            DestroyListTree(a, (lz._Node*) *(int*) ((byte*) ptr + 8));
-            lz._Node *next = (lz._Node*) *(int*) ptr;
-            gcc((EnWideString*) ((byte*) ptr + 12));
+            DestroyListTree(a, (ListContainerNodes._Node*) *(int*) ((byte*) ptr + 8));
+            ListContainerNodes._Node *next = (ListContainerNodes._Node*) *(int*) ptr;
+            DestroyWideString((WideString*) ((byte*) ptr + 12));
             delete((void*) ptr);
             ptr = next;
         }
@@ -180,13 +180,13 @@ internal unsafe partial class Module1 {
         return a;
     }
 
-    internal static string ReadNativeStringAlt(EnWideString *ss) {
+    internal static string ReadNativeStringAlt(WideString *ss) {
         string str;
         string target = null;
-        if (gcn(ss))
+        if (IsWideStringEmpty(ss))
             str = "";
         else {
-            IntPtr ptr = (IntPtr) (void*) gco(ss);
+            IntPtr ptr = (IntPtr) (void*) WideStringChars(ss);
             target = Marshal.PtrToStringUni(ptr);
             str = target;
         }
@@ -257,13 +257,13 @@ internal unsafe partial class Module1 {
         }
     }
 
-    internal static string ReadNativeStringSecond(EnWideString *ss) {
+    internal static string ReadNativeStringSecond(WideString *ss) {
         string str;
         string target = null;
-        if (gcn(ss))
+        if (IsWideStringEmpty(ss))
             str = "";
         else {
-            IntPtr ptr = (IntPtr) (void*) gco(ss);
+            IntPtr ptr = (IntPtr) (void*) WideStringChars(ss);
             target = Marshal.PtrToStringUni(ptr);
             str = target;
         }
@@ -276,7 +276,7 @@ internal unsafe partial class Module1 {
         return *(int*) ((byte*) a + 4) == *(int*) ((byte*) _Right + 4);
     }
 
-    internal static LinkContainer.const_iterator* MakeLinkIterator(LinkContainer.const_iterator *a, nc._Node *_Pnode, LinkContainer *_Plist)
+    internal static LinkContainer.const_iterator* MakeLinkIterator(LinkContainer.const_iterator *a, LinkContainerNodes._Node *_Pnode, LinkContainer *_Plist)
     {
         *(int*) a = 0;
         *(int*) ((byte*) a + 4) = (int) _Pnode;
@@ -291,13 +291,13 @@ internal unsafe partial class Module1 {
 
     internal static bool TryParseStatusXml(StatusInfo *a, XmlReader *reader) => false;
 
-    internal static string ReadNativeStringThird(EnWideString *ss) {
+    internal static string ReadNativeStringThird(WideString *ss) {
         string str;
         string target = null;
-        if (gcn(ss))
+        if (IsWideStringEmpty(ss))
             str = "";
         else {
-            IntPtr ptr = (IntPtr) (void*) gco(ss);
+            IntPtr ptr = (IntPtr) (void*) WideStringChars(ss);
             target = Marshal.PtrToStringUni(ptr);
             str = target;
         }
@@ -310,11 +310,11 @@ internal unsafe partial class Module1 {
         return *(int*) ((byte*) a + 4) == *(int*) ((byte*) _Right + 4);
     }
 
-    internal static void DeleteTreeNode(TreeNodeAllocator *a, ng._Node* _Ptr, uint count) {
+    internal static void DeleteTreeNode(TreeNodeAllocator *a, TreeContainerNodes._Node* _Ptr, uint count) {
         delete((void*) _Ptr);
     }
 
-    internal static TreeContainer.const_iterator* MakeTreeIterator(TreeContainer.const_iterator *a, ng._Node *_Pnode, TreeContainer *_Plist) {
+    internal static TreeContainer.const_iterator* MakeTreeIterator(TreeContainer.const_iterator *a, TreeContainerNodes._Node *_Pnode, TreeContainer *_Plist) {
         *(int*) a = 0;
         *(int*) ((byte*) a + 4) = (int) _Pnode;
         if (_Plist == null)
@@ -331,16 +331,16 @@ internal unsafe partial class Module1 {
             return false;
         uint num = 33554431u;
         if ((num > 0u ? num : 1u) < _Capacity)
-            fcm();
+            ThrowActivityListTooLong();
         else {
-            *(int*) ((byte*) a + 12) = (int) fcn(_Capacity, 0);
+            *(int*) ((byte*) a + 12) = (int) AllocateActivityArray(_Capacity, 0);
             *(int*) ((byte*) a + 16) = *(int*) ((byte*) a + 12);
             *(int*) ((byte*) a + 20) = *(int*) ((byte*) a + 12) + (int) _Capacity * 128;
         }
         return true;
     }
 
-    internal static void DeleteActivity(NativeListNode *a, Activity *_Ptr, uint count) {
+    internal static void DeleteActivity(ActivityAllocator *a, Activity *_Ptr, uint count) {
         delete((void*) _Ptr);
     }
 
@@ -349,7 +349,7 @@ internal unsafe partial class Module1 {
             Activity* activityPointer = (Activity*) *(int*) ((byte*) a + 12);
             Activity* activityPointer1 = (Activity*) *(int*) ((byte*) a + 16);
             for (Activity* pointer = activityPointer; pointer != activityPointer1; pointer = (Activity*) ((byte*) pointer + 128))
-                fcu(pointer);
+                ReleaseActivity(pointer);
             delete((void*) *(int*) ((byte*) a + 12));
         }
         *(int*) ((byte*) a + 12) = 0;
@@ -378,36 +378,36 @@ internal unsafe partial class Module1 {
         return *(int*) ((byte*) a + 4) == *(int*) ((byte*) _Right + 4);
     }
 
-    internal static void DeleteSetNode(SetNodeAllocator *a, np._Node* _Ptr, uint count) {
+    internal static void DeleteSetNode(SetNodeAllocator *a, SetContainerNodes._Node* _Ptr, uint count) {
         delete((void*) _Ptr);
     }
 
-    internal static void DestroySetTree(SetContainer *a, np._Node *_Rootnode) {
-        np._Node* ptr = _Rootnode;
+    internal static void DestroySetTree(SetContainer *a, SetContainerNodes._Node *_Rootnode) {
+        SetContainerNodes._Node* ptr = _Rootnode;
         while (*(sbyte*) ((byte*) ptr + 69) == 0)
         {
-            DestroySetTree(a, (np._Node*) *(int*) ((byte*) ptr + 8));
-            np._Node* next = (np._Node*) *(int*) ptr;
-            fea(ptr);
+            DestroySetTree(a, (SetContainerNodes._Node*) *(int*) ((byte*) ptr + 8));
+            SetContainerNodes._Node* next = (SetContainerNodes._Node*) *(int*) ptr;
+            DestroySetContainerValue(ptr);
             delete((void*) ptr);
             ptr = next;
         }
     }
 
-    internal static string ReadNativeStringFourth(EnWideString *ss) {
+    internal static string ReadNativeStringFourth(WideString *ss) {
         string str;
         string target = null;
-        if (gcn(ss))
+        if (IsWideStringEmpty(ss))
             str = "";
         else {
-            IntPtr ptr = (IntPtr) (void*) gco(ss);
+            IntPtr ptr = (IntPtr) (void*) WideStringChars(ss);
             target = Marshal.PtrToStringUni(ptr);
             str = target;
         }
         return str;
     }
 
-    internal static bool AllocateEntryBuffer(EntryBuffer* a, uint _Capacity) {
+    internal static bool AllocateStringVector(StringVector* a, uint _Capacity) {
         *(int*) ((byte*) a + 12) = 0;
         *(int*) ((byte*) a + 16) = 0;
         *(int*) ((byte*) a + 20) = 0;
@@ -415,22 +415,22 @@ internal unsafe partial class Module1 {
             return false;
         uint num = 153391689u;
         if ((num > 0u ? num : 1u) < _Capacity)
-            fek();
+            ThrowStringVectorTooLong();
         else {
-            *(int*) ((byte*) a + 12) = (int) fel(_Capacity, 0);
+            *(int*) ((byte*) a + 12) = (int) AllocateStringArray(_Capacity, 0);
             *(int*) ((byte*) a + 16) = *(int*) ((byte*) a + 12);
             *(int*) ((byte*) a + 20) = *(int*) ((byte*) a + 12) + (int) _Capacity * 28;
         }
         return true;
     }
 
-    internal static string ReadNativeStringFifth(EnWideString *ss) {
+    internal static string ReadNativeStringFifth(WideString *ss) {
         string str;
         string target = null;
-        if (gcn(ss))
+        if (IsWideStringEmpty(ss))
             str = "";
         else {
-            IntPtr ptr = (IntPtr) (void*) gco(ss);
+            IntPtr ptr = (IntPtr) (void*) WideStringChars(ss);
             target = Marshal.PtrToStringUni(ptr);
             str = target;
         }
@@ -441,31 +441,31 @@ internal unsafe partial class Module1 {
         ExceptionHandler.fatalError((string)null, 0, "", (Exception) null, files);
     }
 
-    internal static string ReadNativeStringSixth(EnWideString *ss) {
+    internal static string ReadNativeStringSixth(WideString *ss) {
         string str;
         string target = null;
-        if (gcn(ss))
+        if (IsWideStringEmpty(ss))
             str = "";
         else {
-            IntPtr ptr = (IntPtr) (void*) gco(ss);
+            IntPtr ptr = (IntPtr) (void*) WideStringChars(ss);
             target = Marshal.PtrToStringUni(ptr);
             str = target;
         }
         return str;
     }
 
-    internal static void DestroyLinkTree(LinkContainer *a, nc._Node *_Rootnode) {
-        nc._Node *ptr = _Rootnode;
+    internal static void DestroyLinkTree(LinkContainer *a, LinkContainerNodes._Node *_Rootnode) {
+        LinkContainerNodes._Node *ptr = _Rootnode;
         while (*(sbyte*) ((byte*) ptr + 69) == 0) {
-            DestroyLinkTree(a, (nc._Node*) *(int*) ((byte*) ptr + 8));
-            nc._Node *next = (nc._Node*) *(int*) ptr;
-            ffv(ptr);
+            DestroyLinkTree(a, (LinkContainerNodes._Node*) *(int*) ((byte*) ptr + 8));
+            LinkContainerNodes._Node *next = (LinkContainerNodes._Node*) *(int*) ptr;
+            DestroyLinkContainerValue(ptr);
             delete((void*) ptr);
             ptr = next;
         }
     }
 
-    internal static void DeleteLinkNode(LinkNodeAllocator *a, nc._Node *_Ptr, uint count) {
+    internal static void DeleteLinkNode(LinkNodeAllocator *a, LinkContainerNodes._Node *_Ptr, uint count) {
         delete((void*) _Ptr);
     }
 
@@ -500,7 +500,7 @@ internal unsafe partial class Module1 {
         bool lockTaken = false;
         try {
             lockObject = @lock;
-            string path = fjl(strVal);
+            string path = ReadFilePath(strVal);
             str = path;
 
             if (!MainForm.fileChanges.ContainsKey(str))
@@ -517,7 +517,7 @@ internal unsafe partial class Module1 {
 
     internal static void ShowMinimiseBalloon(WindowsInterface *a) {
         string str = null;
-        if (!fgm("dotNetUI_ShowMinimiseWarning"))
+        if (!GetBoolSetting("dotNetUI_ShowMinimiseWarning"))
             return;
         str =
         "DalnoVan is still running in the background and protecting your files. Right Click on the icon below if you want to Exit.";
@@ -539,7 +539,7 @@ internal unsafe partial class Module1 {
 
     internal static void ShowRunningInBackgroundBalloon(WindowsInterface *a) {
         string str = null;
-        if (!fgm("dotNetUI_ShowRunningHiddenMessage"))
+        if (!GetBoolSetting("dotNetUI_ShowRunningHiddenMessage"))
             return;
         str =
         "DalnoVan is running in the background and protecting your files. Right Click the icon below for more options.";
@@ -561,26 +561,26 @@ internal unsafe partial class Module1 {
         ((WindowsInterfaceHelper) GCHandle.FromIntPtr(target).Target).genericMessageBox(str, false, false, false);
     }
 
-    internal static PzNodeList._Node *AllocateFactoryNode(NodeFactory *a, uint _Count) => fhb(_Count, 0);
+    internal static FactoryNodes._Node *AllocateFactoryNode(NodeFactory *a, uint _Count) => AllocateFactoryNodeArray(_Count, 0);
 
-    internal static void DestroyTreeNodes(TreeContainer *a, ng._Node *_Rootnode) {
-        ng._Node *ptr = _Rootnode;
+    internal static void DestroyTreeNodes(TreeContainer *a, TreeContainerNodes._Node *_Rootnode) {
+        TreeContainerNodes._Node *ptr = _Rootnode;
         while (*(sbyte*) ((byte*) ptr + 177) == 0) {
-            DestroyTreeNodes(a, (ng._Node*) *(int*) ((byte*) ptr + 8));
-            ng._Node *next = (ng._Node*) *(int*) ptr;
+            DestroyTreeNodes(a, (TreeContainerNodes._Node*) *(int*) ((byte*) ptr + 8));
+            TreeContainerNodes._Node *next = (TreeContainerNodes._Node*) *(int*) ptr;
 
-            fbt((nh*) ((byte*) ptr + 16));
+            DestroyTreeContainerMappedValue((TreeContainerMappedValue*) ((byte*) ptr + 16));
             delete((void*) ptr);
             ptr = next;
         }
     }
 
-    internal static void DestroyMapTree(MapContainer *a, PpNodeList._Node *_Rootnode) {
-        PpNodeList._Node *ptr = _Rootnode;
+    internal static void DestroyMapTree(MapContainer *a, MapContainerNodes._Node *_Rootnode) {
+        MapContainerNodes._Node *ptr = _Rootnode;
         while (*(sbyte*) ((byte*) ptr + 97) == 0) {
-            DestroyMapTree(a, (PpNodeList._Node*) *(int*) ((byte*) ptr + 8));
-            PpNodeList._Node *next = (PpNodeList._Node*) *(int*) ptr;
-            fht(ptr);
+            DestroyMapTree(a, (MapContainerNodes._Node*) *(int*) ((byte*) ptr + 8));
+            MapContainerNodes._Node *next = (MapContainerNodes._Node*) *(int*) ptr;
+            DestroyMapContainerValue(ptr);
             delete((void*) ptr);
             ptr = next;
         }

@@ -1,11 +1,11 @@
 using System;
 
 internal partial class Module1 {
-    internal static unsafe void FreePoolNodeA(NativeCollections.PoAllocator* allocator, NativeCollections.PpNodeList._Node* _Ptr, uint count) {
+    internal static unsafe void FreeMapNode(NativeCollections.MapNodeAllocator* allocator, NativeCollections.MapContainerNodes._Node* _Ptr, uint count) {
         delete(_Ptr);
     }
 
-    internal static unsafe void FreePoolNodeB(NativeCollections.NodeFactory* factory, NativeCollections.PzNodeList._Node* _Ptr, uint count) {
+    internal static unsafe void FreeFactoryNode(NativeCollections.NodeFactory* factory, NativeCollections.FactoryNodes._Node* _Ptr, uint count) {
         delete(_Ptr);
     }
 
@@ -35,7 +35,7 @@ internal partial class Module1 {
 
     internal static unsafe void ShowNotEnoughBuddiesWarning(FrontEnd_DotNet.WindowsInterface* windowsInterface) {
         string message = null;
-        message = "DalnoVan is setup to try and save " + System.Convert.ToString(gdk(ehc)) + " copies of each file to different buddies. However you only have " + System.Convert.ToString(GetBackupLocationCount((SafetyNet.BackupLocationCollection*)((byte*)ehb + 16))) + " buddies. Either change the \"Backup Safety\" setting or add some more buddies.";
+        message = "DalnoVan is setup to try and save " + System.Convert.ToString(GetIntSetting(backupCopiesSetting)) + " copies of each file to different buddies. However you only have " + System.Convert.ToString(GetBackupLocationCount((SafetyNet.BackupLocationCollection*)((byte*)backupManager + 16))) + " buddies. Either change the \"Backup Safety\" setting or add some more buddies.";
         IntPtr handlePtr = new IntPtr(*(int*)((byte*)windowsInterface + 328));
         System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)handlePtr;
         ((FrontEnd_DotNet.WindowsInterfaceHelper)(handle.Target)).showNamedMessageBox("notEnoughBuddiesForBackupCopiesWarning", message, false);
@@ -73,11 +73,11 @@ internal partial class Module1 {
     internal static unsafe bool ShowLargeFileWarning(FrontEnd_DotNet.WindowsInterface* windowsInterface, SafetyNet.FilePath* file, ulong size) {
         IntPtr handlePtr = new IntPtr(*(int*)((byte*)windowsInterface + 328));
         System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)handlePtr;
-        return ((FrontEnd_DotNet.WindowsInterfaceHelper)(handle.Target)).showLargeFileWarnDialog(fjl(file), (int)(size / 1024uL / 1024uL));
+        return ((FrontEnd_DotNet.WindowsInterfaceHelper)(handle.Target)).showLargeFileWarnDialog(ReadFilePath(file), (int)(size / 1024uL / 1024uL));
     }
 
     internal static unsafe void ReportAlreadyRunningInstance(FrontEnd_DotNet.WindowsInterface* windowsInterface) {
-        if (bwn) {
+        if (otherInstanceIsService) {
             IntPtr handlePtr = new IntPtr(*(int*)((byte*)windowsInterface + 328));
             System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)handlePtr;
             if (!((FrontEnd_DotNet.WindowsInterfaceHelper)(handle.Target)).hiddenMode) {
@@ -146,7 +146,7 @@ internal partial class Module1 {
         if (*(int*)((byte*)backupManager + 272) != 0) {
             SafetyNet.PauseAndResumeWork* work = (SafetyNet.PauseAndResumeWork*)(*(int*)((byte*)backupManager + 272));
             if (work != null) {
-                fjm(work);
+                DestroyPauseAndResumeWork(work);
                 delete(work);
             }
             *(int*)((byte*)backupManager + 272) = 0;
@@ -162,15 +162,15 @@ internal partial class Module1 {
         return result;
     }
 
-    internal unsafe static SafetyNet.PauseAndResumeWork* CreatePauseAndResumeWork(SafetyNet.PauseAndResumeWork* work, SafetyNet.WorkManager* manager, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool interrupt, NativeCollections.QfBuffer* whichGroups) {
+    internal unsafe static SafetyNet.PauseAndResumeWork* CreatePauseAndResumeWork(SafetyNet.PauseAndResumeWork* work, SafetyNet.WorkManager* manager, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool interrupt, NativeCollections.GroupSet* whichGroups) {
         *(int*)work = (int)manager;
-        NativeCollections.QfBuffer* groups = (NativeCollections.QfBuffer*)AllocateMemory(32u);
+        NativeCollections.GroupSet* groups = (NativeCollections.GroupSet*)AllocateMemory(32u);
         bool constructed = false;
-        NativeCollections.QfBuffer* result;
+        NativeCollections.GroupSet* result;
         try {
-            NativeCollections.QfBuffer* copy;
+            NativeCollections.GroupSet* copy;
             if (groups != null) {
-                fkb((NativeCollections.BbBuffer*)groups, (NativeCollections.BbBuffer*)whichGroups);
+                CopyConstructStringSet((NativeCollections.StringSet*)groups, (NativeCollections.StringSet*)whichGroups);
                 copy = groups;
             } else {
                 copy = null;
@@ -184,34 +184,34 @@ internal partial class Module1 {
         }
         *(int*)((byte*)work + 4) = (int)result;
         if (manager != null) {
-            TryDequeueWork(manager, interrupt, -1, (NativeCollections.QfBuffer*)(*(int*)((byte*)work + 4)));
+            TryDequeueWork(manager, interrupt, -1, (NativeCollections.GroupSet*)(*(int*)((byte*)work + 4)));
         }
         return work;
     }
 
-    internal unsafe static string ToManagedWideString(NativeCollections.EnWideString* ss) {
-        if (gcn(ss)) {
+    internal unsafe static string ToManagedWideString(NativeCollections.WideString* ss) {
+        if (IsWideStringEmpty(ss)) {
             return "";
         }
         string text;
-        IntPtr textPtr = (System.IntPtr)(void*)gco(ss);
+        IntPtr textPtr = (System.IntPtr)(void*)WideStringChars(ss);
         text = System.Runtime.InteropServices.Marshal.PtrToStringUni(textPtr);
         return text;
     }
 
-    internal unsafe static void DestroyBbBufferTree(NativeCollections.BbBuffer* tree, NativeCollections.QgNodeList._Node* _Rootnode) {
-        NativeCollections.QgNodeList._Node* node = _Rootnode;
+    internal unsafe static void DestroyStringSetTree(NativeCollections.StringSet* tree, NativeCollections.StringSetNodes._Node* _Rootnode) {
+        NativeCollections.StringSetNodes._Node* node = _Rootnode;
         while (*(sbyte*)((byte*)node + 41) == 0) {
-            DestroyBbBufferTree(tree, (NativeCollections.QgNodeList._Node*)(*(int*)((byte*)node + 8)));
-            node = (NativeCollections.QgNodeList._Node*)(*(int*)node);
-            gbt((NativeCollections.NativeBuffer*)((byte*)_Rootnode + 12));
+            DestroyStringSetTree(tree, (NativeCollections.StringSetNodes._Node*)(*(int*)((byte*)node + 8)));
+            node = (NativeCollections.StringSetNodes._Node*)(*(int*)node);
+            DestroyString((NativeCollections.NativeBuffer*)((byte*)_Rootnode + 12));
             delete(_Rootnode);
             _Rootnode = node;
         }
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal unsafe static bool IsEqualBbConstIterator(NativeCollections.BbBuffer.const_iterator* iterator, NativeCollections.BbBuffer.const_iterator* _Right) {
+    internal unsafe static bool StringSetIteratorsEqual(NativeCollections.StringSet.const_iterator* iterator, NativeCollections.StringSet.const_iterator* _Right) {
         if (*(int*)iterator == 0 || *(int*)iterator != *(int*)_Right) {
             _invalid_parameter_noinfo();
         }
@@ -219,7 +219,7 @@ internal partial class Module1 {
         return result;
     }
 
-    internal unsafe static NativeCollections.BbBuffer.const_iterator* InitBbConstIterator(NativeCollections.BbBuffer.const_iterator* iterator, NativeCollections.QgNodeList._Node* _Pnode, NativeCollections.BbBuffer* _Plist) {
+    internal unsafe static NativeCollections.StringSet.const_iterator* InitStringSetIterator(NativeCollections.StringSet.const_iterator* iterator, NativeCollections.StringSetNodes._Node* _Pnode, NativeCollections.StringSet* _Plist) {
         *(int*)iterator = 0;
         *(int*)((byte*)iterator + 4) = (int)_Pnode;
         if (_Plist == null) {
@@ -229,7 +229,7 @@ internal partial class Module1 {
         return iterator;
     }
 
-    internal unsafe static void FreeQlNode(NativeCollections.QlAllocator* allocator, NativeCollections.QgNodeList._Node* _Ptr, uint count) {
+    internal unsafe static void FreeStringSetNode(NativeCollections.StringSetNodeAllocator* allocator, NativeCollections.StringSetNodes._Node* _Ptr, uint count) {
         delete(_Ptr);
     }
 
@@ -244,22 +244,22 @@ internal partial class Module1 {
         }
     }
 
-    internal unsafe static void ReleaseSharedCountOfEq(boost.EqSharedPointerEntry* entry) {
+    internal unsafe static void ReleaseSharedPointerEntry(boost.SharedPointerEntry* entry) {
         boost.detail.shared_count* sharedCount = (boost.detail.shared_count*)((byte*)entry + 4);
         if (*(int*)sharedCount != 0) {
-            epf(*(int*)sharedCount);
+            ReleaseCountedBase(*(int*)sharedCount);
         }
     }
 
-    internal unsafe static void ClearSharedPointerVector(NativeCollections.QxPointerVector* vector) {
+    internal unsafe static void ClearSharedPointerVector(NativeCollections.SharedPointerVector* vector) {
         if (*(int*)((byte*)vector + 12) != 0) {
-            boost.EqSharedPointerEntry* last = (boost.EqSharedPointerEntry*)(*(int*)((byte*)vector + 16));
-            boost.EqSharedPointerEntry* entry = (boost.EqSharedPointerEntry*)(*(int*)((byte*)vector + 12));
+            boost.SharedPointerEntry* last = (boost.SharedPointerEntry*)(*(int*)((byte*)vector + 16));
+            boost.SharedPointerEntry* entry = (boost.SharedPointerEntry*)(*(int*)((byte*)vector + 12));
             if (entry != last) {
-                for (; entry != last; entry = (boost.EqSharedPointerEntry*)((byte*)entry + 8)) {
+                for (; entry != last; entry = (boost.SharedPointerEntry*)((byte*)entry + 8)) {
                     boost.detail.shared_count* sharedCount = (boost.detail.shared_count*)((byte*)entry + 4);
                     if (*(int*)sharedCount != 0) {
-                        epf(*(int*)sharedCount);
+                        ReleaseCountedBase(*(int*)sharedCount);
                     }
                 }
             }
@@ -270,12 +270,12 @@ internal partial class Module1 {
         *(int*)((byte*)vector + 20) = 0;
     }
 
-    internal unsafe static void FreeRdNode(NativeCollections.RmAllocator* allocator, NativeCollections.RdNodeList._Node* _Ptr, uint count) {
+    internal unsafe static void FreeWideStringSetNode(NativeCollections.WideStringSetNodeAllocator* allocator, NativeCollections.WideStringSetNodes._Node* _Ptr, uint count) {
         delete(_Ptr);
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal unsafe static bool IsEqualQqConstIterator(NativeCollections.QqNodeList.const_iterator* iterator, NativeCollections.QqNodeList.const_iterator* _Right) {
+    internal unsafe static bool WideStringSetIteratorsEqual(NativeCollections.WideStringSet.const_iterator* iterator, NativeCollections.WideStringSet.const_iterator* _Right) {
         if (*(int*)iterator == 0 || *(int*)iterator != *(int*)_Right) {
             _invalid_parameter_noinfo();
         }
@@ -283,18 +283,18 @@ internal partial class Module1 {
         return result;
     }
 
-    internal unsafe static void DestroyRdTree(NativeCollections.QqNodeList* tree, NativeCollections.RdNodeList._Node* _Rootnode) {
-        NativeCollections.RdNodeList._Node* node = _Rootnode;
+    internal unsafe static void DestroyWideStringSetTree(NativeCollections.WideStringSet* tree, NativeCollections.WideStringSetNodes._Node* _Rootnode) {
+        NativeCollections.WideStringSetNodes._Node* node = _Rootnode;
         while (*(sbyte*)((byte*)node + 41) == 0) {
-            DestroyRdTree(tree, (NativeCollections.RdNodeList._Node*)(*(int*)((byte*)node + 8)));
-            node = (NativeCollections.RdNodeList._Node*)(*(int*)node);
-            gcc((NativeCollections.EnWideString*)((byte*)_Rootnode + 12));
+            DestroyWideStringSetTree(tree, (NativeCollections.WideStringSetNodes._Node*)(*(int*)((byte*)node + 8)));
+            node = (NativeCollections.WideStringSetNodes._Node*)(*(int*)node);
+            DestroyWideString((NativeCollections.WideString*)((byte*)_Rootnode + 12));
             delete(_Rootnode);
             _Rootnode = node;
         }
     }
 
-    internal unsafe static NativeCollections.QqNodeList.const_iterator* InitQqConstIterator(NativeCollections.QqNodeList.const_iterator* iterator, NativeCollections.RdNodeList._Node* _Pnode, NativeCollections.QqNodeList* _Plist) {
+    internal unsafe static NativeCollections.WideStringSet.const_iterator* InitWideStringSetIterator(NativeCollections.WideStringSet.const_iterator* iterator, NativeCollections.WideStringSetNodes._Node* _Pnode, NativeCollections.WideStringSet* _Plist) {
         *(int*)iterator = 0;
         *(int*)((byte*)iterator + 4) = (int)_Pnode;
         if (_Plist == null) {
@@ -305,7 +305,7 @@ internal partial class Module1 {
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal unsafe static bool IsEqualQrIterator(NativeCollections.QrIterator* iterator, NativeCollections.QrIterator* _Right) {
+    internal unsafe static bool SharedPointerIteratorsEqual(NativeCollections.SharedPointerIterator* iterator, NativeCollections.SharedPointerIterator* _Right) {
         if (*(int*)iterator == 0 || *(int*)iterator != *(int*)_Right) {
             _invalid_parameter_noinfo();
         }
@@ -313,32 +313,32 @@ internal partial class Module1 {
         return result;
     }
 
-    internal unsafe static NativeCollections.QrIterator* CopyVectorBegin(NativeCollections.QxPointerVector* vector, NativeCollections.QrIterator* iterator) {
-        boost.EqSharedPointerEntry* value = (boost.EqSharedPointerEntry*)(*(int*)((byte*)vector + 12));
+    internal unsafe static NativeCollections.SharedPointerIterator* CopyVectorBegin(NativeCollections.SharedPointerVector* vector, NativeCollections.SharedPointerIterator* iterator) {
+        boost.SharedPointerEntry* value = (boost.SharedPointerEntry*)(*(int*)((byte*)vector + 12));
         *(int*)iterator = 0;
         if (vector == null || (uint)(*(int*)((byte*)vector + 12)) > (uint)value || (uint)value > (uint)(*(int*)((byte*)vector + 16))) {
             _invalid_parameter_noinfo();
         }
         *(int*)iterator = *(int*)vector;
         *(int*)((byte*)iterator + 4) = (int)value;
-        NativeCollections.QrIterator* result = iterator;
+        NativeCollections.SharedPointerIterator* result = iterator;
         return result;
     }
 
-    internal unsafe static NativeCollections.QrIterator* CopyVectorEnd(NativeCollections.QxPointerVector* vector, NativeCollections.QrIterator* iterator) {
-        boost.EqSharedPointerEntry* value = (boost.EqSharedPointerEntry*)(*(int*)((byte*)vector + 16));
+    internal unsafe static NativeCollections.SharedPointerIterator* CopyVectorEnd(NativeCollections.SharedPointerVector* vector, NativeCollections.SharedPointerIterator* iterator) {
+        boost.SharedPointerEntry* value = (boost.SharedPointerEntry*)(*(int*)((byte*)vector + 16));
         *(int*)iterator = 0;
         if (vector == null || (uint)(*(int*)((byte*)vector + 12)) > (uint)value || (uint)value > (uint)(*(int*)((byte*)vector + 16))) {
             _invalid_parameter_noinfo();
         }
         *(int*)iterator = *(int*)vector;
         *(int*)((byte*)iterator + 4) = (int)value;
-        NativeCollections.QrIterator* result = iterator;
+        NativeCollections.SharedPointerIterator* result = iterator;
         return result;
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal unsafe static bool ReserveSharedPointerVector(NativeCollections.QxPointerVector* vector, uint _Capacity) {
+    internal unsafe static bool ReserveSharedPointerVector(NativeCollections.SharedPointerVector* vector, uint _Capacity) {
         *(int*)((byte*)vector + 12) = 0;
         *(int*)((byte*)vector + 16) = 0;
         *(int*)((byte*)vector + 20) = 0;
@@ -354,9 +354,9 @@ internal partial class Module1 {
                 limit = 1u;
             }
             if (limit < _Capacity) {
-                fnd();
+                ThrowSharedPointerVectorTooLong();
             } else {
-                *(int*)((byte*)vector + 12) = (int)fng(_Capacity, 0u);
+                *(int*)((byte*)vector + 12) = (int)AllocateSharedPointerArray(_Capacity, 0u);
                 *(int*)((byte*)vector + 16) = *(int*)((byte*)vector + 12);
                 *(int*)((byte*)vector + 20) = *(int*)((byte*)vector + 12) + (int)_Capacity * 8;
             }
@@ -370,7 +370,7 @@ internal partial class Module1 {
         while (*(sbyte*)((byte*)node + 45) == 0) {
             DestroyRcTree(tree, (NativeCollections.RcNodeList._Node*)(*(int*)((byte*)node + 8)));
             node = (NativeCollections.RcNodeList._Node*)(*(int*)node);
-            gbt((NativeCollections.NativeBuffer*)((byte*)_Rootnode + 12));
+            DestroyString((NativeCollections.NativeBuffer*)((byte*)_Rootnode + 12));
             delete(_Rootnode);
             _Rootnode = node;
         }
@@ -395,9 +395,9 @@ internal partial class Module1 {
     }
 
     internal unsafe static SafetyNet.InvalidArgException* InitInvalidArgException(SafetyNet.InvalidArgException* exception, sbyte* source, int line) {
-        gcj((NativeCollections.NativeBuffer*)((byte*)exception + 12), source);
+        AssignString((NativeCollections.NativeBuffer*)((byte*)exception + 12), source);
         *(int*)((byte*)exception + 40) = line;
-        gft((SafetyNet.ExceptionWithLine*)exception, 4);
+        LogException((SafetyNet.ExceptionWithLine*)exception, 4);
         return exception;
     }
 
@@ -410,7 +410,7 @@ internal partial class Module1 {
         return result;
     }
 
-    internal unsafe static NativeCollections.QvIterator* CopyFpVectorEnd(NativeCollections.FpPointerVector* vector, NativeCollections.QvIterator* iterator) {
+    internal unsafe static NativeCollections.UIntIterator* CopyUIntVectorEnd(NativeCollections.UIntVector* vector, NativeCollections.UIntIterator* iterator) {
         uint* value = (uint*)(*(int*)((byte*)vector + 12));
         *(int*)iterator = 0;
         if (vector == null || (uint)(*(int*)((byte*)vector + 12)) > (uint)value || (uint)value > (uint)(*(int*)((byte*)vector + 16))) {
@@ -418,29 +418,29 @@ internal partial class Module1 {
         }
         *(int*)iterator = *(int*)vector;
         *(int*)((byte*)iterator + 4) = (int)value;
-        NativeCollections.QvIterator* result = iterator;
+        NativeCollections.UIntIterator* result = iterator;
         return result;
     }
 
-    internal unsafe static string ToManagedWideStringCopy(NativeCollections.EnWideString* ss) {
-        if (gcn(ss)) {
+    internal unsafe static string ToManagedWideStringCopy(NativeCollections.WideString* ss) {
+        if (IsWideStringEmpty(ss)) {
             return "";
         }
         string text;
-        IntPtr textPtr = (System.IntPtr)(void*)gco(ss);
+        IntPtr textPtr = (System.IntPtr)(void*)WideStringChars(ss);
         text = System.Runtime.InteropServices.Marshal.PtrToStringUni(textPtr);
         return text;
     }
 
-    internal unsafe static void ReleaseCurrentPauseAndResumeWork(NativeCollections.SdHolder* holder) {
+    internal unsafe static void ReleaseCurrentPauseAndResumeWork(NativeCollections.PauseAndResumeWorkAutoPtr* holder) {
         SafetyNet.PauseAndResumeWork* work = (SafetyNet.PauseAndResumeWork*)(*(int*)holder);
         if (work != null) {
-            fjm(work);
+            DestroyPauseAndResumeWork(work);
             delete(work);
         }
     }
 
-    internal unsafe static SafetyNet.RecoveredFilesProblem* GetRecoveredProblemAt(NativeCollections.ErProblemVector* vector, uint _Pos) {
+    internal unsafe static SafetyNet.RecoveredFilesProblem* GetRecoveredProblemAt(NativeCollections.RecoveredProblemVector* vector, uint _Pos) {
         if (_Pos >= (uint)((*(int*)((byte*)vector + 16) - *(int*)((byte*)vector + 12)) / 56)) {
             _invalid_parameter_noinfo();
         }
@@ -448,7 +448,7 @@ internal partial class Module1 {
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal unsafe static bool ReserveWatchedFileVector(NativeCollections.ScWatchedFileVector* vector, uint _Capacity) {
+    internal unsafe static bool ReserveWatchedFileVector(NativeCollections.WatchedFileVector* vector, uint _Capacity) {
         *(int*)((byte*)vector + 12) = 0;
         *(int*)((byte*)vector + 16) = 0;
         *(int*)((byte*)vector + 20) = 0;
@@ -464,9 +464,9 @@ internal partial class Module1 {
                 limit = 1u;
             }
             if (limit < _Capacity) {
-                fpl();
+                ThrowWatchedFileVectorTooLong();
             } else {
-                *(int*)((byte*)vector + 12) = (int)fps(_Capacity, 0u);
+                *(int*)((byte*)vector + 12) = (int)AllocateWatchedFileArray(_Capacity, 0u);
                 *(int*)((byte*)vector + 16) = *(int*)((byte*)vector + 12);
                 *(int*)((byte*)vector + 20) = *(int*)((byte*)vector + 12) + (int)_Capacity * 16;
             }
@@ -475,13 +475,13 @@ internal partial class Module1 {
         return result;
     }
 
-    internal unsafe static void ClearWatchedFileVector(NativeCollections.ScWatchedFileVector* vector) {
+    internal unsafe static void ClearWatchedFileVector(NativeCollections.WatchedFileVector* vector) {
         if (*(int*)((byte*)vector + 12) != 0) {
             SafetyNet.WatchedFile* last = (SafetyNet.WatchedFile*)(*(int*)((byte*)vector + 16));
             SafetyNet.WatchedFile* file = (SafetyNet.WatchedFile*)(*(int*)((byte*)vector + 12));
             if (file != last) {
                 for (; file != last; file = (SafetyNet.WatchedFile*)((byte*)file + 16)) {
-                    ReleaseWatchedFileFields((NativeCollections.TtFieldsHolder*)((byte*)file + 12));
+                    ReleaseWatchedFileFields((NativeCollections.WatchedFileFieldsAutoPtr*)((byte*)file + 12));
                 }
             }
             delete((void*)(*(int*)((byte*)vector + 12)));
@@ -491,13 +491,13 @@ internal partial class Module1 {
         *(int*)((byte*)vector + 20) = 0;
     }
 
-    internal unsafe static void ClearRecoveredProblemVector(NativeCollections.ErProblemVector* vector) {
+    internal unsafe static void ClearRecoveredProblemVector(NativeCollections.RecoveredProblemVector* vector) {
         if (*(int*)((byte*)vector + 12) != 0) {
             SafetyNet.RecoveredFilesProblem* last = (SafetyNet.RecoveredFilesProblem*)(*(int*)((byte*)vector + 16));
             SafetyNet.RecoveredFilesProblem* problem = (SafetyNet.RecoveredFilesProblem*)(*(int*)((byte*)vector + 12));
             if (problem != last) {
                 for (; problem != last; problem = (SafetyNet.RecoveredFilesProblem*)((byte*)problem + 56)) {
-                    fpz(problem);
+                    ReleaseRecoveredProblem(problem);
                 }
             }
             delete((void*)(*(int*)((byte*)vector + 12)));
@@ -512,18 +512,18 @@ internal partial class Module1 {
         while (*(sbyte*)((byte*)node + 45) == 0) {
             DestroySlTree(tree, (NativeCollections.SlNodeList._Node*)(*(int*)((byte*)node + 8)));
             node = (NativeCollections.SlNodeList._Node*)(*(int*)node);
-            gbt((NativeCollections.NativeBuffer*)((byte*)_Rootnode + 12));
+            DestroyString((NativeCollections.NativeBuffer*)((byte*)_Rootnode + 12));
             delete(_Rootnode);
             _Rootnode = node;
         }
     }
 
     internal unsafe static void ReleaseWatchedFileVersionPair(SafetyNet.WatchedFileVersionPair* pair) {
-        ReleaseWatchedFileFields((NativeCollections.TtFieldsHolder*)((byte*)pair + 12));
+        ReleaseWatchedFileFields((NativeCollections.WatchedFileFieldsAutoPtr*)((byte*)pair + 12));
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal unsafe static bool IsEqualTmIterator(NativeCollections.TmWatchedFileIterator* iterator, NativeCollections.TmWatchedFileIterator* _Right) {
+    internal unsafe static bool WatchedFileIteratorsEqual(NativeCollections.WatchedFileIterator* iterator, NativeCollections.WatchedFileIterator* _Right) {
         if (*(int*)iterator == 0 || *(int*)iterator != *(int*)_Right) {
             _invalid_parameter_noinfo();
         }
@@ -531,7 +531,7 @@ internal partial class Module1 {
         return result;
     }
 
-    internal unsafe static NativeCollections.TmWatchedFileIterator* InitWatchedFileIterator(NativeCollections.TmWatchedFileIterator* iterator, SafetyNet.WatchedFile* _Ptr, NativeCollections._Container_base_aux* _Pvector) {
+    internal unsafe static NativeCollections.WatchedFileIterator* InitWatchedFileIterator(NativeCollections.WatchedFileIterator* iterator, SafetyNet.WatchedFile* _Ptr, NativeCollections._Container_base_aux* _Pvector) {
         *(int*)iterator = 0;
         if (_Pvector == null || (uint)(*(int*)((byte*)_Pvector + 12)) > (uint)_Ptr || (uint)_Ptr > (uint)(*(int*)((byte*)_Pvector + 16))) {
             _invalid_parameter_noinfo();
@@ -541,10 +541,10 @@ internal partial class Module1 {
         return iterator;
     }
 
-    internal unsafe static void ReleaseSharedCountOfTp(boost.TpSharedPointer* pointer) {
+    internal unsafe static void ReleaseSharedPointer(boost.SharedPointer* pointer) {
         boost.detail.shared_count* sharedCount = (boost.detail.shared_count*)((byte*)pointer + 4);
         if (*(int*)sharedCount != 0) {
-            epf(*(int*)sharedCount);
+            ReleaseCountedBase(*(int*)sharedCount);
         }
     }
 
@@ -552,16 +552,16 @@ internal partial class Module1 {
         delete((void*)(*(int*)holder));
     }
 
-    internal unsafe static void ReleaseWatchedFileFields(NativeCollections.TtFieldsHolder* holder) {
+    internal unsafe static void ReleaseWatchedFileFields(NativeCollections.WatchedFileFieldsAutoPtr* holder) {
         SafetyNet.WatchedFile.Fields* fields = (SafetyNet.WatchedFile.Fields*)(*(int*)holder);
         if (fields != null) {
-            fqd(fields);
+            DestroyWatchedFileFields(fields);
             delete(fields);
         }
     }
 
     internal unsafe static void ReleaseWatchedFileData(SafetyNet.WatchedFile* file) {
-        ReleaseWatchedFileFields((NativeCollections.TtFieldsHolder*)((byte*)file + 12));
+        ReleaseWatchedFileFields((NativeCollections.WatchedFileFieldsAutoPtr*)((byte*)file + 12));
     }
 
     internal unsafe static void FreeSlNode(NativeCollections.TkAllocator* allocator, NativeCollections.SlNodeList._Node* _Ptr, uint count) {

@@ -28,17 +28,17 @@ internal partial class Module1
 		((FrontEnd_DotNet.WindowsInterfaceHelper)h.Target).genericMessageBox(s, false, false, true);
 	}
 
-	internal static unsafe string ReadWideStringA(NativeCollections.EnWideString* ss)
+	internal static unsafe string ReadWideStringA(NativeCollections.WideString* ss)
 	{
 		string s;
 
-		if (gcn(ss))
+		if (IsWideStringEmpty(ss))
 		{
 			s = "";
 		}
 		else
 		{
-			s = Marshal.PtrToStringUni((IntPtr)(void*)gco(ss));
+			s = Marshal.PtrToStringUni((IntPtr)(void*)WideStringChars(ss));
 		}
 		return s;
 	}
@@ -68,11 +68,11 @@ internal partial class Module1
 		boost.detail.shared_count* count = (boost.detail.shared_count*)((byte*)_this + 4);
 		if (*(int*)count != 0)
 		{
-			epf(*(int*)count);
+			ReleaseCountedBase(*(int*)count);
 		}
 	}
 
-	internal static unsafe NativeCollections.ErProblemVector* AssignVector(NativeCollections.ErProblemVector* a, NativeCollections.ErProblemVector* _Right)
+	internal static unsafe NativeCollections.RecoveredProblemVector* AssignVector(NativeCollections.RecoveredProblemVector* a, NativeCollections.RecoveredProblemVector* _Right)
 	{
 		if (a != _Right)
 		{
@@ -87,15 +87,15 @@ internal partial class Module1
 
 			if (rightCount == 0)
 			{
-				fra(a);
+				EraseRecoveredProblems(a);
 			}
 			else if ((uint)rightCount <= (uint)(((byte*)*myLast - (byte*)*myFirst) / 56))
 			{
-				SafetyNet.RecoveredFilesProblem* newLast = fri(rightFirst, rightLast, *myFirst);
+				SafetyNet.RecoveredFilesProblem* newLast = CopyRecoveredProblems(rightFirst, rightLast, *myFirst);
 				oldLast = *myLast;
 				for (item = newLast; item != oldLast; item = (SafetyNet.RecoveredFilesProblem*)((byte*)item + 56))
 				{
-					fpz(item);
+					ReleaseRecoveredProblem(item);
 				}
 				*myLast = (SafetyNet.RecoveredFilesProblem*)((byte*)*myFirst + rightCount * 56);
 			}
@@ -113,8 +113,8 @@ internal partial class Module1
 				if ((uint)rightCount <= (uint)capacity)
 				{
 					SafetyNet.RecoveredFilesProblem* middle = (SafetyNet.RecoveredFilesProblem*)((byte*)rightFirst + ((byte*)*myLast - (byte*)*myFirst) / 56 * 56);
-					fri(rightFirst, middle, *myFirst);
-					*myLast = frj(a, middle, rightLast, *myLast);
+					CopyRecoveredProblems(rightFirst, middle, *myFirst);
+					*myLast = UninitializedCopyRecoveredProblems(a, middle, rightLast, *myLast);
 				}
 				else
 				{
@@ -123,13 +123,13 @@ internal partial class Module1
 						oldLast = *myLast;
 						for (item = *myFirst; item != oldLast; item = (SafetyNet.RecoveredFilesProblem*)((byte*)item + 56))
 						{
-							fpz(item);
+							ReleaseRecoveredProblem(item);
 						}
 						delete((void*)*myFirst);
 					}
 					if (AllocateVector(a, (uint)rightCount))
 					{
-						*myLast = frj(a, rightFirst, rightLast, *myFirst);
+						*myLast = UninitializedCopyRecoveredProblems(a, rightFirst, rightLast, *myFirst);
 					}
 				}
 			}
@@ -138,7 +138,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool AllocateVector(NativeCollections.ErProblemVector* a, uint _Capacity)
+	internal static unsafe bool AllocateVector(NativeCollections.RecoveredProblemVector* a, uint _Capacity)
 	{
 		bool result;
 		SafetyNet.RecoveredFilesProblem** myFirst = (SafetyNet.RecoveredFilesProblem**)((byte*)a + 12);
@@ -152,13 +152,13 @@ internal partial class Module1
 		{
 			if (_Capacity <= 76695844u)
 			{
-				*myFirst = frk(_Capacity, 0);
+				*myFirst = AllocateRecoveredProblemArray(_Capacity, 0);
 				*myLast = *myFirst;
 				*myEnd = (SafetyNet.RecoveredFilesProblem*)((byte*)*myFirst + _Capacity * 56);
 			}
 			else
 			{
-				fre();
+				ThrowRecoveredProblemVectorTooLong();
 			}
 			result = true;
 		}
@@ -184,7 +184,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool TxIteratorEquals(NativeCollections.ProblemIterator* a, NativeCollections.ProblemIterator* _Right)
+	internal static unsafe bool ProblemIteratorsEqual(NativeCollections.ProblemIterator* a, NativeCollections.ProblemIterator* _Right)
 	{
 		bool result;
 		if ((*(int*)a == 0) || (*(int*)a != *(int*)_Right))
@@ -205,24 +205,24 @@ internal partial class Module1
 
 	internal static unsafe SafetyNet.RecoveredFilesProblem* AssignProblem(SafetyNet.RecoveredFilesProblem* _this, SafetyNet.RecoveredFilesProblem* b)
 	{
-		gln((SafetyNet.WatchedFile*)_this, (SafetyNet.WatchedFile*)b);
+		AssignWatchedFile((SafetyNet.WatchedFile*)_this, (SafetyNet.WatchedFile*)b);
 		*(int*)((byte*)_this + 16) = *(int*)((byte*)b + 16);
 		*(int*)((byte*)_this + 20) = *(int*)((byte*)b + 20);
-		gcj((NativeCollections.NativeBuffer*)((byte*)_this + 24), (NativeCollections.NativeBuffer*)((byte*)b + 24));
+		AssignString((NativeCollections.NativeBuffer*)((byte*)_this + 24), (NativeCollections.NativeBuffer*)((byte*)b + 24));
 		return _this;
 	}
 
-	internal static unsafe string ReadWideStringB(NativeCollections.EnWideString* ss)
+	internal static unsafe string ReadWideStringB(NativeCollections.WideString* ss)
 	{
 		string s;
 
-		if (gcn(ss))
+		if (IsWideStringEmpty(ss))
 		{
 			s = "";
 		}
 		else
 		{
-			s = Marshal.PtrToStringUni((IntPtr)(void*)gco(ss));
+			s = Marshal.PtrToStringUni((IntPtr)(void*)WideStringChars(ss));
 		}
 		return s;
 	}
@@ -235,14 +235,14 @@ internal partial class Module1
 		{
 			DestroyTree(a, *(NativeCollections.FolderTree._Node**)((byte*)_Next + 8));
 			_Next = *(NativeCollections.FolderTree._Node**)_Next;
-			fsk(_Rootnode);
+			DestroyFolderTreeValue(_Rootnode);
 			delete((void*)_Rootnode);
 			_Rootnode = _Next;
 		}
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool CaConstIteratorEquals(NativeCollections.FolderDataMap.const_iterator* a, NativeCollections.FolderDataMap.const_iterator* _Right)
+	internal static unsafe bool FolderDataMapIteratorsEqual(NativeCollections.FolderDataMap.const_iterator* a, NativeCollections.FolderDataMap.const_iterator* _Right)
 	{
 		bool result;
 		if ((*(int*)a == 0) || (*(int*)a != *(int*)_Right))
@@ -281,13 +281,13 @@ internal partial class Module1
 		{
 			if (_Capacity <= 44739242u)
 			{
-				*myFirst = fsx(_Capacity, 0);
+				*myFirst = AllocateSavedFolderDataArray(_Capacity, 0);
 				*myLast = *myFirst;
 				*myEnd = (SafetyNet.SavedFolderData*)((byte*)*myFirst + _Capacity * 96);
 			}
 			else
 			{
-				fsw();
+				ThrowFolderDataListTooLong();
 			}
 			result = true;
 		}
@@ -336,32 +336,32 @@ internal partial class Module1
 		((FrontEnd_DotNet.WindowsInterfaceHelper)h.Target).genericMessageBox(s, false, false, true);
 	}
 
-	internal static unsafe string ReadWideStringC(NativeCollections.EnWideString* ss)
+	internal static unsafe string ReadWideStringC(NativeCollections.WideString* ss)
 	{
 		string s;
 
-		if (gcn(ss))
+		if (IsWideStringEmpty(ss))
 		{
 			s = "";
 		}
 		else
 		{
-			s = Marshal.PtrToStringUni((IntPtr)(void*)gco(ss));
+			s = Marshal.PtrToStringUni((IntPtr)(void*)WideStringChars(ss));
 		}
 		return s;
 	}
 
-	internal static unsafe void NotifyItemChanged(NativeCollections.EnWideString* item)
+	internal static unsafe void NotifyItemChanged(NativeCollections.WideString* item)
 	{
-		if (fve())
+		if (ShouldNotifyShell())
 		{
-			SHChangeNotify(0x00002000, 0x00002005, (void*)gco(item), null);
+			SHChangeNotify(0x00002000, 0x00002005, (void*)WideStringChars(item), null);
 		}
 	}
 
 	internal static unsafe void NotifyAssociationsChanged()
 	{
-		if (fve())
+		if (ShouldNotifyShell())
 		{
 			SHChangeNotify(0x08000000, 0, null, null);
 		}
@@ -417,20 +417,20 @@ internal partial class Module1
 
 	internal static unsafe void DestroyParametersI(CryptoPP.ParametersI* parameters)
 	{
-		fyc((CryptoPP.AlgorithmParametersBase*)parameters);
+		DestroyAlgorithmParametersBase((CryptoPP.AlgorithmParametersBase*)parameters);
 	}
 
 	internal static unsafe void DestroyParametersJ(CryptoPP.ParametersJ* parameters)
 	{
-		fyc((CryptoPP.AlgorithmParametersBase*)parameters);
+		DestroyAlgorithmParametersBase((CryptoPP.AlgorithmParametersBase*)parameters);
 	}
 
 	internal static unsafe void DestroyParametersK(CryptoPP.ParametersK* parameters)
 	{
-		fyc((CryptoPP.AlgorithmParametersBase*)parameters);
+		DestroyAlgorithmParametersBase((CryptoPP.AlgorithmParametersBase*)parameters);
 	}
 
-	internal static unsafe void VisitUy(CryptoPP.GroupParameters* parameters)
+	internal static unsafe void VisitGroupParameters(CryptoPP.GroupParameters* parameters)
 	{
 	}
 
@@ -440,60 +440,60 @@ internal partial class Module1
 
 	internal static unsafe void DestroyBerSequenceDecoder(CryptoPP.BERSequenceDecoder* _this)
 	{
-		gom((CryptoPP.BERGeneralDecoder*)_this);
+		DestroyBerGeneralDecoder((CryptoPP.BERGeneralDecoder*)_this);
 	}
 
 	internal static unsafe void DestroyDerSequenceEncoder(CryptoPP.DERSequenceEncoder* _this)
 	{
-		gnb((CryptoPP.DERGeneralEncoder*)_this);
+		DestroyDerGeneralEncoder((CryptoPP.DERGeneralEncoder*)_this);
 	}
 
 	internal static unsafe void DestroyParametersZ(CryptoPP.ParametersZ* parameters)
 	{
-		fyc((CryptoPP.AlgorithmParametersBase*)parameters);
+		DestroyAlgorithmParametersBase((CryptoPP.AlgorithmParametersBase*)parameters);
 	}
 
 	internal static unsafe void DestroyParametersA(CryptoPP.ParametersA* parameters)
 	{
-		fyc((CryptoPP.AlgorithmParametersBase*)parameters);
+		DestroyAlgorithmParametersBase((CryptoPP.AlgorithmParametersBase*)parameters);
 	}
 
 	internal static unsafe void DestroyParametersB(CryptoPP.ParametersB* parameters)
 	{
-		fyc((CryptoPP.AlgorithmParametersBase*)parameters);
+		DestroyAlgorithmParametersBase((CryptoPP.AlgorithmParametersBase*)parameters);
 	}
 
 	internal static unsafe void DestroyParametersC(CryptoPP.ParametersC* parameters)
 	{
-		fyc((CryptoPP.AlgorithmParametersBase*)parameters);
+		DestroyAlgorithmParametersBase((CryptoPP.AlgorithmParametersBase*)parameters);
 	}
 
 	internal static unsafe void DestroyParametersD(CryptoPP.ParametersD* parameters)
 	{
-		fyc((CryptoPP.AlgorithmParametersBase*)parameters);
+		DestroyAlgorithmParametersBase((CryptoPP.AlgorithmParametersBase*)parameters);
 	}
 
-	internal static unsafe string ReadWideStringD(NativeCollections.EnWideString* ss)
+	internal static unsafe string ReadWideStringD(NativeCollections.WideString* ss)
 	{
 		string s;
 
-		if (gcn(ss))
+		if (IsWideStringEmpty(ss))
 		{
 			s = "";
 		}
 		else
 		{
-			s = Marshal.PtrToStringUni((IntPtr)(void*)gco(ss));
+			s = Marshal.PtrToStringUni((IntPtr)(void*)WideStringChars(ss));
 		}
 		return s;
 	}
 
-	internal static unsafe void VisitVp(CryptoPP.KeyParameters* _this)
+	internal static unsafe void VisitKeyParameters(CryptoPP.KeyParameters* _this)
 	{
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool BuIteratorEquals(NativeCollections.ActivityCursor* a, NativeCollections.ActivityCursor* _Right)
+	internal static unsafe bool ActivityCursorsEqual(NativeCollections.ActivityCursor* a, NativeCollections.ActivityCursor* _Right)
 	{
 		bool result;
 		if ((*(int*)a == 0) || (*(int*)a != *(int*)_Right))

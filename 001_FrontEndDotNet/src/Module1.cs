@@ -4,22 +4,22 @@ using System.Runtime.InteropServices;
 
 internal partial class Module1
 {
-	internal static unsafe void DestroyTreeNodes(NativeCollections.be* tree, NativeCollections.je._Node* _Rootnode)
+	internal static unsafe void DestroyTreeNodes(NativeCollections.FilePathSet* tree, NativeCollections.FilePathSetNodes._Node* _Rootnode)
 	{
-		NativeCollections.je._Node* node = _Rootnode;
+		NativeCollections.FilePathSetNodes._Node* node = _Rootnode;
 		while (*(sbyte*)((byte*)node + 41) == 0)
 		{
-			Module1.DestroyTreeNodes(tree, (NativeCollections.je._Node*)(*(int*)((byte*)node + 8)));
-			node = (NativeCollections.je._Node*)(*(int*)node);
+			Module1.DestroyTreeNodes(tree, (NativeCollections.FilePathSetNodes._Node*)(*(int*)((byte*)node + 8)));
+			node = (NativeCollections.FilePathSetNodes._Node*)(*(int*)node);
 			SafetyNet.FilePath* path = (SafetyNet.FilePath*)((byte*)_Rootnode + 12);
-			Module1.gcc((NativeCollections.EnWideString*)path);
+			Module1.DestroyWideString((NativeCollections.WideString*)path);
 			Module1.delete((void*)_Rootnode);
 			_Rootnode = node;
 		}
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool ListIteratorsEqual(NativeCollections.be.const_iterator* iterator, NativeCollections.be.const_iterator* _Right)
+	internal unsafe static bool FilePathSetIteratorsEqual(NativeCollections.FilePathSet.const_iterator* iterator, NativeCollections.FilePathSet.const_iterator* _Right)
 	{
 		if (*(int*)iterator == 0 || *(int*)iterator != *(int*)_Right)
 		{
@@ -28,7 +28,7 @@ internal partial class Module1
 		return *(int*)((byte*)iterator + 4) == *(int*)((byte*)_Right + 4);
 	}
 
-	internal unsafe static NativeCollections.be.const_iterator* InitListIterator(NativeCollections.be.const_iterator* iterator, NativeCollections.je._Node* _Pnode, NativeCollections.be* _Plist)
+	internal unsafe static NativeCollections.FilePathSet.const_iterator* InitFilePathSetIterator(NativeCollections.FilePathSet.const_iterator* iterator, NativeCollections.FilePathSetNodes._Node* _Pnode, NativeCollections.FilePathSet* _Plist)
 	{
 		*(int*)iterator = 0;
 		*(int*)((byte*)iterator + 4) = (int)_Pnode;
@@ -40,7 +40,7 @@ internal partial class Module1
 		return iterator;
 	}
 
-	internal unsafe static void FreeListNode(NativeCollections.jh* allocator, NativeCollections.je._Node* _Ptr, uint count)
+	internal unsafe static void FreeFilePathSetNode(NativeCollections.FilePathSetNodeAllocator* allocator, NativeCollections.FilePathSetNodes._Node* _Ptr, uint count)
 	{
 		Module1.delete((void*)_Ptr);
 	}
@@ -84,7 +84,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool AllocateListFilesItems(NativeCollections.hc* items, uint _Capacity)
+	internal unsafe static bool AllocateListFilesItems(NativeCollections.ListFilesItemVector* items, uint _Capacity)
 	{
 		*(int*)((byte*)items + 12) = 0;
 		*(int*)((byte*)items + 16) = 0;
@@ -108,11 +108,11 @@ internal partial class Module1
 			}
 			if (limit < _Capacity)
 			{
-				Module1.erh();
+				Module1.ThrowListFilesItemVectorTooLong();
 			}
 			else
 			{
-				*(int*)((byte*)items + 12) = (int)Module1.erj(_Capacity, 0);
+				*(int*)((byte*)items + 12) = (int)Module1.AllocateListFilesItemArray(_Capacity, 0);
 				*(int*)((byte*)items + 16) = *(int*)((byte*)items + 12);
 				*(int*)((byte*)items + 20) = *(int*)((byte*)items + 12) + (int)_Capacity * 48;
 			}
@@ -121,7 +121,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static void ClearListFilesItems(NativeCollections.hc* items)
+	internal unsafe static void ClearListFilesItems(NativeCollections.ListFilesItemVector* items)
 	{
 		if (*(int*)((byte*)items + 12) != 0)
 		{
@@ -129,7 +129,7 @@ internal partial class Module1
 			SafetyNet.BackupLocation.ListFilesItem* item = (SafetyNet.BackupLocation.ListFilesItem*)(*(int*)((byte*)items + 12));
 			while (item != last)
 			{
-				Module1.gcc((NativeCollections.EnWideString*)item);
+				Module1.DestroyWideString((NativeCollections.WideString*)item);
 				item = (SafetyNet.BackupLocation.ListFilesItem*)((byte*)item + 48);
 			}
 			Module1.delete((void*)(*(int*)((byte*)items + 12)));
@@ -140,7 +140,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool VectorIteratorsEqual(NativeCollections.jx* iterator, NativeCollections.jx* _Right)
+	internal unsafe static bool VectorIteratorsEqual(NativeCollections.ListFilesItemIterator* iterator, NativeCollections.ListFilesItemIterator* _Right)
 	{
 		if (*(int*)iterator == 0 || *(int*)iterator != *(int*)_Right)
 		{
@@ -149,7 +149,7 @@ internal partial class Module1
 		return *(int*)((byte*)iterator + 4) == *(int*)((byte*)_Right + 4);
 	}
 
-	internal unsafe static NativeCollections.jx* InitListFilesIterator(NativeCollections.jx* iterator, SafetyNet.BackupLocation.ListFilesItem* _Ptr, NativeCollections._Container_base_aux* _Pvector)
+	internal unsafe static NativeCollections.ListFilesItemIterator* InitListFilesIterator(NativeCollections.ListFilesItemIterator* iterator, SafetyNet.BackupLocation.ListFilesItem* _Ptr, NativeCollections._Container_base_aux* _Pvector)
 	{
 		*(int*)iterator = 0;
 		if (_Pvector == null || (uint)(*(int*)((byte*)_Pvector + 12)) > (uint)_Ptr || (uint)_Ptr > (uint)(*(int*)((byte*)_Pvector + 16)))
@@ -161,18 +161,18 @@ internal partial class Module1
 		return iterator;
 	}
 
-	internal unsafe static string ReadNativeString(NativeCollections.EnWideString* ss)
+	internal unsafe static string ReadNativeString(NativeCollections.WideString* ss)
 	{
-		if (Module1.gcn(ss))
+		if (Module1.IsWideStringEmpty(ss))
 		{
 			return "";
 		}
-		IntPtr ptr = (IntPtr)((void*)Module1.gco(ss));
+		IntPtr ptr = (IntPtr)((void*)Module1.WideStringChars(ss));
 		return Marshal.PtrToStringUni(ptr);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool BackupLocationIteratorsEqual(NativeCollections.bv* iterator, NativeCollections.bv* _Right)
+	internal unsafe static bool BackupLocationIteratorsEqual(NativeCollections.BackupLocationIterator* iterator, NativeCollections.BackupLocationIterator* _Right)
 	{
 		if (*(int*)iterator == 0 || *(int*)iterator != *(int*)_Right)
 		{
@@ -181,7 +181,7 @@ internal partial class Module1
 		return *(int*)((byte*)iterator + 4) == *(int*)((byte*)_Right + 4);
 	}
 
-	internal unsafe static int BackupLocationIteratorDistance(NativeCollections.bv* iterator, NativeCollections.bv* _Right)
+	internal unsafe static int BackupLocationIteratorDistance(NativeCollections.BackupLocationIterator* iterator, NativeCollections.BackupLocationIterator* _Right)
 	{
 		if (*(int*)iterator == 0 || *(int*)iterator != *(int*)_Right)
 		{
@@ -199,7 +199,7 @@ internal partial class Module1
 			while (0 < hole)
 			{
 				hole -= 1;
-				Module1.esm(_First, hole, count, _First[hole], _Pred);
+				Module1.AdjustBackupLocationHeap(_First, hole, count, _First[hole], _Pred);
 			}
 		}
 	}
@@ -209,13 +209,13 @@ internal partial class Module1
 		if (40L < (long)((int)(_Last - _First)))
 		{
 			int step = ((int)(_Last - _First) + 1) / 8;
-			Module1.esl(_First, _First + step, _First + step * 2, _Pred);
-			Module1.esl(_Mid - step, _Mid, _Mid + step, _Pred);
-			Module1.esl(_Last - step * 2, _Last - step, _Last, _Pred);
-			Module1.esl(_First + step, _Mid, _Last - step, _Pred);
+			Module1.SortThreeBackupLocations(_First, _First + step, _First + step * 2, _Pred);
+			Module1.SortThreeBackupLocations(_Mid - step, _Mid, _Mid + step, _Pred);
+			Module1.SortThreeBackupLocations(_Last - step * 2, _Last - step, _Last, _Pred);
+			Module1.SortThreeBackupLocations(_First + step, _Mid, _Last - step, _Pred);
 			return;
 		}
-		Module1.esl(_First, _Mid, _Last, _Pred);
+		Module1.SortThreeBackupLocations(_First, _Mid, _Last, _Pred);
 	}
 
 	internal unsafe static void PopBackupLocationHeap(SafetyNet.BackupLocation** _First, SafetyNet.BackupLocation** _Last, SafetyNet.BackupLocationSorter _Pred)
@@ -225,11 +225,11 @@ internal partial class Module1
 			_Last = _Last - 1;
 			SafetyNet.BackupLocation* value = *_Last;
 			*_Last = *_First;
-			Module1.esm(_First, 0, (int)(_Last - _First), value, _Pred);
+			Module1.AdjustBackupLocationHeap(_First, 0, (int)(_Last - _First), value, _Pred);
 		}
 	}
 
-	internal unsafe static NativeCollections.bv* InitBackupLocationIterator(NativeCollections.bv* iterator, SafetyNet.BackupLocation** _Ptr, NativeCollections._Container_base_aux* _Pvector)
+	internal unsafe static NativeCollections.BackupLocationIterator* InitBackupLocationIterator(NativeCollections.BackupLocationIterator* iterator, SafetyNet.BackupLocation** _Ptr, NativeCollections._Container_base_aux* _Pvector)
 	{
 		*(int*)iterator = 0;
 		if (_Pvector == null || (uint)(*(int*)((byte*)_Pvector + 12)) > (uint)_Ptr || (uint)_Ptr > (uint)(*(int*)((byte*)_Pvector + 16)))
@@ -291,41 +291,41 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool AreMultiplePortAddressesEqual(SafetyNet.IPAddressMultiplePorts* address, SafetyNet.IPAddressMultiplePorts* other)
 	{
-		return Module1.gck((NativeCollections.NativeBuffer*)address, (NativeCollections.NativeBuffer*)other) && Module1.eto((NativeCollections.FpPointerVector*)((byte*)address + 28), (NativeCollections.FpPointerVector*)((byte*)other + 28));
+		return Module1.StringsEqual((NativeCollections.NativeBuffer*)address, (NativeCollections.NativeBuffer*)other) && Module1.UIntVectorsEqual((NativeCollections.UIntVector*)((byte*)address + 28), (NativeCollections.UIntVector*)((byte*)other + 28));
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool AreAddressesAndPortsEqual(SafetyNet.IPAddressesAndPorts* addresses, SafetyNet.IPAddressesAndPorts* other)
 	{
-		return Module1.etl((NativeCollections.EntryBuffer*)addresses, (NativeCollections.EntryBuffer*)other) && Module1.eto((NativeCollections.FpPointerVector*)((byte*)addresses + 24), (NativeCollections.FpPointerVector*)((byte*)other + 24));
+		return Module1.StringVectorsEqual((NativeCollections.StringVector*)addresses, (NativeCollections.StringVector*)other) && Module1.UIntVectorsEqual((NativeCollections.UIntVector*)((byte*)addresses + 24), (NativeCollections.UIntVector*)((byte*)other + 24));
 	}
 
-	internal unsafe static string ReadNativeText(NativeCollections.EnWideString* ss)
+	internal unsafe static string ReadNativeText(NativeCollections.WideString* ss)
 	{
-		if (Module1.gcn(ss))
+		if (Module1.IsWideStringEmpty(ss))
 		{
 			return "";
 		}
-		IntPtr ptr = (IntPtr)((void*)Module1.gco(ss));
+		IntPtr ptr = (IntPtr)((void*)Module1.WideStringChars(ss));
 		return Marshal.PtrToStringUni(ptr);
 	}
 
-	internal unsafe static void DestroyUniqueIdTreeNodes(NativeCollections.bs* tree, NativeCollections.kr._Node* _Rootnode)
+	internal unsafe static void DestroyUniqueIdTreeNodes(NativeCollections.UniqueIdSet* tree, NativeCollections.UniqueIdSetNodes._Node* _Rootnode)
 	{
-		NativeCollections.kr._Node* node = _Rootnode;
+		NativeCollections.UniqueIdSetNodes._Node* node = _Rootnode;
 		while (*(sbyte*)((byte*)node + 41) == 0)
 		{
-			Module1.DestroyUniqueIdTreeNodes(tree, (NativeCollections.kr._Node*)(*(int*)((byte*)node + 8)));
-			node = (NativeCollections.kr._Node*)(*(int*)node);
+			Module1.DestroyUniqueIdTreeNodes(tree, (NativeCollections.UniqueIdSetNodes._Node*)(*(int*)((byte*)node + 8)));
+			node = (NativeCollections.UniqueIdSetNodes._Node*)(*(int*)node);
 			SafetyNet.UniqueID* id = (SafetyNet.UniqueID*)((byte*)_Rootnode + 12);
-			Module1.gbt((NativeCollections.NativeBuffer*)id);
+			Module1.DestroyString((NativeCollections.NativeBuffer*)id);
 			Module1.delete((void*)_Rootnode);
 			_Rootnode = node;
 		}
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool UniqueIdIteratorsEqual(NativeCollections.bs.const_iterator* iterator, NativeCollections.bs.const_iterator* _Right)
+	internal unsafe static bool UniqueIdIteratorsEqual(NativeCollections.UniqueIdSet.const_iterator* iterator, NativeCollections.UniqueIdSet.const_iterator* _Right)
 	{
 		if (*(int*)iterator == 0 || *(int*)iterator != *(int*)_Right)
 		{
@@ -334,7 +334,7 @@ internal partial class Module1
 		return *(int*)((byte*)iterator + 4) == *(int*)((byte*)_Right + 4);
 	}
 
-	internal unsafe static NativeCollections.bs.const_iterator* InitUniqueIdIterator(NativeCollections.bs.const_iterator* iterator, NativeCollections.kr._Node* _Pnode, NativeCollections.bs* _Plist)
+	internal unsafe static NativeCollections.UniqueIdSet.const_iterator* InitUniqueIdIterator(NativeCollections.UniqueIdSet.const_iterator* iterator, NativeCollections.UniqueIdSetNodes._Node* _Pnode, NativeCollections.UniqueIdSet* _Plist)
 	{
 		*(int*)iterator = 0;
 		*(int*)((byte*)iterator + 4) = (int)_Pnode;
@@ -346,12 +346,12 @@ internal partial class Module1
 		return iterator;
 	}
 
-	internal unsafe static void FreeUniqueIdNode(NativeCollections.kt* allocator, NativeCollections.kr._Node* _Ptr, uint count)
+	internal unsafe static void FreeUniqueIdNode(NativeCollections.UniqueIdSetNodeAllocator* allocator, NativeCollections.UniqueIdSetNodes._Node* _Ptr, uint count)
 	{
 		Module1.delete((void*)_Ptr);
 	}
 
-	internal unsafe static void ClearBackupLocationPointers(NativeCollections.jl* pointers)
+	internal unsafe static void ClearBackupLocationPointers(NativeCollections.BackupLocationPointerVector* pointers)
 	{
 		if (*(int*)((byte*)pointers + 12) != 0)
 		{
@@ -363,7 +363,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool AllocateBackupLocationPointers(NativeCollections.jl* _Al, uint _Capacity)
+	internal unsafe static bool AllocateBackupLocationPointers(NativeCollections.BackupLocationPointerVector* _Al, uint _Capacity)
 	{
 		*(int*)((byte*)_Al + 12) = 0;
 		*(int*)((byte*)_Al + 16) = 0;
@@ -387,11 +387,11 @@ internal partial class Module1
 			}
 			if (limit < _Capacity)
 			{
-				Module1.eus();
+				Module1.ThrowBackupLocationPointerVectorTooLong();
 			}
 			else
 			{
-				*(int*)((byte*)_Al + 12) = (int)Module1.eut(_Capacity, 0);
+				*(int*)((byte*)_Al + 12) = (int)Module1.AllocateBackupLocationPointerArray(_Capacity, 0);
 				*(int*)((byte*)_Al + 16) = *(int*)((byte*)_Al + 12);
 				*(int*)((byte*)_Al + 20) = *(int*)((byte*)_Al + 12) + (int)_Capacity * 4;
 			}
@@ -502,13 +502,13 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static void FreeSortedNode(NativeCollections.ln* _Al, NativeCollections.lk._Node* _Ptr, uint count)
+	internal unsafe static void FreeSortedNode(NativeCollections.SortedTreeNodeAllocator* _Al, NativeCollections.SortedTreeNodes._Node* _Ptr, uint count)
 	{
 		Module1.delete((void*)_Ptr);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool SortedIteratorsEqual(NativeCollections.lf.const_iterator* iterator, NativeCollections.lf.const_iterator* _Right)
+	internal unsafe static bool SortedIteratorsEqual(NativeCollections.SortedTree.const_iterator* iterator, NativeCollections.SortedTree.const_iterator* _Right)
 	{
 		if (*(int*)iterator == 0 || *(int*)iterator != *(int*)_Right)
 		{
@@ -517,14 +517,14 @@ internal partial class Module1
 		return *(int*)((byte*)iterator + 4) == *(int*)((byte*)_Right + 4);
 	}
 
-	internal unsafe static void DestroySortedTreeNodes(NativeCollections.lf* tree, NativeCollections.lk._Node* _Rootnode)
+	internal unsafe static void DestroySortedTreeNodes(NativeCollections.SortedTree* tree, NativeCollections.SortedTreeNodes._Node* _Rootnode)
 	{
-		NativeCollections.lk._Node* node = _Rootnode;
+		NativeCollections.SortedTreeNodes._Node* node = _Rootnode;
 		while (*(sbyte*)((byte*)node + 153) == 0)
 		{
-			Module1.DestroySortedTreeNodes(tree, (NativeCollections.lk._Node*)(*(int*)((byte*)node + 8)));
-			node = (NativeCollections.lk._Node*)(*(int*)node);
-			Module1.ewe(_Rootnode, 0u);
+			Module1.DestroySortedTreeNodes(tree, (NativeCollections.SortedTreeNodes._Node*)(*(int*)((byte*)node + 8)));
+			node = (NativeCollections.SortedTreeNodes._Node*)(*(int*)node);
+			Module1.DestroySortedTreeValue(_Rootnode, 0u);
 			Module1.delete((void*)_Rootnode);
 			_Rootnode = node;
 		}
@@ -532,9 +532,9 @@ internal partial class Module1
 
 	internal unsafe static SafetyNet.ThreadInterruptedException* SetExceptionSourceLine(SafetyNet.ThreadInterruptedException* exception, sbyte* source, int line)
 	{
-		Module1.gcj((NativeCollections.NativeBuffer*)((byte*)exception + 12), source);
+		Module1.AssignString((NativeCollections.NativeBuffer*)((byte*)exception + 12), source);
 		*(int*)((byte*)exception + 40) = line;
-		Module1.gft((SafetyNet.ExceptionWithLine*)exception, 4);
+		Module1.LogException((SafetyNet.ExceptionWithLine*)exception, 4);
 		return exception;
 	}
 
@@ -599,7 +599,7 @@ internal partial class Module1
 		}
 		if (midRank < firstRank)
 		{
-			Module1.ewl(_Mid, _First);
+			Module1.SwapActivities(_Mid, _First);
 		}
 		int lastRank;
 		switch (*(int*)_Last)
@@ -645,7 +645,7 @@ internal partial class Module1
 		}
 		if (lastRank < midRank2)
 		{
-			Module1.ewl(_Last, _Mid);
+			Module1.SwapActivities(_Last, _Mid);
 		}
 		int midRank3;
 		switch (*(int*)_Mid)
@@ -691,7 +691,7 @@ internal partial class Module1
 		}
 		if (midRank3 < firstRank2)
 		{
-			Module1.ewl(_Mid, _First);
+			Module1.SwapActivities(_Mid, _First);
 		}
 	}
 
@@ -700,13 +700,13 @@ internal partial class Module1
 		if (1L < (long)(((byte*)_Last - (byte*)_First) >> 7))
 		{
 			SafetyNet.Activity* ptr = _Last;
-			Module1.ewq(_First, ptr, _Pred, 0);
+			Module1.InsertionSortActivities(_First, ptr, _Pred, 0);
 		}
 	}
 
 	internal unsafe static SafetyNet.ActivityProgress* CopyActivityProgress(SafetyNet.ActivityProgress* target, SafetyNet.ActivityProgress* source)
 	{
-		Module1.gcj((NativeCollections.NativeBuffer*)target, (NativeCollections.NativeBuffer*)source);
+		Module1.AssignString((NativeCollections.NativeBuffer*)target, (NativeCollections.NativeBuffer*)source);
 		*(long*)((byte*)target + 32) = *(long*)((byte*)source + 32);
 		*(long*)((byte*)target + 40) = *(long*)((byte*)source + 40);
 		*(long*)((byte*)target + 48) = *(long*)((byte*)source + 48);

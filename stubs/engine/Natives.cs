@@ -31,7 +31,7 @@ namespace SafetyNet
 			workManager = (WorkManager*)NativeHeap.Allocate(4);
 			*(int*)workManager = handle;
 			user = (User*)NativeHeap.Allocate(444);
-			Module1.ehb = backupManager;
+			Module1.backupManager = backupManager;
 			Module1.backupLocations = (BackupLocationCollection*)((byte*)backupManager + 16);
 			if (Settings.GetBool("paused"))
 				Pause();
@@ -61,7 +61,7 @@ namespace SafetyNet
 				if (Paused)
 					return;
 				PauseAndResumeWork* work = (PauseAndResumeWork*)NativeHeap.Allocate(8);
-				QfBuffer* allGroups = NativeStringSet.Create(new string[0]);
+				GroupSet* allGroups = NativeStringSet.Create(new string[0]);
 				Module1.CreatePauseAndResumeWork(work, workManager, true, allGroups);
 				NativeStringSet.Delete(allGroups);
 				*(int*)((byte*)backupManager + 272) = (int)work;
@@ -105,26 +105,26 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// The engine's backup manager, its locations and the name of the "backup copies" setting.
 	/// </summary>
-	internal static BackupManager* ehb;
+	internal static BackupManager* backupManager;
 	internal static BackupLocationCollection* backupLocations;
-	internal static string ehc = "backupCopies";
+	internal static string backupCopiesSetting = "backupCopies";
 
 	/// <summary>
 	/// The client never runs beside a DalnoVan service here.
 	/// </summary>
-	internal static bool bwn;
+	internal static bool otherInstanceIsService;
 
-	internal static int gdk(string setting)
+	internal static int GetIntSetting(string setting)
 	{
 		return Settings.GetInt(setting);
 	}
 
-	internal static bool fgm(string setting)
+	internal static bool GetBoolSetting(string setting)
 	{
 		return Settings.GetBool(setting);
 	}
 
-	internal static bool fve()
+	internal static bool ShouldNotifyShell()
 	{
 		return Settings.GetBool("explorerIntegration");
 	}
@@ -137,15 +137,15 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// True when every backup location is known, so every backup is; fills the list when given.
 	/// </summary>
-	internal static bool TryGetBackupLocations(BackupLocationCollection* locations, jl* list)
+	internal static bool TryGetBackupLocations(BackupLocationCollection* locations, BackupLocationPointerVector* list)
 	{
 		return Engine.of(locations).AllLocationsKnown;
 	}
 
-	internal static void TryDequeueWork(WorkManager* manager, bool interrupt, int timeout, QfBuffer* groups)
+	internal static void TryDequeueWork(WorkManager* manager, bool interrupt, int timeout, GroupSet* groups)
 	{
 		Engine engine = Engine.of(manager);
-		engine.pausedGroups = NativeStringSet.Read((BbBuffer*)groups);
+		engine.pausedGroups = NativeStringSet.Read((StringSet*)groups);
 		if (engine.pausedGroups.Count == 0)
 			engine.workPaused = true;
 	}
@@ -153,7 +153,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// ~PauseAndResumeWork: the work goes on, and the groups' copy is freed.
 	/// </summary>
-	internal static void fjm(PauseAndResumeWork* work)
+	internal static void DestroyPauseAndResumeWork(PauseAndResumeWork* work)
 	{
 		WorkManager* manager = (WorkManager*)*(int*)work;
 		if (manager != null)
@@ -164,7 +164,7 @@ internal unsafe partial class Module1
 			engine.Rescan();
 		}
 		if (*(int*)((byte*)work + 4) != 0)
-			NativeStringSet.Delete((QfBuffer*)*(int*)((byte*)work + 4));
+			NativeStringSet.Delete((GroupSet*)*(int*)((byte*)work + 4));
 	}
 
 	/// <summary>
@@ -214,7 +214,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// The last step of an engine exception: it is logged with where it was raised.
 	/// </summary>
-	internal static void gft(ExceptionWithLine* exception, int severity)
+	internal static void LogException(ExceptionWithLine* exception, int severity)
 	{
 		string logs = Path.Combine(Engine.DataFolder, "Logs");
 		Directory.CreateDirectory(logs);

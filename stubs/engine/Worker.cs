@@ -264,7 +264,7 @@ namespace SafetyNet
 				{
 				}
 			}
-			withFilePath(file, path => Module1.NotifyItemChanged((NativeCollections.EnWideString*)path));
+			withFilePath(file, path => Module1.NotifyItemChanged((NativeCollections.WideString*)path));
 			raiseChanged();
 		}
 
@@ -322,12 +322,12 @@ namespace SafetyNet
 			FilePath* path = (FilePath*)NativeHeap.Allocate(28);
 			try
 			{
-				NativeString.Assign((NativeCollections.EnWideString*)path, file);
+				NativeString.Assign((NativeCollections.WideString*)path, file);
 				call(path);
 			}
 			finally
 			{
-				Module1.gcc((NativeCollections.EnWideString*)path);
+				Module1.DestroyWideString((NativeCollections.WideString*)path);
 				NativeHeap.Free(path);
 			}
 		}

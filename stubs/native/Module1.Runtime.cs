@@ -9,9 +9,9 @@ using SafetyNet;
 
 internal unsafe partial class Module1
 {
-	// The start points windowsInterface and cmu at one WindowsInterface.
+	// The start points windowsInterface and windowsInterfaceAlias at one WindowsInterface.
 	internal static FrontEnd_DotNet.WindowsInterface* windowsInterface;
-	internal static FrontEnd_DotNet.WindowsInterface* cmu;
+	internal static FrontEnd_DotNet.WindowsInterface* windowsInterfaceAlias;
 	internal static int anotherOperationBeingProcessed;
 
 	internal static void delete(void* p)
@@ -35,38 +35,38 @@ internal unsafe partial class Module1
 		Environment.Exit(code);
 	}
 
-	internal static bool gcn(EnWideString* s)
+	internal static bool IsWideStringEmpty(WideString* s)
 	{
 		return NativeString.Length(s) == 0;
 	}
 
-	internal static char* gco(EnWideString* s)
+	internal static char* WideStringChars(WideString* s)
 	{
 		return (char*)NativeString.Chars(s);
 	}
 
-	internal static void gcc(EnWideString* s)
+	internal static void DestroyWideString(WideString* s)
 	{
 		NativeString.Set((byte*)s, null, 0, 2);
 	}
 
-	internal static string fjl(FilePath* p)
+	internal static string ReadFilePath(FilePath* p)
 	{
-		return ReadNativeString((EnWideString*)p);
+		return ReadNativeString((WideString*)p);
 	}
 
-	internal static void gbs(NativeBuffer* dst, NativeBuffer* src)
+	internal static void CopyConstructString(NativeBuffer* dst, NativeBuffer* src)
 	{
 		*(long*)dst = 0;
-		gcj(dst, src);
+		AssignString(dst, src);
 	}
 
-	internal static void gbt(NativeBuffer* s)
+	internal static void DestroyString(NativeBuffer* s)
 	{
 		NativeString.Set((byte*)s, null, 0, 1);
 	}
 
-	internal static NativeBuffer* gcj(NativeBuffer* dst, sbyte* src)
+	internal static NativeBuffer* AssignString(NativeBuffer* dst, sbyte* src)
 	{
 		int length = 0;
 		while (src[length] != 0)
@@ -77,29 +77,29 @@ internal unsafe partial class Module1
 		return dst;
 	}
 
-	internal static NativeBuffer* gcj(NativeBuffer* dst, NativeBuffer* src)
+	internal static NativeBuffer* AssignString(NativeBuffer* dst, NativeBuffer* src)
 	{
 		NativeString.Set((byte*)dst, NativeString.Chars(src), NativeString.Length(src), 1);
 		return dst;
 	}
 
-	internal static bool gck(NativeBuffer* a, NativeBuffer* b)
+	internal static bool StringsEqual(NativeBuffer* a, NativeBuffer* b)
 	{
 		return NativeString.Length(a) == NativeString.Length(b) && NativeString.Compare(a, b, 1) == 0;
 	}
 
-	internal static bool etl(EntryBuffer* a, EntryBuffer* b)
+	internal static bool StringVectorsEqual(StringVector* a, StringVector* b)
 	{
 		int count = Count(a, 28);
 		bool equal = count == Count(b, 28);
 		for (int i = 0; equal && i < count; i++)
 		{
-			equal = gck((NativeBuffer*)(First(a) + i * 28), (NativeBuffer*)(First(b) + i * 28));
+			equal = StringsEqual((NativeBuffer*)(First(a) + i * 28), (NativeBuffer*)(First(b) + i * 28));
 		}
 		return equal;
 	}
 
-	internal static bool eto(FpPointerVector* a, FpPointerVector* b)
+	internal static bool UIntVectorsEqual(UIntVector* a, UIntVector* b)
 	{
 		int count = Count(a, 4);
 		bool equal = count == Count(b, 4);
@@ -121,7 +121,7 @@ internal unsafe partial class Module1
 	}
 
 	// sp_counted_base::release() on the count at pi: +4 use count, +8 weak count, +12 the owned object.
-	internal static void epf(int pi)
+	internal static void ReleaseCountedBase(int pi)
 	{
 		byte* count = (byte*)pi;
 		if (System.Threading.Interlocked.Decrement(ref *(int*)(count + 4)) == 0)
@@ -134,15 +134,15 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal static void erh() { throw VectorTooLong(); }
-	internal static void eus() { throw VectorTooLong(); }
-	internal static void eyq() { throw VectorTooLong(); }
-	internal static void fcm() { throw VectorTooLong(); }
-	internal static void fek() { throw VectorTooLong(); }
-	internal static void fnd() { throw VectorTooLong(); }
-	internal static void fpl() { throw VectorTooLong(); }
-	internal static void fre() { throw VectorTooLong(); }
-	internal static void fsw() { throw VectorTooLong(); }
+	internal static void ThrowListFilesItemVectorTooLong() { throw VectorTooLong(); }
+	internal static void ThrowBackupLocationPointerVectorTooLong() { throw VectorTooLong(); }
+	internal static void ThrowDirectoryStatusVectorTooLong() { throw VectorTooLong(); }
+	internal static void ThrowActivityListTooLong() { throw VectorTooLong(); }
+	internal static void ThrowStringVectorTooLong() { throw VectorTooLong(); }
+	internal static void ThrowSharedPointerVectorTooLong() { throw VectorTooLong(); }
+	internal static void ThrowWatchedFileVectorTooLong() { throw VectorTooLong(); }
+	internal static void ThrowRecoveredProblemVectorTooLong() { throw VectorTooLong(); }
+	internal static void ThrowFolderDataListTooLong() { throw VectorTooLong(); }
 
 	// std::length_error
 	private static Exception VectorTooLong()
@@ -150,16 +150,16 @@ internal unsafe partial class Module1
 		return new ArgumentOutOfRangeException(null, "vector<T> too long");
 	}
 
-	internal static BackupLocation.ListFilesItem* erj(uint count, int tag) { return (BackupLocation.ListFilesItem*)Allocate(count, 48); }
-	internal static BackupLocation** eut(uint count, int tag) { return (BackupLocation**)Allocate(count, 4); }
-	internal static _DirectoryStatus.Status* ezf(uint count, int tag) { return (_DirectoryStatus.Status*)Allocate(count, 44); }
-	internal static Activity* fcn(uint count, int tag) { return (Activity*)Allocate(count, 128); }
-	internal static NativeBuffer* fel(uint count, int tag) { return (NativeBuffer*)Allocate(count, 28); }
-	internal static boost.EqSharedPointerEntry* fng(uint count, uint tag) { return (boost.EqSharedPointerEntry*)Allocate(count, 8); }
-	internal static WatchedFile* fps(uint count, uint tag) { return (WatchedFile*)Allocate(count, 16); }
-	internal static RecoveredFilesProblem* frk(uint count, int tag) { return (RecoveredFilesProblem*)Allocate(count, 56); }
-	internal static SavedFolderData* fsx(uint count, int tag) { return (SavedFolderData*)Allocate(count, 96); }
-	internal static PzNodeList._Node* fhb(uint count, int tag) { return (PzNodeList._Node*)Allocate(count, (uint)sizeof(PzNodeList._Node)); }
+	internal static BackupLocation.ListFilesItem* AllocateListFilesItemArray(uint count, int tag) { return (BackupLocation.ListFilesItem*)Allocate(count, 48); }
+	internal static BackupLocation** AllocateBackupLocationPointerArray(uint count, int tag) { return (BackupLocation**)Allocate(count, 4); }
+	internal static _DirectoryStatus.Status* AllocateDirectoryStatusArray(uint count, int tag) { return (_DirectoryStatus.Status*)Allocate(count, 44); }
+	internal static Activity* AllocateActivityArray(uint count, int tag) { return (Activity*)Allocate(count, 128); }
+	internal static NativeBuffer* AllocateStringArray(uint count, int tag) { return (NativeBuffer*)Allocate(count, 28); }
+	internal static boost.SharedPointerEntry* AllocateSharedPointerArray(uint count, uint tag) { return (boost.SharedPointerEntry*)Allocate(count, 8); }
+	internal static WatchedFile* AllocateWatchedFileArray(uint count, uint tag) { return (WatchedFile*)Allocate(count, 16); }
+	internal static RecoveredFilesProblem* AllocateRecoveredProblemArray(uint count, int tag) { return (RecoveredFilesProblem*)Allocate(count, 56); }
+	internal static SavedFolderData* AllocateSavedFolderDataArray(uint count, int tag) { return (SavedFolderData*)Allocate(count, 96); }
+	internal static FactoryNodes._Node* AllocateFactoryNodeArray(uint count, int tag) { return (FactoryNodes._Node*)Allocate(count, (uint)sizeof(FactoryNodes._Node)); }
 
 	// std::_Allocate: operator new of count elements, std::bad_alloc when the size overflows.
 	private static void* Allocate(uint count, uint size)
@@ -184,7 +184,7 @@ internal unsafe partial class Module1
 		*b = value;
 	}
 
-	internal static void esl(BackupLocation** a, BackupLocation** b, BackupLocation** c, BackupLocationSorter pred)
+	internal static void SortThreeBackupLocations(BackupLocation** a, BackupLocation** b, BackupLocation** c, BackupLocationSorter pred)
 	{
 		if (LocationLess(*b, *a))
 		{
@@ -200,7 +200,7 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal static void esm(BackupLocation** first, int hole, int bottom, BackupLocation* value, BackupLocationSorter pred)
+	internal static void AdjustBackupLocationHeap(BackupLocation** first, int hole, int bottom, BackupLocation* value, BackupLocationSorter pred)
 	{
 		int top = hole, index = 2 * hole + 2;
 		for (; index < bottom; index = 2 * index + 2)
@@ -225,7 +225,7 @@ internal unsafe partial class Module1
 		first[hole] = value;
 	}
 
-	internal static void ewl(Activity* a, Activity* b)
+	internal static void SwapActivities(Activity* a, Activity* b)
 	{
 		byte* value = stackalloc byte[128];
 		Buffer.MemoryCopy(a, value, 128, 128);
@@ -233,7 +233,7 @@ internal unsafe partial class Module1
 		Buffer.MemoryCopy(value, b, 128, 128);
 	}
 
-	internal static void ewq(Activity* first, Activity* last, FrontEnd_DotNet.ActivitySorter pred, int tag)
+	internal static void InsertionSortActivities(Activity* first, Activity* last, FrontEnd_DotNet.ActivitySorter pred, int tag)
 	{
 		byte* value = stackalloc byte[128];
 		for (byte* next = (byte*)first + 128; next < (byte*)last; next += 128)
@@ -249,39 +249,39 @@ internal unsafe partial class Module1
 	}
 
 	// Destructors of values that hold nothing allocated in this layer: as ~T() of a trivially destructible T, they do nothing.
-	internal static void ewe(lk._Node* node, uint flags) { }
-	internal static void fcu(Activity* activity) { }
-	internal static void fea(np._Node* node) { }
-	internal static void ffv(nc._Node* node) { }
-	internal static void fht(PpNodeList._Node* node) { }
-	internal static void fsk(FolderTree._Node* node) { }
-	internal static void fbt(nh* value) { }
-	internal static void fqd(WatchedFile.Fields* fields) { }
-	internal static void fyc(CryptoPP.AlgorithmParametersBase* parameters) { }
-	internal static void gom(CryptoPP.BERGeneralDecoder* decoder) { }
-	internal static void gnb(CryptoPP.DERGeneralEncoder* encoder) { }
+	internal static void DestroySortedTreeValue(SortedTreeNodes._Node* node, uint flags) { }
+	internal static void ReleaseActivity(Activity* activity) { }
+	internal static void DestroySetContainerValue(SetContainerNodes._Node* node) { }
+	internal static void DestroyLinkContainerValue(LinkContainerNodes._Node* node) { }
+	internal static void DestroyMapContainerValue(MapContainerNodes._Node* node) { }
+	internal static void DestroyFolderTreeValue(FolderTree._Node* node) { }
+	internal static void DestroyTreeContainerMappedValue(TreeContainerMappedValue* value) { }
+	internal static void DestroyWatchedFileFields(WatchedFile.Fields* fields) { }
+	internal static void DestroyAlgorithmParametersBase(CryptoPP.AlgorithmParametersBase* parameters) { }
+	internal static void DestroyBerGeneralDecoder(CryptoPP.BERGeneralDecoder* decoder) { }
+	internal static void DestroyDerGeneralEncoder(CryptoPP.DERGeneralEncoder* encoder) { }
 
-	internal static void enr(ExceptionWithLine* exception)
+	internal static void ReleaseExceptionWithLine(ExceptionWithLine* exception)
 	{
-		gbt((NativeBuffer*)((byte*)exception + 12));
+		DestroyString((NativeBuffer*)((byte*)exception + 12));
 	}
 
-	internal static void fpz(RecoveredFilesProblem* problem)
+	internal static void ReleaseRecoveredProblem(RecoveredFilesProblem* problem)
 	{
-		ReleaseWatchedFileFields((TtFieldsHolder*)((byte*)problem + 12));
-		gbt((NativeBuffer*)((byte*)problem + 24));
+		ReleaseWatchedFileFields((WatchedFileFieldsAutoPtr*)((byte*)problem + 12));
+		DestroyString((NativeBuffer*)((byte*)problem + 24));
 	}
 
-	internal static void fra(ErProblemVector* vector)
+	internal static void EraseRecoveredProblems(RecoveredProblemVector* vector)
 	{
 		for (byte* problem = First(vector); problem != (byte*)*(int*)((byte*)vector + 16); problem += 56)
 		{
-			fpz((RecoveredFilesProblem*)problem);
+			ReleaseRecoveredProblem((RecoveredFilesProblem*)problem);
 		}
 		*(int*)((byte*)vector + 16) = *(int*)((byte*)vector + 12);
 	}
 
-	internal static RecoveredFilesProblem* fri(RecoveredFilesProblem* first, RecoveredFilesProblem* last, RecoveredFilesProblem* dest)
+	internal static RecoveredFilesProblem* CopyRecoveredProblems(RecoveredFilesProblem* first, RecoveredFilesProblem* last, RecoveredFilesProblem* dest)
 	{
 		for (; first != last; first = (RecoveredFilesProblem*)((byte*)first + 56), dest = (RecoveredFilesProblem*)((byte*)dest + 56))
 		{
@@ -290,23 +290,23 @@ internal unsafe partial class Module1
 		return dest;
 	}
 
-	internal static RecoveredFilesProblem* frj(ErProblemVector* vector, RecoveredFilesProblem* first, RecoveredFilesProblem* last, RecoveredFilesProblem* dest)
+	internal static RecoveredFilesProblem* UninitializedCopyRecoveredProblems(RecoveredProblemVector* vector, RecoveredFilesProblem* first, RecoveredFilesProblem* last, RecoveredFilesProblem* dest)
 	{
 		for (; first != last; first = (RecoveredFilesProblem*)((byte*)first + 56), dest = (RecoveredFilesProblem*)((byte*)dest + 56))
 		{
 			Buffer.MemoryCopy(first, dest, 56, 56);
 			*(int*)((byte*)dest + 12) = (int)CopyFields(*(int*)((byte*)first + 12));
-			gbs((NativeBuffer*)((byte*)dest + 24), (NativeBuffer*)((byte*)first + 24));
+			CopyConstructString((NativeBuffer*)((byte*)dest + 24), (NativeBuffer*)((byte*)first + 24));
 		}
 		return dest;
 	}
 
-	internal static WatchedFile* gln(WatchedFile* dst, WatchedFile* src)
+	internal static WatchedFile* AssignWatchedFile(WatchedFile* dst, WatchedFile* src)
 	{
 		if (dst != src)
 		{
 			Buffer.MemoryCopy(src, dst, 12, 12);
-			ReleaseWatchedFileFields((TtFieldsHolder*)((byte*)dst + 12));
+			ReleaseWatchedFileFields((WatchedFileFieldsAutoPtr*)((byte*)dst + 12));
 			*(int*)((byte*)dst + 12) = (int)CopyFields(*(int*)((byte*)src + 12));
 		}
 		return dst;
@@ -323,7 +323,7 @@ internal unsafe partial class Module1
 		return copy;
 	}
 
-	internal static void fkb(BbBuffer* dst, BbBuffer* src)
+	internal static void CopyConstructStringSet(StringSet* dst, StringSet* src)
 	{
 		NativeStringSet.Copy((byte*)dst, (byte*)src);
 	}

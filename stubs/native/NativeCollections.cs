@@ -8,40 +8,40 @@ using System.Runtime.InteropServices;
 
 namespace NativeCollections
 {
-	[StructLayout(LayoutKind.Sequential, Size = 28)] internal struct EnWideString { }
+	[StructLayout(LayoutKind.Sequential, Size = 28)] internal struct WideString { }
 	[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct _Container_base_aux { }
-	[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct hc { }
-	[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct jl { }
-	[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct FpPointerVector { }
-	[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct EntryBuffer { }
-	[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct QxPointerVector { }
-	[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct ErProblemVector { }
-	[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct ScWatchedFileVector { }
+	[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct ListFilesItemVector { }
+	[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct BackupLocationPointerVector { }
+	[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct UIntVector { }
+	[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct StringVector { }
+	[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct SharedPointerVector { }
+	[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct RecoveredProblemVector { }
+	[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct WatchedFileVector { }
 	[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct FolderDataList { }
-	[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct ActivityBuffer { }
+	[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct DirectoryStatusVector { }
 	[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct ActivityList { }
-	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct jx { }
-	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct bv { }
+	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct ListFilesItemIterator { }
+	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct BackupLocationIterator { }
 	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct ActivityCursor { }
 	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct BoIterator { }
-	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct QrIterator { }
+	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct SharedPointerIterator { }
 	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct BdIterator { }
-	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct QvIterator { }
-	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct TmWatchedFileIterator { }
+	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct UIntIterator { }
+	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct WatchedFileIterator { }
 	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct ProblemIterator { }
-	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct EntryCursor { }
+	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct StringCursor { }
 	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct StatusCursor { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct QoPointerHolder { }
-	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct SdHolder { }
+	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct PauseAndResumeWorkAutoPtr { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct TqPointerHolder { }
-	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct TtFieldsHolder { }
-	[StructLayout(LayoutKind.Sequential, Size = 32)] internal struct QfBuffer { }
-	[StructLayout(LayoutKind.Sequential, Size = 32)] internal struct BbBuffer { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct const_iterator { } }
+	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct WatchedFileFieldsAutoPtr { }
+	[StructLayout(LayoutKind.Sequential, Size = 32)] internal struct GroupSet { }
+	[StructLayout(LayoutKind.Sequential, Size = 32)] internal struct StringSet { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct const_iterator { } }
 
-	internal struct be { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct const_iterator { } }
-	internal struct bs { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct const_iterator { } }
-	internal struct lf { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct const_iterator { } }
-	internal struct QqNodeList { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct const_iterator { } }
+	internal struct FilePathSet { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct const_iterator { } }
+	internal struct UniqueIdSet { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct const_iterator { } }
+	internal struct SortedTree { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct const_iterator { } }
+	internal struct WideStringSet { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct const_iterator { } }
 	internal struct BxNodeList { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct const_iterator { } }
 	internal struct BpAllocator { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct const_iterator { } }
 	internal struct FolderDataMap { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct const_iterator { } }
@@ -51,34 +51,34 @@ namespace NativeCollections
 	internal struct SetContainer { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct const_iterator { } }
 	internal struct MapContainer { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct const_iterator { } }
 
-	internal struct je { [StructLayout(LayoutKind.Sequential, Size = 42)] internal struct _Node { } }
-	internal struct kr { [StructLayout(LayoutKind.Sequential, Size = 42)] internal struct _Node { } }
-	internal struct QgNodeList { [StructLayout(LayoutKind.Sequential, Size = 42)] internal struct _Node { } }
-	internal struct RdNodeList { [StructLayout(LayoutKind.Sequential, Size = 42)] internal struct _Node { } }
+	internal struct FilePathSetNodes { [StructLayout(LayoutKind.Sequential, Size = 42)] internal struct _Node { } }
+	internal struct UniqueIdSetNodes { [StructLayout(LayoutKind.Sequential, Size = 42)] internal struct _Node { } }
+	internal struct StringSetNodes { [StructLayout(LayoutKind.Sequential, Size = 42)] internal struct _Node { } }
+	internal struct WideStringSetNodes { [StructLayout(LayoutKind.Sequential, Size = 42)] internal struct _Node { } }
 	internal struct RcNodeList { [StructLayout(LayoutKind.Sequential, Size = 46)] internal struct _Node { } }
 	internal struct SlNodeList { [StructLayout(LayoutKind.Sequential, Size = 46)] internal struct _Node { } }
-	internal struct lz { [StructLayout(LayoutKind.Sequential, Size = 46)] internal struct _Node { } }
-	internal struct nc { [StructLayout(LayoutKind.Sequential, Size = 70)] internal struct _Node { } }
-	internal struct np { [StructLayout(LayoutKind.Sequential, Size = 70)] internal struct _Node { } }
-	internal struct PpNodeList { [StructLayout(LayoutKind.Sequential, Size = 98)] internal struct _Node { } }
-	internal struct lk { [StructLayout(LayoutKind.Sequential, Size = 154)] internal struct _Node { } }
-	internal struct ng { [StructLayout(LayoutKind.Sequential, Size = 178)] internal struct _Node { } }
+	internal struct ListContainerNodes { [StructLayout(LayoutKind.Sequential, Size = 46)] internal struct _Node { } }
+	internal struct LinkContainerNodes { [StructLayout(LayoutKind.Sequential, Size = 70)] internal struct _Node { } }
+	internal struct SetContainerNodes { [StructLayout(LayoutKind.Sequential, Size = 70)] internal struct _Node { } }
+	internal struct MapContainerNodes { [StructLayout(LayoutKind.Sequential, Size = 98)] internal struct _Node { } }
+	internal struct SortedTreeNodes { [StructLayout(LayoutKind.Sequential, Size = 154)] internal struct _Node { } }
+	internal struct TreeContainerNodes { [StructLayout(LayoutKind.Sequential, Size = 178)] internal struct _Node { } }
 	internal struct FolderTree { [StructLayout(LayoutKind.Sequential, Size = 234)] internal struct _Node { } }
-	internal struct PzNodeList { internal struct _Node { } }
-	internal struct nh { }
+	internal struct FactoryNodes { internal struct _Node { } }
+	internal struct TreeContainerMappedValue { }
 
-	internal struct jh { }
-	internal struct kt { }
-	internal struct ln { }
-	internal struct QlAllocator { }
-	internal struct RmAllocator { }
+	internal struct FilePathSetNodeAllocator { }
+	internal struct UniqueIdSetNodeAllocator { }
+	internal struct SortedTreeNodeAllocator { }
+	internal struct StringSetNodeAllocator { }
+	internal struct WideStringSetNodeAllocator { }
 	internal struct TkAllocator { }
 	internal struct FolderNodeAllocator { }
 	internal struct NodeFactory { }
-	internal struct PoAllocator { }
+	internal struct MapNodeAllocator { }
 	internal struct ListNodeAllocator { }
 	internal struct LinkNodeAllocator { }
 	internal struct TreeNodeAllocator { }
 	internal struct SetNodeAllocator { }
-	internal struct NativeListNode { }
+	internal struct ActivityAllocator { }
 }

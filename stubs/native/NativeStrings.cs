@@ -1,10 +1,10 @@
 /*
  * The strings and string sets of the native layer, for Module1's runtime functions and the engine.
- * std::string (NativeBuffer, UniqueID: UTF-8 bytes) and std::wstring (EnWideString, FilePath:
+ * std::string (NativeBuffer, UniqueID: UTF-8 bytes) and std::wstring (WideString, FilePath:
  * UTF-16), inside their 28 bytes: +0 int pointer to a NativeHeap buffer ending in a NUL
  * character (0 while empty), +4 int length in characters. All zero is the empty string.
- * std::set<std::string> (BbBuffer/QfBuffer, 32 bytes): +0 int proxy (the set's own address),
- * +4 int head node, +8 int size. Nodes (QgNodeList._Node): +0 left, +4 parent, +8 right,
+ * std::set<std::string> (StringSet/GroupSet, 32 bytes): +0 int proxy (the set's own address),
+ * +4 int head node, +8 int size. Nodes (StringSetNodes._Node): +0 left, +4 parent, +8 right,
  * +12 string, +40 colour, +41 isnil; the head's left, parent and right are the leftmost node,
  * the root and the rightmost node, and every missing child is the head. Not balanced.
  */
@@ -17,7 +17,7 @@ internal static unsafe class NativeString
 {
 	private static readonly byte* empty = (byte*)NativeHeap.Allocate(4);
 
-	public static void Assign(EnWideString* s, string value)
+	public static void Assign(WideString* s, string value)
 	{
 		fixed (char* chars = value)
 		{
@@ -81,7 +81,7 @@ internal static unsafe class NativeString
 
 internal static unsafe class NativeStringSet
 {
-	public static QfBuffer* Create(IEnumerable<string> items)
+	public static GroupSet* Create(IEnumerable<string> items)
 	{
 		byte* set = Init((byte*)NativeHeap.Allocate(32));
 		NativeBuffer* value = (NativeBuffer*)NativeHeap.Allocate(28);
@@ -90,22 +90,22 @@ internal static unsafe class NativeStringSet
 			NativeString.Assign(value, item);
 			Insert(set, value);
 		}
-		Module1.gbt(value);
+		Module1.DestroyString(value);
 		NativeHeap.Free(value);
-		return (QfBuffer*)set;
+		return (GroupSet*)set;
 	}
 
-	public static List<string> Read(BbBuffer* set)
+	public static List<string> Read(StringSet* set)
 	{
 		List<string> items = new List<string>();
 		Walk(Link(Link((byte*)set + 4) + 4), items);
 		return items;
 	}
 
-	public static void Delete(QfBuffer* set)
+	public static void Delete(GroupSet* set)
 	{
 		byte* head = Link((byte*)set + 4);
-		Module1.DestroyBbBufferTree((BbBuffer*)set, (QgNodeList._Node*)Link(head + 4));
+		Module1.DestroyStringSetTree((StringSet*)set, (StringSetNodes._Node*)Link(head + 4));
 		NativeHeap.Free(head);
 		NativeHeap.Free(set);
 	}
@@ -164,7 +164,7 @@ internal static unsafe class NativeStringSet
 			node = Link(node + (order < 0 ? 0 : 8));
 		}
 		node = NewNode(head, parent);
-		Module1.gbs((NativeBuffer*)(node + 12), value);
+		Module1.CopyConstructString((NativeBuffer*)(node + 12), value);
 		if (parent == head)
 		{
 			*(int*)(head + 4) = (int)node;
@@ -191,7 +191,7 @@ internal static unsafe class NativeStringSet
 			return head;
 		}
 		byte* copy = NewNode(head, parent);
-		Module1.gbs((NativeBuffer*)(copy + 12), (NativeBuffer*)(node + 12));
+		Module1.CopyConstructString((NativeBuffer*)(copy + 12), (NativeBuffer*)(node + 12));
 		*(copy + 40) = *(node + 40);
 		*(int*)copy = (int)CopyTree(Link(node), copy, head);
 		*(int*)(copy + 8) = (int)CopyTree(Link(node + 8), copy, head);

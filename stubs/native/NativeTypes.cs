@@ -46,8 +46,8 @@ namespace FrontEnd_DotNet
 
 namespace boost
 {
-	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct EqSharedPointerEntry { }
-	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct TpSharedPointer { }
+	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct SharedPointerEntry { }
+	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct SharedPointer { }
 	namespace detail { [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct shared_count { } }
 }
 

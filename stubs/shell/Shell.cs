@@ -64,7 +64,7 @@ namespace helper
 			SelectedPathList* list = (SelectedPathList*)NativeHeap.Allocate(24);
 			byte* first = (byte*)NativeHeap.Allocate((uint)(28 * paths.Count));
 			for (int i = 0; i < paths.Count; i++)
-				NativeString.Assign((NativeCollections.EnWideString*)(first + 28 * i), paths[i]);
+				NativeString.Assign((NativeCollections.WideString*)(first + 28 * i), paths[i]);
 			*(int*)((byte*)list + 12) = (int)first;
 			*(int*)((byte*)list + 16) = (int)(first + 28 * paths.Count);
 			*(int*)((byte*)list + 20) = *(int*)((byte*)list + 16);
@@ -82,7 +82,7 @@ internal unsafe partial class Module1
 	{
 		for (int item = *(int*)((byte*)selection + 12); item != *(int*)((byte*)selection + 16); item += 28)
 		{
-			string path = ReadNativeString((NativeCollections.EnWideString*)item);
+			string path = ReadNativeString((NativeCollections.WideString*)item);
 			(System.IO.Directory.Exists(path) ? dirs : files).Add(path);
 		}
 	}

@@ -101,7 +101,7 @@ namespace FrontEnd_DotNet
 			Module1.AllocateGcHandleSlot(slot);
 			Module1.SetGcHandleSlotTarget(slot, WindowsInterfaceHelper.instance());
 			Module1.windowsInterface = windowsInterface;
-			Module1.cmu = windowsInterface;
+			Module1.windowsInterfaceAlias = windowsInterface;
 		}
 
 		/// <summary>

@@ -111,7 +111,7 @@ namespace FrontEnd_DotNet
 		{
 			if (password.Text != passwordAgain.Text)
 			{
-				global::Module1.ShowPasswordMismatchMessage(global::Module1.cmu);
+				global::Module1.ShowPasswordMismatchMessage(global::Module1.windowsInterfaceAlias);
 				return false;
 			}
 			return true;

@@ -16,13 +16,13 @@ namespace NativeCollections
     [SpecialName]
     public static unsafe void AssignFrom(NativeBuffer * a, NativeBuffer * b)
     {
-      Module1.gbs(a, b);
+      Module1.CopyConstructString(a, b);
     }
 
     [SpecialName]
     public static unsafe void ReleaseResources(NativeBuffer * a)
     {
-      Module1.gbt(a);
+      Module1.DestroyString(a);
     }
   }
 }
