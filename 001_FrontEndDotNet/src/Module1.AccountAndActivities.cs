@@ -65,8 +65,7 @@ internal unsafe partial class Module1 {
     }
 
     internal static void ShowIncorrectPasswordMessage(WindowsInterface *a) {
-        string str = null;
-        str = "Your password was incorrect. Please try again.";
+        string str = "Your password was incorrect. Please try again.";
         IntPtr target = new IntPtr(*(int*) ((byte*) a + 328));
         ((WindowsInterfaceHelper) GCHandle.FromIntPtr(target).Target).genericMessageBox(str, false, false, true);
     }

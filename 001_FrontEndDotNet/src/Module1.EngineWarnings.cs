@@ -14,28 +14,21 @@ internal partial class Module1 {
     }
 
     internal static unsafe void ShowLowSpaceBalloonTip(FrontEnd_DotNet.WindowsInterface* windowsInterface) {
-        FrontEnd_DotNet.WindowsInterfaceHelper helper;
         IntPtr handlePtr = new IntPtr(*(int*)((byte*)windowsInterface + 328));
         System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)handlePtr;
-        helper = (FrontEnd_DotNet.WindowsInterfaceHelper)(handle.Target);
-        IntPtr handlePtr2 = new IntPtr(*(int*)((byte*)windowsInterface + 328));
-        System.Runtime.InteropServices.GCHandle handle2 = (System.Runtime.InteropServices.GCHandle)handlePtr2;
-        ((FrontEnd_DotNet.WindowsInterfaceHelper)(handle2.Target)).notifyBalloonTip("DalnoVan - running out of space", "You are running out of space for backing up onto your buddies. Click here to open DalnoVan.", new System.EventHandler(helper.notifyBalloonTipHandler_showMainForm));
+        FrontEnd_DotNet.WindowsInterfaceHelper helper = (FrontEnd_DotNet.WindowsInterfaceHelper)(handle.Target);
+        helper.notifyBalloonTip("DalnoVan - running out of space", "You are running out of space for backing up onto your buddies. Click here to open DalnoVan.", new System.EventHandler(helper.notifyBalloonTipHandler_showMainForm));
     }
 
     internal static unsafe void ShowRemoteStorageFullBalloonTip(FrontEnd_DotNet.WindowsInterface* windowsInterface) {
-        FrontEnd_DotNet.WindowsInterfaceHelper helper;
         IntPtr handlePtr = new IntPtr(*(int*)((byte*)windowsInterface + 328));
         System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)handlePtr;
-        helper = (FrontEnd_DotNet.WindowsInterfaceHelper)(handle.Target);
-        IntPtr handlePtr2 = new IntPtr(*(int*)((byte*)windowsInterface + 328));
-        System.Runtime.InteropServices.GCHandle handle2 = (System.Runtime.InteropServices.GCHandle)handlePtr2;
-        ((FrontEnd_DotNet.WindowsInterfaceHelper)(handle2.Target)).notifyBalloonTip("DalnoVan - running out of space on storage-service.example", "You are running out of space on your storage-service.example storage. Click here to open DalnoVan", new System.EventHandler(helper.notifyBalloonTipHandler_showMainForm));
+        FrontEnd_DotNet.WindowsInterfaceHelper helper = (FrontEnd_DotNet.WindowsInterfaceHelper)(handle.Target);
+        helper.notifyBalloonTip("DalnoVan - running out of space on storage-service.example", "You are running out of space on your storage-service.example storage. Click here to open DalnoVan", new System.EventHandler(helper.notifyBalloonTipHandler_showMainForm));
     }
 
     internal static unsafe void ShowNotEnoughBuddiesWarning(FrontEnd_DotNet.WindowsInterface* windowsInterface) {
-        string message = null;
-        message = "DalnoVan is setup to try and save " + System.Convert.ToString(GetIntSetting(backupCopiesSetting)) + " copies of each file to different buddies. However you only have " + System.Convert.ToString(GetBackupLocationCount((SafetyNet.BackupLocationCollection*)((byte*)backupManager + 16))) + " buddies. Either change the \"Backup Safety\" setting or add some more buddies.";
+        string message = "DalnoVan is setup to try and save " + System.Convert.ToString(GetIntSetting(backupCopiesSetting)) + " copies of each file to different buddies. However you only have " + System.Convert.ToString(GetBackupLocationCount((SafetyNet.BackupLocationCollection*)((byte*)backupManager + 16))) + " buddies. Either change the \"Backup Safety\" setting or add some more buddies.";
         IntPtr handlePtr = new IntPtr(*(int*)((byte*)windowsInterface + 328));
         System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)handlePtr;
         ((FrontEnd_DotNet.WindowsInterfaceHelper)(handle.Target)).showNamedMessageBox("notEnoughBuddiesForBackupCopiesWarning", message, false);
@@ -158,8 +151,7 @@ internal partial class Module1 {
         if (*(int*)iterator == 0 || *(int*)iterator != *(int*)_Right) {
             _invalid_parameter_noinfo();
         }
-        bool result = *(int*)((byte*)iterator + 4) == *(int*)((byte*)_Right + 4);
-        return result;
+        return *(int*)((byte*)iterator + 4) == *(int*)((byte*)_Right + 4);
     }
 
     internal unsafe static SafetyNet.PauseAndResumeWork* CreatePauseAndResumeWork(SafetyNet.PauseAndResumeWork* work, SafetyNet.WorkManager* manager, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool interrupt, NativeCollections.GroupSet* whichGroups) {
@@ -215,8 +207,7 @@ internal partial class Module1 {
         if (*(int*)iterator == 0 || *(int*)iterator != *(int*)_Right) {
             _invalid_parameter_noinfo();
         }
-        bool result = *(int*)((byte*)iterator + 4) == *(int*)((byte*)_Right + 4);
-        return result;
+        return *(int*)((byte*)iterator + 4) == *(int*)((byte*)_Right + 4);
     }
 
     internal unsafe static NativeCollections.StringSet.const_iterator* InitStringSetIterator(NativeCollections.StringSet.const_iterator* iterator, NativeCollections.StringSetNodes._Node* _Pnode, NativeCollections.StringSet* _Plist) {
@@ -279,8 +270,7 @@ internal partial class Module1 {
         if (*(int*)iterator == 0 || *(int*)iterator != *(int*)_Right) {
             _invalid_parameter_noinfo();
         }
-        bool result = *(int*)((byte*)iterator + 4) == *(int*)((byte*)_Right + 4);
-        return result;
+        return *(int*)((byte*)iterator + 4) == *(int*)((byte*)_Right + 4);
     }
 
     internal unsafe static void DestroyWideStringSetTree(NativeCollections.WideStringSet* tree, NativeCollections.WideStringSetNodes._Node* _Rootnode) {
@@ -309,8 +299,7 @@ internal partial class Module1 {
         if (*(int*)iterator == 0 || *(int*)iterator != *(int*)_Right) {
             _invalid_parameter_noinfo();
         }
-        bool result = *(int*)((byte*)iterator + 4) == *(int*)((byte*)_Right + 4);
-        return result;
+        return *(int*)((byte*)iterator + 4) == *(int*)((byte*)_Right + 4);
     }
 
     internal unsafe static NativeCollections.SharedPointerIterator* CopyVectorBegin(NativeCollections.SharedPointerVector* vector, NativeCollections.SharedPointerIterator* iterator) {
@@ -321,8 +310,7 @@ internal partial class Module1 {
         }
         *(int*)iterator = *(int*)vector;
         *(int*)((byte*)iterator + 4) = (int)value;
-        NativeCollections.SharedPointerIterator* result = iterator;
-        return result;
+        return iterator;
     }
 
     internal unsafe static NativeCollections.SharedPointerIterator* CopyVectorEnd(NativeCollections.SharedPointerVector* vector, NativeCollections.SharedPointerIterator* iterator) {
@@ -333,8 +321,7 @@ internal partial class Module1 {
         }
         *(int*)iterator = *(int*)vector;
         *(int*)((byte*)iterator + 4) = (int)value;
-        NativeCollections.SharedPointerIterator* result = iterator;
-        return result;
+        return iterator;
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -381,14 +368,12 @@ internal partial class Module1 {
         if (*(int*)iterator == 0 || *(int*)iterator != *(int*)_Right) {
             _invalid_parameter_noinfo();
         }
-        bool result = *(int*)((byte*)iterator + 4) == *(int*)((byte*)_Right + 4);
-        return result;
+        return *(int*)((byte*)iterator + 4) == *(int*)((byte*)_Right + 4);
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal unsafe static bool ConfirmUnblockBuddy(FrontEnd_DotNet.WindowsInterface* windowsInterface, string buddy) {
-        string message = null;
-        message = "This will allow \"" + buddy + "\" to be able to backup to you. Do you wish to continue?";
+        string message = "This will allow \"" + buddy + "\" to be able to backup to you. Do you wish to continue?";
         IntPtr handlePtr = new IntPtr(*(int*)((byte*)windowsInterface + 328));
         System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)handlePtr;
         return ((FrontEnd_DotNet.WindowsInterfaceHelper)(handle.Target)).genericMessageBoxBinary(message, "Unblock Buddy", "Cancel");
@@ -406,8 +391,7 @@ internal partial class Module1 {
         if (*(int*)iterator == 0 || *(int*)iterator != *(int*)_Right) {
             _invalid_parameter_noinfo();
         }
-        bool result = *(int*)((byte*)iterator + 4) == *(int*)((byte*)_Right + 4);
-        return result;
+        return *(int*)((byte*)iterator + 4) == *(int*)((byte*)_Right + 4);
     }
 
     internal unsafe static NativeCollections.UIntIterator* CopyUIntVectorEnd(NativeCollections.UIntVector* vector, NativeCollections.UIntIterator* iterator) {
@@ -418,8 +402,7 @@ internal partial class Module1 {
         }
         *(int*)iterator = *(int*)vector;
         *(int*)((byte*)iterator + 4) = (int)value;
-        NativeCollections.UIntIterator* result = iterator;
-        return result;
+        return iterator;
     }
 
     internal unsafe static string ToManagedWideStringCopy(NativeCollections.WideString* ss) {
@@ -527,8 +510,7 @@ internal partial class Module1 {
         if (*(int*)iterator == 0 || *(int*)iterator != *(int*)_Right) {
             _invalid_parameter_noinfo();
         }
-        bool result = *(int*)((byte*)iterator + 4) == *(int*)((byte*)_Right + 4);
-        return result;
+        return *(int*)((byte*)iterator + 4) == *(int*)((byte*)_Right + 4);
     }
 
     internal unsafe static NativeCollections.WatchedFileIterator* InitWatchedFileIterator(NativeCollections.WatchedFileIterator* iterator, SafetyNet.WatchedFile* _Ptr, NativeCollections._Container_base_aux* _Pvector) {

@@ -54,8 +54,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool ConfirmRemoveBackupsByExtension(FrontEnd_DotNet.WindowsInterface* windowsInterface, string @extension)
 	{
-		string text = null;
-		text = string.Concat(new string[]
+		string text = string.Concat(new string[]
 		{
 			"This will remove all backups of files with the extension \"",
 			@extension,
@@ -67,8 +66,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool ConfirmRemoveBackupsInFolder(FrontEnd_DotNet.WindowsInterface* windowsInterface, string dirPart)
 	{
-		string text = null;
-		text = string.Concat(new string[]
+		string text = string.Concat(new string[]
 		{
 			"This will remove backups of files in all folders called \"",
 			dirPart,
@@ -79,8 +77,7 @@ internal partial class Module1
 
 	internal unsafe static void ShowInvalidDirectoryMessage(FrontEnd_DotNet.WindowsInterface* windowsInterface)
 	{
-		string text;
-		((FrontEnd_DotNet.WindowsInterfaceHelper)GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)windowsInterface + 328))).Target).genericMessageBox(text = "This directory isn't allowed: it can't contain \"*\" or \"?\" characters, and can't start or end with \"\\\"", false, false, true);
+		((FrontEnd_DotNet.WindowsInterfaceHelper)GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)windowsInterface + 328))).Target).genericMessageBox("This directory isn't allowed: it can't contain \"*\" or \"?\" characters, and can't start or end with \"\\\"", false, false, true);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -244,8 +241,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool ConfirmRemoveDisconnectedLocation(FrontEnd_DotNet.WindowsInterface* windowsInterface, string name)
 	{
-		string text = null;
-		text = string.Concat(new string[]
+		string text = string.Concat(new string[]
 		{
 			"The backup location \"",
 			name,
@@ -258,8 +254,7 @@ internal partial class Module1
 	internal unsafe static bool ConfirmRemoveBuddies(FrontEnd_DotNet.WindowsInterface* windowsInterface, [MarshalAs(UnmanagedType.U1)] bool plural)
 	{
 		string text = null;
-		string title = null;
-		title = ((plural ? "Remove Buddies" : "Remove Buddy"));
+		string title = plural ? "Remove Buddies" : "Remove Buddy";
 		text = "This will remove all of your backups from this buddy, and then remove the buddy. Are you sure you want to do this?";
 		return ((FrontEnd_DotNet.WindowsInterfaceHelper)GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)windowsInterface + 328))).Target).genericMessageBoxBinary(text, title, "Cancel");
 	}
@@ -267,8 +262,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool ConfirmBlockBuddy(FrontEnd_DotNet.WindowsInterface* windowsInterface, string buddy)
 	{
-		string text = null;
-		text = string.Concat(new string[]
+		string text = string.Concat(new string[]
 		{
 			"This will remove all of \"",
 			buddy,
@@ -402,8 +396,7 @@ internal partial class Module1
 
 	internal unsafe static GcHandleHolder* TransferBusyPanelHandle(GcHandleHolder* _Target, GcHandleHolder* _Right)
 	{
-		FrontEnd_DotNet.BusyPanel busyPanel = null;
-		busyPanel = (FrontEnd_DotNet.BusyPanel)GCHandle.FromIntPtr(new IntPtr(*(int*)_Right)).Target;
+		FrontEnd_DotNet.BusyPanel busyPanel = (FrontEnd_DotNet.BusyPanel)GCHandle.FromIntPtr(new IntPtr(*(int*)_Right)).Target;
 		GCHandle targetHandle = GCHandle.FromIntPtr(new IntPtr(*(int*)_Target));
 		targetHandle.Target = busyPanel;
 		return _Target;
