@@ -176,7 +176,7 @@ namespace DalnoVan.Tests
 			{
 				Assert.Equal(new[] { get<TabPage>("limitsTab") }, get<TabControl>("userSettingsTab").TabPages.Cast<TabPage>());
 				limit.Text = "50";
-				Helpers.Call(dialog, "limitDownloadsText_Leave", limit, EventArgs.Empty);
+				Helpers.Call(dialog, "limitBox_Leave", limit, EventArgs.Empty);
 				Assert.Equal(100, limit.Value);
 			});
 			Assert.Contains("Must be at least 100 Kilobits/second", Ui.Shown[0]);

@@ -29,8 +29,8 @@ namespace FrontEnd_DotNet
 			this.icons.Dock = DockStyle.Fill;
 			this.iconsPanel.Controls.Add(this.icons);
 			this.warnCheckBox.CheckedChanged += new System.EventHandler(this.warnCheckBox_CheckedChanged);
-			this.limitUploads.Leave += new System.EventHandler(this.limitDownloadsText_Leave);
-			this.limitDownloads.Leave += new System.EventHandler(this.limitDownloadsText_Leave);
+			this.limitUploads.Leave += new System.EventHandler(this.limitBox_Leave);
+			this.limitDownloads.Leave += new System.EventHandler(this.limitBox_Leave);
 			// Mono draws no text in a right-aligned NumericUpDown
 			this.backupAllowance.TextAlign = HorizontalAlignment.Left;
 
@@ -100,7 +100,7 @@ namespace FrontEnd_DotNet
 			useSpecialPortsUPnP.Checked = Settings.GetBool("specialPortsUPnP");
 			useSpecialPorts_CheckedChanged(useSpecialPorts, EventArgs.Empty);
 			usbDriveBackup.Checked = Settings.GetBool("usbDriveBackup");
-			userHardFlushes.Checked = Settings.GetBool("hardFlushes");
+			useHardFlushes.Checked = Settings.GetBool("hardFlushes");
 		}
 
 		/// <summary>
@@ -178,7 +178,7 @@ namespace FrontEnd_DotNet
 			Settings.SetBool("specialPorts", useSpecialPorts.Checked);
 			Settings.SetBool("specialPortsUPnP", useSpecialPortsUPnP.Checked);
 			Settings.SetBool("usbDriveBackup", usbDriveBackup.Checked);
-			Settings.SetBool("hardFlushes", userHardFlushes.Checked);
+			Settings.SetBool("hardFlushes", useHardFlushes.Checked);
 
 			Engine.Instance.Save();
 			Engine.Instance.updateUser();

@@ -117,7 +117,7 @@ namespace FrontEnd_DotNet
 		private ListBox ignoredDirListBox;
 		private Button ignoreDirAddButton;
 		private Button ignoreDirRemoveButton;
-		private CheckBox userHardFlushes;
+		private CheckBox useHardFlushes;
 		private PictureBox currentIcon;
 		private TabControl userSettingsTab;
 		private TabPage backupSettingsTab;
@@ -324,7 +324,7 @@ namespace FrontEnd_DotNet
 			this.label6 = new System.Windows.Forms.Label();
 			this.upnpCheck = new System.Windows.Forms.CheckBox();
 			this.advancedTab = new System.Windows.Forms.TabPage();
-			this.userHardFlushes = new System.Windows.Forms.CheckBox();
+			this.useHardFlushes = new System.Windows.Forms.CheckBox();
 			this.usbDriveBackup = new System.Windows.Forms.CheckBox();
 			this.backOffLargeFiles = new System.Windows.Forms.CheckBox();
 			this.useExplorerPlugin = new System.Windows.Forms.CheckBox();
@@ -1839,7 +1839,7 @@ namespace FrontEnd_DotNet
 			// 
 			// advancedTab
 			// 
-			this.advancedTab.Controls.Add(this.userHardFlushes);
+			this.advancedTab.Controls.Add(this.useHardFlushes);
 			this.advancedTab.Controls.Add(this.usbDriveBackup);
 			this.advancedTab.Controls.Add(this.backOffLargeFiles);
 			this.advancedTab.Controls.Add(this.useExplorerPlugin);
@@ -1860,15 +1860,15 @@ namespace FrontEnd_DotNet
 			this.advancedTab.Text = "Advanced Settings";
 			this.advancedTab.UseVisualStyleBackColor = true;
 			// 
-			// userHardFlushes
+			// useHardFlushes
 			// 
-			this.userHardFlushes.AutoSize = true;
-			this.userHardFlushes.Location = new System.Drawing.Point(10, 283);
-			this.userHardFlushes.Name = "userHardFlushes";
-			this.userHardFlushes.Size = new System.Drawing.Size(105, 17);
-			this.userHardFlushes.TabIndex = 63;
-			this.userHardFlushes.Text = "Use hard flushes";
-			this.userHardFlushes.UseVisualStyleBackColor = true;
+			this.useHardFlushes.AutoSize = true;
+			this.useHardFlushes.Location = new System.Drawing.Point(10, 283);
+			this.useHardFlushes.Name = "useHardFlushes";
+			this.useHardFlushes.Size = new System.Drawing.Size(105, 17);
+			this.useHardFlushes.TabIndex = 63;
+			this.useHardFlushes.Text = "Use hard flushes";
+			this.useHardFlushes.UseVisualStyleBackColor = true;
 			// 
 			// usbDriveBackup
 			// 
@@ -2331,15 +2331,14 @@ namespace FrontEnd_DotNet
 		}
 
 		private void browseBackupLocButton_Click(object sender, System.EventArgs e) {
-			string folderLoc = null;
 			System.Windows.Forms.Form form = null;
-			Control t = this.TopLevelControl;
-			if(t.GetType().IsSubclassOf(typeof(System.Windows.Forms.Form))){
-				form = t as System.Windows.Forms.Form;
+			Control topLevel = this.TopLevelControl;
+			if(topLevel.GetType().IsSubclassOf(typeof(System.Windows.Forms.Form))){
+				form = topLevel as System.Windows.Forms.Form;
 			} else {
 				form = null;
 			}
-		    folderLoc = DotNetUtils.ChooseFolder("Please choose a new location for backup files",form);
+		    string folderLoc = DotNetUtils.ChooseFolder("Please choose a new location for backup files",form);
 			if (folderLoc != null) {
 				backupLocationTextBox.Text = folderLoc;
 			}
@@ -2358,7 +2357,6 @@ namespace FrontEnd_DotNet
 		}
 
 		private void changeUPnPStatusAsync(Object sender, DoWorkEventArgs e) {
-			Exception error = null;
 			try{
 				if (mainForm.uiState.upnpContext.getState()) {
 					// setting state was changed from off to on
@@ -2369,8 +2367,7 @@ namespace FrontEnd_DotNet
 				}
 			}
 			catch(Exception ex){
-				error = ex;
-				ExceptionHandler.fatalError("Caught error in OptionsDialog::changeUPnPStatusAsync", error);
+				ExceptionHandler.fatalError("Caught error in OptionsDialog::changeUPnPStatusAsync", ex);
 			}
 		}
 
@@ -2398,18 +2395,18 @@ namespace FrontEnd_DotNet
 			}
 		}
 
-		private void limitDownloadsText_Leave(object sender, System.EventArgs e) {
-			NumericUpDown tb = (NumericUpDown)sender;
+		private void limitBox_Leave(object sender, System.EventArgs e) {
+			NumericUpDown box = (NumericUpDown)sender;
 			try {
-				int val = int.Parse(tb.Text, CultureInfo.CurrentCulture);
+				int val = int.Parse(box.Text, CultureInfo.CurrentCulture);
 				if (val < (int)MagicNumbers.minKbpsLimit) {
 					MessageBox.Show(this, "Must be at least 100 Kilobits/second");
-					tb.Value = MagicNumbers.minKbpsLimit;
+					box.Value = MagicNumbers.minKbpsLimit;
 				}
 			}
 			catch (System.FormatException) {
 				MessageBox.Show(this, "Please enter a valid number");
-				tb.Value = MagicNumbers.minKbpsLimit;
+				box.Value = MagicNumbers.minKbpsLimit;
 			}
 		}
 
@@ -2515,9 +2512,7 @@ namespace FrontEnd_DotNet
 		}
 
 		private int getBackupCopies() {
-			int trackVal = trackBar1.Value;
-			int backupCopies = trackVal + 1;
-			return backupCopies;
+			return trackBar1.Value + 1;
 		}
 
 		private void setBackupCopiesSlider(int backupCopies) {
@@ -2623,8 +2618,8 @@ namespace FrontEnd_DotNet
 					success = false;
 				}
 				if (!int.TryParse(udpServerPortTextBox.Text, out int udpServerPort) || udpServerPort < 1 || udpServerPort > 65535) {
-					string udpSeverWarning = string.Format(formatPortString, "UDP Server Port");
-					WindowsInterfaceHelper.instance().genericMessageBox(udpSeverWarning, false, false, true);
+					string udpServerWarning = string.Format(formatPortString, "UDP Server Port");
+					WindowsInterfaceHelper.instance().genericMessageBox(udpServerWarning, false, false, true);
 					success = false;
 				}
 			}
