@@ -20,7 +20,6 @@ namespace FrontEnd_DotNet {
 
     public BackupsView(Form parentForm, [MarshalAs(UnmanagedType.U1)] bool guestMode) {
       this.guestMode = guestMode;
-      Sorter listSorter = null;
       bool completed = false;
       try {
         FileSystemList.Mode mode;
@@ -51,8 +50,8 @@ namespace FrontEnd_DotNet {
         DotNetUtils.fontMakeBold(titleLabel);
 
         SizeF scaleRatio = DotNetUtils.getScaleRatio(this);
-        treeView1.Indent = (int)((float)treeView1.Indent * scaleRatio.Width);
-        treeView1.ItemHeight = (int)((float)treeView1.ItemHeight * scaleRatio.Height);
+        treeView1.Indent = (int)(treeView1.Indent * scaleRatio.Width);
+        treeView1.ItemHeight = (int)(treeView1.ItemHeight * scaleRatio.Height);
 
         this.statusRegularFont = label1.Font;
         this.statusBoldFont = new Font(label1.Font, FontStyle.Bold);
@@ -80,7 +79,7 @@ namespace FrontEnd_DotNet {
 
 
         // Initialize the list sorter
-        listSorter = new Sorter();
+        Sorter listSorter = new Sorter();
         listSorter.column = 0;
         listSorter.bAscending = true;
         this.listView1.ListViewItemSorter = listSorter;
@@ -88,7 +87,6 @@ namespace FrontEnd_DotNet {
         this.listView1.Sort();
         ShowHeaderIcon(this.listView1, 0, SortOrder.Ascending);
 
-        SizeF scaleRatio2 = DotNetUtils.getScaleRatio(this);
         DotNetUtils.fixToolStripScaling(parentForm, toolStrip1);
 
         completed = true;
@@ -205,12 +203,11 @@ namespace FrontEnd_DotNet {
 
     // Add either folders or files to the backup sets
     public unsafe static void backupSelectedItems(List<String> fileOrDirsPaths, [MarshalAs(UnmanagedType.U1)] bool showDialogTopmost) {
-      string path = null;
       BVItem item = null;
       List<BVItem> itemsToAdd = new List<BVItem>();
 
       foreach(string curPath in fileOrDirsPaths) {
-        path = curPath;
+        string path = curPath;
         item = new BVItem();
 
         if(Directory.Exists(path)) {
@@ -236,10 +233,8 @@ namespace FrontEnd_DotNet {
       refreshTreeView();
     }
     
-    private static void addSystemFolderPath(Environment.SpecialFolder sf, List<String> paths) {
-      string path = null;
-
-      path = Environment.GetFolderPath(sf);
+    private static void addSystemFolderPath(Environment.SpecialFolder folder, List<String> paths) {
+      string path = Environment.GetFolderPath(folder);
       if(path != null && path != "")
         paths.Add(path);
     }
@@ -270,9 +265,7 @@ namespace FrontEnd_DotNet {
     }
 
     protected void updateStatusPanel() {
-      List<BVItem> items = null;
-
-      items = getSelectedItems();
+      List<BVItem> items = getSelectedItems();
       updateStatusPanel(items);
     }
 
@@ -385,35 +378,33 @@ namespace FrontEnd_DotNet {
 
     protected void expandTreeViewToCurrentDir() {
       string path;
-      TreeNode node, foundChild2 = null;
-      TreeNodeCollection actualChildren = null;
+      TreeNode node, child = null;
       BVItem tag;
 
-      path = null; foundChild2 = null; node = null; tag = null;
       IEnumerator enum1 = null;
       IEnumerator enum2 = null;
       IEnumerator enum3 = null;
-      char[] list1 = null;
-      string[] sp;
+      char[] separators = null;
+      string[] folderNames;
       List<string> list;
       if(treeView1.Nodes.Count == 0 || currentDir == null)
         return;
 
-      actualChildren = null;
+      TreeNodeCollection actualChildren = null;
       enum1 = treeView1.Nodes[0].Nodes.GetEnumerator();
       path = currentDir;
       while(enum1.MoveNext()) {
-        foundChild2 = (TreeNode)enum1.Current;
-        tag = (BVItem)foundChild2.Tag;
+        child = (TreeNode)enum1.Current;
+        tag = (BVItem)child.Tag;
         if(tag != null && path.StartsWith(tag.path, StringComparison.Ordinal)) {
           path = path.Substring(tag.path.Length);
           if(path.StartsWith(Path.DirectorySeparatorChar.ToString(), StringComparison.Ordinal)) {
             path = path.Substring(1);
           }
-          treeView1.SelectedNode = foundChild2;
-          foundChild2.Expand();
-          foundChild2.EnsureVisible();
-          actualChildren = foundChild2.Nodes;
+          treeView1.SelectedNode = child;
+          child.Expand();
+          child.EnsureVisible();
+          actualChildren = child.Nodes;
           break;
         }
       }
@@ -423,15 +414,15 @@ namespace FrontEnd_DotNet {
         return;
 
       // Split it up into elements and then expand the matching children of the TreeNode found above
-      list1 = new char[1];
-      list1[0] = Path.DirectorySeparatorChar;
-      sp = path.Split(list1, StringSplitOptions.RemoveEmptyEntries);
-      list = new List<string>(sp);
+      separators = new char[1];
+      separators[0] = Path.DirectorySeparatorChar;
+      folderNames = path.Split(separators, StringSplitOptions.RemoveEmptyEntries);
+      list = new List<string>(folderNames);
       enum2 = list.GetEnumerator();
       while(enum2.MoveNext()) {
         string folder = (string)enum2.Current;
         enum3 = actualChildren.GetEnumerator();
-        bool foundChild3 = false;
+        bool found = false;
         while(enum3.MoveNext()) {
           node = (TreeNode)enum3.Current;
           if(node.Text == folder) {
@@ -439,11 +430,11 @@ namespace FrontEnd_DotNet {
             node.Expand();
             node.EnsureVisible();
             actualChildren = node.Nodes;
-            foundChild3 = true;
+            found = true;
             break;
           }
         }
-        if(!foundChild3) {
+        if(!found) {
           break;
         }
       }
@@ -1022,12 +1013,9 @@ namespace FrontEnd_DotNet {
 
     // Opens the first selected item: folders are navigated into, files show their versions
     private void listItemAction() {
-      BVItem item = null;
-      List<BVItem> items = null;
-
-      items = getSelectedItems();
+      List<BVItem> items = getSelectedItems();
       if(items.Count > 0) {
-        item = items[0];
+        BVItem item = items[0];
         if(item.isFolder) {
           navigate(item.path);
         } else {
@@ -1040,38 +1028,27 @@ namespace FrontEnd_DotNet {
 
     #region Control events
     private void deleteBackupsContext_Click(object sender, EventArgs e) {
-      List<string> files;
-      List<string> dirs = null;
-
-      files = null;
-      dirs = new List<String>();
-      files = new List<string>();
-      if(!(getSelectedItems(dirs, files)))
+      List<string> files = new List<String>();
+      List<string> dirs = new List<string>();
+      if(!(getSelectedItems(files, dirs)))
         return;
 
 
-      deleteFilesAndDirs(dirs, files);
+      deleteFilesAndDirs(files, dirs);
       this.Cursor = Cursors.WaitCursor;
       refresh();
       this.Cursor = Cursors.Default;
     }
 
     private void ignoreExtensionContext_Click(object sender, EventArgs e) {
-      BVItem item = null;
-      List<BVItem> items = null;
-
-      item = null;
-      int startOfExt;
-      string ext = null;
-
-      items = getSelectedItems();
+      List<BVItem> items = getSelectedItems();
       if(items.Count > 0) {
-        item = items[0];
+        BVItem item = items[0];
 
         if(!item.isFolder) {
-          startOfExt = item.path.LastIndexOf(".", StringComparison.Ordinal);
+          int startOfExt = item.path.LastIndexOf(".", StringComparison.Ordinal);
           if(startOfExt != -1) {
-            ext = item.path.Substring(startOfExt);
+            string ext = item.path.Substring(startOfExt);
             ignoreExtension(ext);
           }
         }
@@ -1080,33 +1057,26 @@ namespace FrontEnd_DotNet {
 
     // Returns a list of the selected items in the current list view or tree view, if both are selected then the list view overrides. If none are selected an empty list is returned.
     private List<BVItem> getSelectedItems() {
-      List<BVItem> items = null;
-      TreeNode selNode;
+      List<BVItem> items = new List<BVItem>();
 
-      ListView.SelectedListViewItemCollection col = null;
-
-      int i;
-      selNode = null;
-      items = new List<BVItem>();
-
-      bool understood;
+      bool fromListView;
       if(listView1.Focused) {
-        understood = true;
+        fromListView = true;
       } else if(treeView1.Focused) {
-        understood = false;
+        fromListView = false;
       } else if(this.statusPanelItemsFromListView != null) {
-        understood = (bool)statusPanelItemsFromListView;
+        fromListView = (bool)statusPanelItemsFromListView;
       } else {
         return items;
       }
-      if(understood) {
-        col = listView1.SelectedItems;
-        for(i = 0; i < col.Count; i++) {
+      if(fromListView) {
+        ListView.SelectedListViewItemCollection col = listView1.SelectedItems;
+        for(int i = 0; i < col.Count; i++) {
           if(col[i].Tag != null)
             items.Add((BVItem)col[i].Tag);
         }
       } else {
-        selNode = treeView1.SelectedNode;
+        TreeNode selNode = treeView1.SelectedNode;
         if(selNode != null)
           if(selNode.Tag != null)
             items.Add((BVItem)selNode.Tag);
@@ -1120,20 +1090,14 @@ namespace FrontEnd_DotNet {
     }
 
     private void listViewContextMenu_Opening(object sender, CancelEventArgs e) {
-      BVItem item = null;
-      List<BVItem> items = null;
-      string ext;
-      item = null;
-      ext = null;
-
       // If the mouse is over the treeView and we right click (and it is enabled) it will generate a popup even when no item at the mouse position is selected.
-      items = getSelectedItems();
+      List<BVItem> items = getSelectedItems();
       if(items.Count == 0) {
         e.Cancel = true;
         return;
       }
 
-      item = items[0];
+      BVItem item = items[0];
       
       // Default is they DO have selected item(s)
       toolStripSeparator1.Visible = false;
@@ -1155,7 +1119,7 @@ namespace FrontEnd_DotNet {
       }
 
       if(!item.isFolder) {
-        ext = Path.GetExtension(item.path);
+        string ext = Path.GetExtension(item.path);
         if(ext != null && ext.Length > 0) {
           ignoreExtensionContext.Text = "Remove backups with extension \"" + ext + "\"";
           ignoreExtensionContext.Visible = true;
@@ -1191,15 +1155,11 @@ namespace FrontEnd_DotNet {
     }
 
     private void recoverFilesToolStripMenuItem1_Click(object sender, EventArgs e) {
-      List<string> files;
-      List<string> dirs = null;
-
-      files = null;
-      dirs = new List<String>();
-      files = new List<string>();
-      if(!(getSelectedItems(dirs, files)))
+      List<string> files = new List<String>();
+      List<string> dirs = new List<string>();
+      if(!(getSelectedItems(files, dirs)))
         return;
-      restoreFilesAndDirs(dirs, files, this.FindForm(), currentDir, false);
+      restoreFilesAndDirs(files, dirs, this.FindForm(), currentDir, false);
     }
 
     private void listView1_ItemSelectionChanged(object sender, ListViewItemSelectionChangedEventArgs e) {
@@ -1211,11 +1171,8 @@ namespace FrontEnd_DotNet {
     }
 
     private void treeView1_AfterSelect(object sender, TreeViewEventArgs e) {
-      BVItem item = null;
-
-      item = null;
       if(e.Action != TreeViewAction.Unknown) {
-        item = (BVItem)e.Node.Tag;
+        BVItem item = (BVItem)e.Node.Tag;
         if(item != null) {
           navigate(item.path, true, true, false);
           updateStatusPanel();
@@ -1227,9 +1184,7 @@ namespace FrontEnd_DotNet {
     }
 
     private void backupToolStripMenuItem_Click(object sender, EventArgs e) {
-      List<BVItem> items = null;
-
-      items = getSelectedItems();
+      List<BVItem> items = getSelectedItems();
       backupSelectedItems(items, false);
       refresh();
     }
@@ -1269,14 +1224,14 @@ namespace FrontEnd_DotNet {
     }
 
     private void listView1_ColumnClick(object sender, ColumnClickEventArgs e) {
-      Sorter Sorter = (Sorter)this.listView1.ListViewItemSorter;
-      Sorter.column = e.Column;
+      Sorter sorter = (Sorter)this.listView1.ListViewItemSorter;
+      sorter.column = e.Column;
       if(this.listView1.Sorting == SortOrder.Descending)
         this.listView1.Sorting = SortOrder.Ascending;
       else
         this.listView1.Sorting = SortOrder.Descending;
       
-      Sorter.bAscending = this.listView1.Sorting == SortOrder.Ascending;
+      sorter.bAscending = this.listView1.Sorting == SortOrder.Ascending;
       this.listView1.Sort();
       ShowHeaderIcon(this.listView1, e.Column, this.listView1.Sorting);
     }
@@ -1341,17 +1296,10 @@ namespace FrontEnd_DotNet {
       /// <param name="y">Second object to be compared</param>
       /// <returns>The result of the comparison. "0" if equal, negative if 'x' is less than 'y' and positive if 'x' is greater than 'y'</returns>
       public virtual int Compare(object x, object y) {
-        System.Windows.Forms.ListViewItem itemx = null;
-        System.Windows.Forms.ListViewItem itemy = null;
-        itemx = (System.Windows.Forms.ListViewItem)x;
-        itemy = (System.Windows.Forms.ListViewItem)y;
-        BVItem a = null;
-        BVItem b = null;
-        a = (BVItem)itemx.Tag;
-        b = (BVItem)itemy.Tag;
-        string str = null;
-        string str2 = null;
-        int rc;
+        System.Windows.Forms.ListViewItem itemx = (System.Windows.Forms.ListViewItem)x;
+        System.Windows.Forms.ListViewItem itemy = (System.Windows.Forms.ListViewItem)y;
+        BVItem a = (BVItem)itemx.Tag;
+        BVItem b = (BVItem)itemy.Tag;
         // special sorting for FILES VS FOLDERS
         if(this.column == 0 && a != null && b != null) {
           if(a.isFolder && !(b.isFolder)) {
@@ -1384,9 +1332,9 @@ namespace FrontEnd_DotNet {
             }
           }
         } 
-        str = (itemx as ListViewItem).SubItems[this.column].Text;
-        str2 = ((itemy as ListViewItem).SubItems[this.column]).Text;
-        rc = string.Compare(str, str2);
+        string str = itemx.SubItems[this.column].Text;
+        string str2 = (itemy.SubItems[this.column]).Text;
+        int rc = string.Compare(str, str2);
         if(this.bAscending == true) {
           return rc;
         } else {

@@ -67,19 +67,19 @@ namespace FrontEnd_DotNet
         public unsafe List<BVItem> listFolderContents(string path)
         {
             List<BVItem> items = new List<BVItem>();
-            bool hidden = Settings.GetBool("hiddenFiles");
+            bool showHidden = Settings.GetBool("hiddenFiles");
             try
             {
                 foreach (string folder in Directory.GetDirectories(path))
                 {
-                    if (hidden || (new DirectoryInfo(folder).Attributes & FileAttributes.Hidden) == 0)
+                    if (showHidden || (new DirectoryInfo(folder).Attributes & FileAttributes.Hidden) == 0)
                         items.Add(getFolder(folder));
                 }
                 if (!foldersOnly)
                 {
                     foreach (string file in Directory.GetFiles(path))
                     {
-                        if (hidden || (new FileInfo(file).Attributes & FileAttributes.Hidden) == 0)
+                        if (showHidden || (new FileInfo(file).Attributes & FileAttributes.Hidden) == 0)
                             items.Add(getFile(file, null, true));
                     }
                 }

@@ -41,10 +41,8 @@ namespace FrontEnd_DotNet
         /// </summary>
         public unsafe BVItem getRoot()
         {
-            BVItem retVal = null;
-
             // Get My Computer
-            retVal = new BVItem();
+            BVItem retVal = new BVItem();
             retVal.name = SystemIconList.Instance.getSpecialFolderName(Environment.SpecialFolder.MyComputer);
             retVal.path = "";               // Hack!!!! path means nothing here
             retVal.iconOverlay = null;              // setIconOverlay will set this
@@ -70,7 +68,6 @@ namespace FrontEnd_DotNet
         {
             List<TreeNode> retItems = new List<TreeNode>();
             List<BVItem> rootItems = null;
-            TreeNodeCollection nodeColl = null;
             // Get My Computer
 
             if (rootDir == null)
@@ -88,7 +85,6 @@ namespace FrontEnd_DotNet
                         BVItem rootItem = getRoot();
 
                         rootNode = addTreeNode(root, rootItem, true);
-                        nodeColl = rootNode.Nodes;
                     }
 
 
@@ -109,11 +105,11 @@ namespace FrontEnd_DotNet
             return retItems;
         }
 
-        public List<TreeNode> expandTree(TreeNode rootNode)
+        public List<TreeNode> expandTree(TreeNode node)
         {
             List<BVItem> listItems = null;
             List<TreeNode> retItems = new List<TreeNode>();
-            if (rootNode == this.rootNode)
+            if (node == this.rootNode)
             {
                 // We reach here if the user clicked on the expand
                 // button (+ sign in Vista) when rootNode is collapsed
@@ -122,17 +118,17 @@ namespace FrontEnd_DotNet
             }
             else
             {
-                if (!isExpanded(rootNode))
+                if (!isExpanded(node))
                 {
-                    rootNode.Nodes.Clear();
+                    node.Nodes.Clear();
                 }
-                BVItem item = ((BVItem)rootNode.Tag);
+                BVItem item = ((BVItem)node.Tag);
                 if (item == null)
                 {
                     return retItems;
                 }
                 listItems = listFolderContents(item.path);
-                retItems.AddRange(refreshItems(rootNode.Nodes, listItems));
+                retItems.AddRange(refreshItems(node.Nodes, listItems));
 
             }
 
@@ -141,11 +137,9 @@ namespace FrontEnd_DotNet
 
         public void asyncCheckTree(TreeView treeView, TreeNode rootNode)
         {
-            AsyncCheckTreeWorkDetails work = null;
-            BackgroundWorker backgroundWorker = null;
-            backgroundWorker = new BackgroundWorker();
+            BackgroundWorker backgroundWorker = new BackgroundWorker();
             backgroundWorker.DoWork += asyncCheckTreeWork;
-            work = new AsyncCheckTreeWorkDetails();
+            AsyncCheckTreeWorkDetails work = new AsyncCheckTreeWorkDetails();
             work.treeView = treeView;
             work.rootNode = rootNode;
             backgroundWorker.RunWorkerAsync(work);
@@ -192,23 +186,22 @@ namespace FrontEnd_DotNet
 
         private unsafe BVItem getFolder(string folder, BackedUpLevel* knownBackupLevel, bool lookupBackupLevel)
         {
-            BVItem retVal = null;
-            retVal = new BVItem();
+            BVItem retVal = new BVItem();
             bool isNetworkRootFolder = false;
             if (folder.StartsWith("\\\\", StringComparison.Ordinal))
             {
                 // netType doesn't decide if we should use the full path, so do it here
-                uint countSlashesInPath = 0;
+                uint pathPartCount = 0;
                 string[] pathSplit = folder.Split(new char[] { '\\' });
                 for (int i = 0; i < pathSplit.Length; i++)
                 {
                     if (pathSplit[i].Length > 0)
                     {
-                        countSlashesInPath++;
+                        pathPartCount++;
                     }
                 }
                 // Expecting \\host\share
-                isNetworkRootFolder = (countSlashesInPath <= 2);
+                isNetworkRootFolder = (pathPartCount <= 2);
             }
             if (isNetworkRootFolder)
             {
@@ -230,19 +223,17 @@ namespace FrontEnd_DotNet
 
         private unsafe BVItem getFolder(string folder)
         {
-            BVItem retVal = getFolder(folder, null, true);
-            return retVal;
+            return getFolder(folder, null, true);
         }
 
-        private delegate TreeNode AddTreeNodeDelegate(TreeNodeCollection col, BVItem item, bool rootNode);
+        private delegate TreeNode AddTreeNodeDelegate(TreeNodeCollection col, BVItem item, bool isRoot);
 
-        private TreeNode addTreeNode(TreeNodeCollection col, BVItem item, bool rootNode)
+        private TreeNode addTreeNode(TreeNodeCollection col, BVItem item, bool isRoot)
         {
-            TreeNode node = null;
-            node = col.Add(item.name);
+            TreeNode node = col.Add(item.name);
             node.ImageIndex = (int)item.iconIndex;
             node.SelectedImageIndex = node.ImageIndex;
-            if (rootNode)
+            if (isRoot)
             {
                 this.rootNode = node;
             }
@@ -255,25 +246,23 @@ namespace FrontEnd_DotNet
             {
                 if (!item.containsBackups())
                 {
-                    Color color = Color.DarkGray;
-                    node.ForeColor = color;
+                    node.ForeColor = Color.DarkGray;
                 }
             }
             node.Tag = item;
             return node;
         }
 
-        private delegate void TreeViewCheckedDelegate(TreeNode item, bool @checked);
+        private delegate void TreeViewCheckedDelegate(TreeNode node, bool @checked);
 
-        private void checkTreeViewHelper(TreeNode item, bool @checked)
+        private void checkTreeViewHelper(TreeNode node, bool @checked)
         {
-            item.Checked = @checked;
+            node.Checked = @checked;
         }
 
         private unsafe BVItem getFile(string file, BackedUpLevel* knownBackupLevel, bool lookupBackupLevel)
         {
-            BVItem retVal = null;
-            retVal = new BVItem();
+            BVItem retVal = new BVItem();
             retVal.name = Path.GetFileName(file);
             retVal.path = file;
             retVal.iconOverlay = null;              // setIconOverlay will set this
@@ -303,8 +292,7 @@ namespace FrontEnd_DotNet
 
         private unsafe BVItem getDrive(string drive)
         {
-            BVItem retVal = null;
-            retVal = new BVItem();
+            BVItem retVal = new BVItem();
             retVal.name = drive;
             if (!retVal.name.EndsWith(Path.DirectorySeparatorChar.ToString(), StringComparison.Ordinal))
             {
@@ -321,8 +309,7 @@ namespace FrontEnd_DotNet
 
         private bool addSpecialFolderSafe(Environment.SpecialFolder folder, List<BVItem> list)
         {
-            BVItem item = null;
-            item = getSpecialFolder(folder);
+            BVItem item = getSpecialFolder(folder);
             if (item != null)
             {
                 list.Add(item);

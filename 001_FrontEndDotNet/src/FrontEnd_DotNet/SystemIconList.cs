@@ -83,34 +83,29 @@ namespace FrontEnd_DotNet
 			return iconIndex;
 		}
 		
-		public int getIconIndex(String sFilename)
+		public int getIconIndex(String filename)
 		{
-			int i = getIconIndex(sFilename, null);
-			return i;
+			return getIconIndex(filename, null);
 		}
 		
 		public int getFolderIconIndex(ValueType overlayID)
 		{
-			int i = getIcon(DIRECTORY_TAG, overlayID );
-			return i;
+			return getIcon(DIRECTORY_TAG, overlayID );
 		}
 		
 		public int getFolderIconIndex()
 		{
-			int i = getFolderIconIndex(null);
-			return i;
+			return getFolderIconIndex(null);
 		}
 		
 		public int getDriveIconIndex(ValueType overlayID)
 		{
-			int i = getIcon(DRIVE_TAG, overlayID);
-			return i;
+			return getIcon(DRIVE_TAG, overlayID);
 		}
 		
 		public int getDriveIconIndex()
 		{
-			int i = getDriveIconIndex(null);
-			return i;
+			return getDriveIconIndex(null);
 		}
 
 		/// <summary>
@@ -119,16 +114,12 @@ namespace FrontEnd_DotNet
 		/// </summary>
 		public int getSpecialFolderIconIndex(Environment.SpecialFolder folder, ValueType overlayID)
 		{
-			int i;
-
-			i = getIcon(SPECIAL_TAG + ((int)folder).ToString(CultureInfo.InvariantCulture), overlayID);
-			return i;
+			return getIcon(SPECIAL_TAG + ((int)folder).ToString(CultureInfo.InvariantCulture), overlayID);
 		}
 
 		public int getSpecialFolderIconIndex(Environment.SpecialFolder folder)
 		{
-			int i = getSpecialFolderIconIndex(folder, null);
-			return i;
+			return getSpecialFolderIconIndex(folder, null);
 		}		
 		
 		/// <summary>
@@ -152,8 +143,7 @@ namespace FrontEnd_DotNet
 		/// </summary>
 		public void registerOverlay(int id, Image smallImage, Image largeImage)
 		{
-			OverlayEntry ov = null;
-			ov = new OverlayEntry();
+			OverlayEntry ov = new OverlayEntry();
 			ov.small = smallImage;
 			ov.large = largeImage;
 			customOverlaysMap[id] = ov;
@@ -202,9 +192,7 @@ namespace FrontEnd_DotNet
 		/// </summary>
 		private int addIcons(System.String itemName, System.ValueType overlay)
 		{
-			Icon icon, iconLarge = null;
-			icon = null;
-			OverlayEntry ov = null;
+			Icon icon, iconLarge;
 
 			string dispName = null;
 
@@ -249,13 +237,12 @@ namespace FrontEnd_DotNet
 				{
 					throw new Exception("Overlay id not set");
 				}
-				ov  = (OverlayEntry)customOverlaysMap[id];
+				OverlayEntry ov  = (OverlayEntry)customOverlaysMap[id];
 				iconLarge = addOverlayToIcon(iconLarge, ov.small, true);
 				icon = addOverlayToIcon(icon, ov.large, false);
 			}
 
-			int index = addCustomImage(iconLarge, icon);
-			return index;
+			return addCustomImage(iconLarge, icon);
 		}
 		
 		/// <summary>
@@ -291,9 +278,8 @@ namespace FrontEnd_DotNet
 		/// </summary>
 		public static void addOverlayToImage(Image im, Image overlay, [MarshalAs(UnmanagedType.U1)] bool small, int x, int y)
 		{
-			Graphics g = null;
 			int scale;
-			g = Graphics.FromImage(im);
+			Graphics g = Graphics.FromImage(im);
 			if (small)
 				scale = 16;
 			else
@@ -318,8 +304,7 @@ namespace FrontEnd_DotNet
 		/// </summary>
 		public static Icon addOverlayToIcon(Icon icon, Image overlay, [MarshalAs(UnmanagedType.U1)] bool small)
 		{
-			Bitmap bmp = null;
-			bmp = icon.ToBitmap();
+			Bitmap bmp = icon.ToBitmap();
 
 			addOverlayToImage(bmp, overlay, small);
 			Icon res = Icon.FromHandle(bmp.GetHicon());
@@ -339,15 +324,15 @@ namespace FrontEnd_DotNet
 			{
 				for (int x = 0; x < bmOut.Width; x++)
 				{
-					Color oc = source.GetPixel(x, y);
-					int i = (int)((oc.R * 0.30) + (oc.G * 0.59) + (oc.B  * 0.11));
+					Color color = source.GetPixel(x, y);
+					int gray = (int)((color.R * 0.30) + (color.G * 0.59) + (color.B  * 0.11));
 					if (lighten)
 					{
-						i = Math.Min((int)(i * 1.3), 255);
+						gray = Math.Min((int)(gray * 1.3), 255);
 					}
 
-					Color nc = Color.FromArgb(oc.A, i, i, i);
-					bmOut.SetPixel(x, y, nc);
+					Color grayColor = Color.FromArgb(color.A, gray, gray, gray);
+					bmOut.SetPixel(x, y, grayColor);
 				}
 			}
 
@@ -381,14 +366,12 @@ namespace FrontEnd_DotNet
 		/// </summary>
 		public Image getDriveImageLarge()
 		{
-			Image im = getLargeImageList().Images[getDriveIconIndex()];
-			return im;
+			return getLargeImageList().Images[getDriveIconIndex()];
 		}
 
 		public Image getDriveImageSmall()
 		{
-			Image im = getImageList().Images[getDriveIconIndex()];
-			return im;
+			return getImageList().Images[getDriveIconIndex()];
 		}
 
 		/// <summary>
@@ -397,32 +380,27 @@ namespace FrontEnd_DotNet
 		/// </summary>
 		public Image getDriveImageShellLarge()
 		{
-			Image im = getDriveIcon(4).ToBitmap();
-			return im;
+			return getDriveIcon(4).ToBitmap();
 		}
 	
 		public Image getFolderImageLarge()
 		{
-			Image im = getLargeImageList().Images[getFolderIconIndex()];
-			return im;
+			return getLargeImageList().Images[getFolderIconIndex()];
 		}
 		
 		public Image getFolderImageSmall()
 		{
-			Image im = getImageList().Images[getFolderIconIndex()];
-			return im;
+			return getImageList().Images[getFolderIconIndex()];
 		}
 		
 		public Image getImageLarge(String filename)
 		{
-			Image im = getLargeImageList().Images[getIconIndex(filename)];
-			return im;
+			return getLargeImageList().Images[getIconIndex(filename)];
 		}
 		
 		public Image getImageSmall(String filename)
 		{
-			Image im = getImageList().Images[getIconIndex(filename)];
-			return im;
+			return getImageList().Images[getIconIndex(filename)];
 		}
 		
 		#region IDisposable Support 
@@ -476,8 +454,7 @@ namespace FrontEnd_DotNet
 			{
 				i = 1;
 			}
-			Icon icon = getDriveIcon(i);
-			return icon;
+			return getDriveIcon(i);
 		}
 
 	}

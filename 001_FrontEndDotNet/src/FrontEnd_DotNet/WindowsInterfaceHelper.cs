@@ -24,8 +24,7 @@ internal partial class WindowsInterfaceHelper {
   private string currentFileSystemSyncInProgressId;
 
   public static WindowsInterfaceHelper instance() {
-    var result = staticObj;
-    return result;
+    return staticObj;
   }
 
   public static void init(MainForm mainForm, NotifyIcon notifyIcon, [MarshalAs(UnmanagedType.U1)] bool guestMode, [MarshalAs(UnmanagedType.U1)] bool hiddenMode) {
@@ -34,10 +33,8 @@ internal partial class WindowsInterfaceHelper {
 
   protected WindowsInterfaceHelper(MainForm mainForm, NotifyIcon notifyIcon, [MarshalAs(UnmanagedType.U1)] bool guestMode, [MarshalAs(UnmanagedType.U1)] bool hiddenMode) : base() {
     MessageBoxEx box = null;
-    string dontTellText = null;
-    string dontAskText = null;
-    dontAskText = "Don't ask me this again";
-    dontTellText = "Don't tell me this again";
+    string dontAskText = "Don't ask me this again";
+    string dontTellText = "Don't tell me this again";
     __mainForm = mainForm;
     this.notifyIcon = notifyIcon;
     this.guestMode = guestMode;
@@ -106,8 +103,7 @@ internal partial class WindowsInterfaceHelper {
   }
 
   public MainForm _getMainForm() {
-    var result = __mainForm;
-    return result;
+    return __mainForm;
   }
 
   public void needLatestVersionMessageHelper() {
@@ -128,14 +124,12 @@ internal partial class WindowsInterfaceHelper {
 
   [return: MarshalAs(UnmanagedType.U1)]
   public bool isGuestMode() {
-    var result = guestMode;
-    return result;
+    return guestMode;
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
   public bool isHiddenMode() {
-    var result = hiddenMode;
-    return result;
+    return hiddenMode;
   }
 
   public System.Windows.Forms.Form getWindowToShowFrom() {
@@ -160,8 +154,8 @@ internal partial class WindowsInterfaceHelper {
     return result;
   }
 
-  public static string bytesPerSecondString(long _bytesPerSecond, [MarshalAs(UnmanagedType.U1)] bool shortFormat) {
-    long bitsPerSecond = _bytesPerSecond * 8;
+  public static string bytesPerSecondString(long bytesPerSecond, [MarshalAs(UnmanagedType.U1)] bool shortFormat) {
+    long bitsPerSecond = bytesPerSecond * 8;
     string result;
     object[] kiloArgs, megaArgs;
     string zeroUnit, smallUnit, kiloUnit, megaUnit;
@@ -188,8 +182,7 @@ internal partial class WindowsInterfaceHelper {
       else {
         kiloUnit = "Kilobits/sec";
       }
-      uint value = wholeKilobits;
-      result = value.ToString(CultureInfo.CurrentCulture) + " " + kiloUnit;
+      result = wholeKilobits.ToString(CultureInfo.CurrentCulture) + " " + kiloUnit;
     }
     else if(bitsPerSecond > 0) {
       kilobits = bitsPerSecond / 1000d;
@@ -299,8 +292,7 @@ internal partial class WindowsInterfaceHelper {
 
   public void messageBoxWithDetailsTextBox(string message, string details, System.Windows.Forms.Form form) {
     object[] args = null;
-    DialogWithTextBox inBox = null;
-    IDisposable disposable;
+    DialogWithTextBox dialog = null;
     MessageBoxWithDetailsTextBoxDelegate del = null;
     System.Windows.Forms.Form invokeForm = getWindowToInvokeFrom();
     if(invokeForm != null && invokeForm.InvokeRequired) {
@@ -318,60 +310,52 @@ internal partial class WindowsInterfaceHelper {
       }
     }
     else {
-      inBox = new DialogWithTextBox(message, details);
+      dialog = new DialogWithTextBox(message, details);
       if(form != null) {
         System.Windows.Forms.Form owner = form;
         if(form == null) {
           owner = getWindowToShowFrom();
         }
-        inBox.ShowDialog(owner);
+        dialog.ShowDialog(owner);
       }
       else {
-        inBox.ShowDialog();
+        dialog.ShowDialog();
       }
-      disposable = inBox;
-      if(disposable != null) {
-        disposable.Dispose();
+      if(dialog != null) {
+        dialog.Dispose();
       }
     }
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
   public bool confirmDeleteBackupFilesQuestion([MarshalAs(UnmanagedType.U1)] bool topMost) {
-    string message = null;
-    message = "Are you sure you want to remove these backups?";
-    bool result = genericMessageBoxBinary(message, "Remove Backups", "Cancel", topMost);
-    return result;
+    string message = "Are you sure you want to remove these backups?";
+    return genericMessageBoxBinary(message, "Remove Backups", "Cancel", topMost);
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
   public bool confirmDeleteBackupFilesQuestion() {
-    bool result = confirmDeleteBackupFilesQuestion(false);
-    return result;
+    return confirmDeleteBackupFilesQuestion(false);
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
   public bool confirmBackupChangesWhichHaveDeletions() {
-    bool result = genericMessageBoxBinary("You have chosen to remove some backups. Continue?", "Remove Backups", "Cancel");
-    return result;
+    return genericMessageBoxBinary("You have chosen to remove some backups. Continue?", "Remove Backups", "Cancel");
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
   public bool confirmBackingUpWholeSystem() {
-    bool result = genericMessageBoxBinary("It is not recommended that you backup the entire computer because system programs and settings may not work correctly even when restored. Are you sure you want to do this?", "Backup anyway", "Cancel");
-    return result;
+    return genericMessageBoxBinary("It is not recommended that you backup the entire computer because system programs and settings may not work correctly even when restored. Are you sure you want to do this?", "Backup anyway", "Cancel");
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
   public bool confirmBackingUpWindowsDrive() {
-    bool result = genericMessageBoxBinary("It is not recommended that you backup this entire drive because system programs and settings may not work correctly even when restored. Are you sure you want to do this?", "Backup anyway", "Cancel");
-    return result;
+    return genericMessageBoxBinary("It is not recommended that you backup this entire drive because system programs and settings may not work correctly even when restored. Are you sure you want to do this?", "Backup anyway", "Cancel");
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
   public bool questionUpdateDalnoVan() {
-    bool result = genericMessageBoxBinary("An update is available for DalnoVan. Would you like to update now?", "Update DalnoVan", "Cancel");
-    return result;
+    return genericMessageBoxBinary("An update is available for DalnoVan. Would you like to update now?", "Update DalnoVan", "Cancel");
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
@@ -383,25 +367,21 @@ internal partial class WindowsInterfaceHelper {
     else {
       recover = 0;
     }
-    bool result = recover != 0;
-    return result;
+    return recover != 0;
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
   public bool shouldRemoveSpecialFolder(string systemPath) {
-    bool result = genericMessageBoxBinary(("You have selected the following system folder for backup: \n\n\"" + systemPath) + "\"\n\nIt is not recommended that you backup this folder, as system programs and settings may not work correctly even when restored. Would you like to remove this folder from backups?", "Remove System Folder", "Backup anyway");
-    return result;
+    return genericMessageBoxBinary(("You have selected the following system folder for backup: \n\n\"" + systemPath) + "\"\n\nIt is not recommended that you backup this folder, as system programs and settings may not work correctly even when restored. Would you like to remove this folder from backups?", "Remove System Folder", "Backup anyway");
   }
 
   public void addedBackups() {
-    string boxName = "newBackupsAdded";
-    showNamedMessageBox(boxName, null, false);
+    showNamedMessageBox("newBackupsAdded", null, false);
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
   public bool questionAddBackups([MarshalAs(UnmanagedType.U1)] bool showDialogTopmost) {
-    bool result = showNamedMessageBox("addBackupsQuestion", (string)null, showDialogTopmost).Equals("Yes");
-    return result;
+    return showNamedMessageBox("addBackupsQuestion", null, showDialogTopmost).Equals("Yes");
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
@@ -493,8 +473,7 @@ internal partial class WindowsInterfaceHelper {
 
   [return: MarshalAs(UnmanagedType.U1)]
   public bool genericMessageBoxBinary(string message, string yesButton, string noButton) {
-    bool result = genericMessageBoxBinary(message, yesButton, noButton, false);
-    return result;
+    return genericMessageBoxBinary(message, yesButton, noButton, false);
   }
 
   public void genericMessageBox(string message) {
@@ -557,8 +536,7 @@ internal partial class WindowsInterfaceHelper {
   }
 
   public void notifyBalloonTipHandler_showMainForm(object source, EventArgs args) {
-    System.Windows.Forms.Form form = null;
-    form = getWindowToInvokeFrom();
+    System.Windows.Forms.Form form = getWindowToInvokeFrom();
     if(form != null) {
       form.Visible = true;
       form.Activate();
@@ -569,7 +547,7 @@ internal partial class WindowsInterfaceHelper {
 
   public string showNamedMessageBox(string name, string text, [MarshalAs(UnmanagedType.U1)] bool topMost) {
     object[] args = null;
-    MessageBoxEx msgB = null;
+    MessageBoxEx box = null;
     string result;
     ShowNamedMessageBoxDelegate del = null;
     System.Windows.Forms.Form invokeForm = getWindowToInvokeFrom();
@@ -590,32 +568,29 @@ internal partial class WindowsInterfaceHelper {
       result = (string)returned;
     }
     else {
-      msgB = MessageBoxExManager.GetMessageBox(name);
-      msgB.TopMost = topMost;
+      box = MessageBoxExManager.GetMessageBox(name);
+      box.TopMost = topMost;
       if(text != null) {
-        msgB.Text = text;
+        box.Text = text;
       }
-      result = msgB.Show(getWindowToShowFrom());
+      result = box.Show(getWindowToShowFrom());
     }
     return result;
   }
 
   public string showNamedMessageBox(string name, string text) {
-    string result = showNamedMessageBox(name, text, false);
-    return result;
+    return showNamedMessageBox(name, text, false);
   }
 
   public string showNamedMessageBox(string name) {
-    string result = showNamedMessageBox(name, null, false);
-    return result;
+    return showNamedMessageBox(name, null, false);
   }
 
-  public delegate int ShowMultipleChoicesDialogDelegate(string[] name, string message);
+  public delegate int ShowMultipleChoicesDialogDelegate(string[] choices, string message);
 
   public int showMultipleChoicesDialog(string[] choices, string message) {
-    MultipleChoiceDialog inBox = null;
+    MultipleChoiceDialog dialog = null;
     object[] args = null;
-    IDisposable disposable;
     int result;
     ShowMultipleChoicesDialogDelegate del = null;
     System.Windows.Forms.Form invokeForm = getWindowToInvokeFrom();
@@ -635,12 +610,11 @@ internal partial class WindowsInterfaceHelper {
       result = (int)returned;
     }
     else {
-      inBox = new MultipleChoiceDialog(choices, message, "DalnoVan");
-      inBox.ShowDialog(getWindowToShowFrom());
-      int choice = inBox.result;
-      disposable = inBox;
-      if(disposable != null) {
-        disposable.Dispose();
+      dialog = new MultipleChoiceDialog(choices, message, "DalnoVan");
+      dialog.ShowDialog(getWindowToShowFrom());
+      int choice = dialog.result;
+      if(dialog != null) {
+        dialog.Dispose();
       }
       result = choice;
     }
@@ -648,20 +622,19 @@ internal partial class WindowsInterfaceHelper {
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
-  public delegate bool ShowLargeFileWarnDialog(string filename, int sizeMB);
+  public delegate bool ShowLargeFileWarnDialogDelegate(string filename, int sizeMB);
 
   [return: MarshalAs(UnmanagedType.U1)]
   public bool showLargeFileWarnDialog(string filename, int sizeMB) {
     object[] args = null;
-    LargeFileSpottedForm inBox = null;
-    IDisposable disposable;
+    LargeFileSpottedForm dialog = null;
     bool result;
     System.Windows.Forms.Form invokeForm = getWindowToInvokeFrom();
     if(invokeForm != null && invokeForm.InvokeRequired) {
       args = new object[2];
       args[0] = filename;
       args[1] = sizeMB;
-      ShowLargeFileWarnDialog del = new ShowLargeFileWarnDialog(showLargeFileWarnDialog);
+      ShowLargeFileWarnDialogDelegate del = new ShowLargeFileWarnDialogDelegate(showLargeFileWarnDialog);
       System.Windows.Forms.Form target = getWindowToInvokeFrom();
       object returned;
       if(target != null) {
@@ -673,11 +646,10 @@ internal partial class WindowsInterfaceHelper {
       result = (bool)returned;
     }
     else {
-      inBox = new LargeFileSpottedForm(filename, (uint)sizeMB, SystemIconList.Instance);
-      bool answeredYes = inBox.ShowDialog(getWindowToShowFrom()) == System.Windows.Forms.DialogResult.Yes;
-      disposable = inBox;
-      if(disposable != null) {
-        disposable.Dispose();
+      dialog = new LargeFileSpottedForm(filename, (uint)sizeMB, SystemIconList.Instance);
+      bool answeredYes = dialog.ShowDialog(getWindowToShowFrom()) == System.Windows.Forms.DialogResult.Yes;
+      if(dialog != null) {
+        dialog.Dispose();
       }
       result = answeredYes;
     }
@@ -700,25 +672,18 @@ internal partial class WindowsInterfaceHelper {
   public delegate void DeleteBuddyDel(DeleteBuddyInfo info);
 
   public unsafe void shellDelete(SelectedPathList* files) {
-    List<string> dirs;
-    List<string> fileList = null;
-    dirs = null;
-    fileList = new List<string>();
-    dirs = new List<string>();
+    List<string> fileList = new List<string>();
+    List<string> dirs = new List<string>();
     Module1.toLists(files, fileList, dirs);
     BackupsView.deleteFilesAndDirs(fileList, dirs, getWindowToShowFrom(), SafetyNet._WatchedFilesType.WATCHED_TYPE_ORIGINALS, true);
     Module1.NotifyAssociationsChanged();
   }
 
   public unsafe void shellRollback(SelectedPathList* files) {
-    List<string> dirs;
-    List<string> fileList = null;
-    dirs = null;
-    string restorePath = null;
-    fileList = new List<string>();
-    dirs = new List<string>();
+    List<string> fileList = new List<string>();
+    List<string> dirs = new List<string>();
     Module1.toLists(files, fileList, dirs);
-    restorePath = "";
+    string restorePath = "";
     BackupsView.restoreFilesAndDirs(fileList, dirs, getWindowToShowFrom(), restorePath, true);
   }
 
