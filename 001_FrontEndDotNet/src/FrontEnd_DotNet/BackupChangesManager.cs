@@ -28,8 +28,7 @@ namespace FrontEnd_DotNet
 		{
 			// Copying the event to a local first means a handler removed between the check and the
 			// call cannot cause a null invocation.
-			DelClass.NoArgsDelegate h = null;
-			h = BeforeApplyChanges;
+			DelClass.NoArgsDelegate h = BeforeApplyChanges;
 			if (h != null)
 			{
 				h();
@@ -39,8 +38,7 @@ namespace FrontEnd_DotNet
 
 		protected void raise_AfterApplyChanges() 
 		{
-			DelClass.NoArgsDelegate h = null;
-			h = AfterApplyChanges;
+			DelClass.NoArgsDelegate h = AfterApplyChanges;
 			if (h != null)
 			{
 				h();
@@ -50,8 +48,7 @@ namespace FrontEnd_DotNet
 
 		protected void raise_BeforeRelease() 
 		{
-			DelClass.NoArgsDelegate h = null;
-			h = BeforeRelease;
+			DelClass.NoArgsDelegate h = BeforeRelease;
 			if (h != null)
 			{
 				h();
@@ -61,8 +58,7 @@ namespace FrontEnd_DotNet
 
 		protected void raise_AfterRelease() 
 		{
-			DelClass.NoArgsDelegate h = null;
-			h = AfterRelease;
+			DelClass.NoArgsDelegate h = AfterRelease;
 			if (h != null)
 			{
 				h();
@@ -72,8 +68,7 @@ namespace FrontEnd_DotNet
 
 		protected void raise_BeforeReset() 
 		{
-			DelClass.NoArgsDelegate h = null;
-			h = BeforeReset;
+			DelClass.NoArgsDelegate h = BeforeReset;
 			if (h != null)
 			{
 				h();
@@ -83,8 +78,7 @@ namespace FrontEnd_DotNet
 
 		protected void raise_AfterReset() 
 		{
-			DelClass.NoArgsDelegate h = null;
-			h = AfterReset;
+			DelClass.NoArgsDelegate h = AfterReset;
 			if (h != null)
 			{
 				h();
@@ -93,9 +87,8 @@ namespace FrontEnd_DotNet
 
 		public unsafe void applyChanges(bool setupMode)
 		{
-			SafetyNet.BackupSets.Changes* _parm0;
-			DelClass.NoArgsDelegate h = null;
-			h = BeforeApplyChanges;
+			SafetyNet.BackupSets.Changes* oldChanges;
+			DelClass.NoArgsDelegate h = BeforeApplyChanges;
 			if (h != null)
 			{
 				h();
@@ -126,11 +119,11 @@ namespace FrontEnd_DotNet
 			}
 			if (this._changes != null)
 			{
-				_parm0 = this._changes;
-				if (_parm0 != null)
+				oldChanges = this._changes;
+				if (oldChanges != null)
 				{
-					Module1.DestructChanges(_parm0);
-					Module1.delete(_parm0);
+					Module1.DestructChanges(oldChanges);
+					Module1.delete(oldChanges);
 				}
 			}
 			this._changes = null;
@@ -144,9 +137,8 @@ namespace FrontEnd_DotNet
 
 		public unsafe void release()
 		{
-			SafetyNet.BackupSets.Changes* _parm0;
-			DelClass.NoArgsDelegate h = null;
-			h = BeforeRelease;
+			SafetyNet.BackupSets.Changes* oldChanges;
+			DelClass.NoArgsDelegate h = BeforeRelease;
 			if (h != null)
 			{
 				h();
@@ -154,11 +146,11 @@ namespace FrontEnd_DotNet
 
 			if (this._changes != null)
 			{
-				_parm0 = this._changes;
-				if (_parm0 != null)
+				oldChanges = this._changes;
+				if (oldChanges != null)
 				{
-					Module1.DestructChanges(_parm0);
-					Module1.delete(_parm0);
+					Module1.DestructChanges(oldChanges);
+					Module1.delete(oldChanges);
 				}
 			}
 			this._changes = null;
@@ -171,20 +163,19 @@ namespace FrontEnd_DotNet
 
 		public unsafe void reset()
 		{
-			SafetyNet.BackupSets.Changes* _parm0;
-			DelClass.NoArgsDelegate h = null;
-			h = BeforeReset;
+			SafetyNet.BackupSets.Changes* oldChanges;
+			DelClass.NoArgsDelegate h = BeforeReset;
 			if (h != null)
 			{
 				h();
 			}
 			if (this._changes != null)
 			{
-				_parm0 = this._changes;
-				if (_parm0 != null)
+				oldChanges = this._changes;
+				if (oldChanges != null)
 				{
-					Module1.DestructChanges(_parm0);
-					Module1.delete(_parm0);
+					Module1.DestructChanges(oldChanges);
+					Module1.delete(oldChanges);
 				}
 			}
 			this._changes = null;

@@ -22,7 +22,7 @@ namespace FrontEnd_DotNet
         protected BackupChangesManager _backupChanges; 
         
         // These two fields are set by the background thread, but only read by this one, so no locks or anything
-        protected long fileSizeCount, fileSizeSize;
+        protected long fileSizeCount, fileSizeBytes;
         protected Label fileSizeLabel;
         protected PictureBox spinner;
         SpecialTreeView treeView1;
@@ -84,9 +84,8 @@ namespace FrontEnd_DotNet
         
         public void init()
         {        
-            List<TreeNode> toCheck = null;
             treeView1.Nodes.Clear();
-            toCheck = fsList.refreshRootItems(treeView1.Nodes);
+            List<TreeNode> toCheck = fsList.refreshRootItems(treeView1.Nodes);
             setChecked(toCheck, false);
             startFileSizeWork();            
         }
@@ -132,9 +131,7 @@ namespace FrontEnd_DotNet
         /// </summary>     
         public void refreshExisting()
         {
-            List<TreeNode> toCheck = null;
-
-            toCheck = new List<TreeNode>();
+            List<TreeNode> toCheck = new List<TreeNode>();
             foreach (TreeNode node in treeView1.Nodes)
             {
                 toCheck.Add(node);
@@ -185,7 +182,7 @@ namespace FrontEnd_DotNet
         protected void fileSizeChanged(long newSize, long newCount)
         {
             fileSizeCount = newCount;
-            fileSizeSize = newSize;
+            fileSizeBytes = newSize;
         }
         private void treeView1_BeforeExpand(object sender, TreeViewCancelEventArgs e)
         {
@@ -220,10 +217,8 @@ namespace FrontEnd_DotNet
         
         protected void expandTree(TreeNode rootNodeIn)
         {
-            List<TreeNode> toCheck = null;
-
             this.Cursor = Cursors.WaitCursor;
-            toCheck = fsList.expandTree(rootNodeIn);
+            List<TreeNode> toCheck = fsList.expandTree(rootNodeIn);
             setChecked(toCheck, true);
             this.Cursor = Cursors.Default;
         }
@@ -243,7 +238,7 @@ namespace FrontEnd_DotNet
                     fileSizeLabel.Text = "0";
                 else
                     fileSizeLabel.Text = String.Format("{0:#,#} ({1})", fileSizeCount,
-                        WindowsInterfaceHelper.fileSizeStringShort((ulong)fileSizeSize));
+                        WindowsInterfaceHelper.fileSizeStringShort((ulong)fileSizeBytes));
             }
         }
 
@@ -419,12 +414,9 @@ namespace FrontEnd_DotNet
 
         private void propertiesToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            TreeNode selected = null;
-            BVItem bvi = null;
-
-            selected = this.treeView1.SelectedNode;
+            TreeNode selected = this.treeView1.SelectedNode;
             if (selected == null) return;
-            bvi = (BVItem)selected.Tag;
+            BVItem bvi = (BVItem)selected.Tag;
             if (BackupSetsUI.showBackupProperties(bvi.path, _backupChanges, this.FindForm()))
             {
                 raise_ChangesMade();
@@ -437,13 +429,12 @@ namespace FrontEnd_DotNet
 
         private void treeView1_MouseClick(object sender, MouseEventArgs e)
         {
-            TreeNode newSelected = null;
             // Set the selected node to the right-click'ed node, which by my lights is natural
             if (e.Button == MouseButtons.Right)
             {
-                Point screenPoint = e.Location;
-                TreeViewHitTestInfo info = treeView1.HitTest(screenPoint);
-                newSelected = info.Node;
+                Point clickPoint = e.Location;
+                TreeViewHitTestInfo info = treeView1.HitTest(clickPoint);
+                TreeNode newSelected = info.Node;
                 if (newSelected != null)
                     treeView1.SelectedNode = newSelected;
 

@@ -41,40 +41,32 @@ namespace FrontEnd_DotNet
 
         public static void fontMakeBold(ToolStripItem item)
         {
-            Font font = null;
-
             // A Font is immutable, so the bold variant is built from the current font and assigned
             // back; this drops any other style bits such as italic.
-            font = new Font(item.Font, FontStyle.Bold);
+            Font font = new Font(item.Font, FontStyle.Bold);
             item.Font = font;
         }
 
         public static void fontMakeBold(Control item)
         {
-            Font font = null;
-
             // Same as the ToolStripItem overload; the new style replaces the old one rather than
             // adding to it.
-            font = new Font(item.Font, FontStyle.Bold);
+            Font font = new Font(item.Font, FontStyle.Bold);
             item.Font = font;
         }
 
         public static void fontMakeItalic(Control item)
         {
-            Font font = null;
-
             // Replaces the whole style with italic, so a bold control stops being bold.
-            font = new Font(item.Font, FontStyle.Italic);
+            Font font = new Font(item.Font, FontStyle.Italic);
             item.Font = font;
         }
 
         public static void fontChangeSize(Control item, double newSize)
         {
-            Font font = null;
-
             // Only the size changes; the family name and style are carried over. For example, a
             // 9pt bold font with newSize 12 becomes 12pt bold.
-            font = new Font(item.Font.Name, (float)newSize, item.Font.Style);
+            Font font = new Font(item.Font.Name, (float)newSize, item.Font.Style);
             item.Font = font;
         }
 
@@ -92,9 +84,6 @@ namespace FrontEnd_DotNet
             byte[] data;
             int readLen;
             FileMode openMode;
-            
-            fromStream=null;
-            toStream=null;
             
             try 
             {
@@ -150,11 +139,9 @@ namespace FrontEnd_DotNet
 
         public static void SetDoubleBuffered(Control c)
         {
-            PropertyInfo pi = null;
-
             // DoubleBuffered is a protected property of Control, so it is set through reflection
             // with NonPublic binding to cut flicker on controls that don't expose it.
-            pi = typeof(Control).GetProperty("DoubleBuffered", BindingFlags.Instance | BindingFlags.NonPublic);
+            PropertyInfo pi = typeof(Control).GetProperty("DoubleBuffered", BindingFlags.Instance | BindingFlags.NonPublic);
             pi.SetValue(c, true, null);
         } 
 
@@ -225,29 +212,22 @@ namespace FrontEnd_DotNet
         public static string ChooseFolder(string message, Form form)
         {
             // Calls the three-argument overload with showNewFolderButton false.
-            String res = ChooseFolder(message, form, false);
-            return res;
+            return ChooseFolder(message, form, false);
         }
 
         public static SizeF getScaleRatio(ContainerControl c)
         {
-            SizeF res;
-
             // The ratio is the current auto-scale dimensions over 96, the standard 100% dpi. For
             // example, 144 by 144 gives 1.5 by 1.5.
             SizeF orig = c.CurrentAutoScaleDimensions;
 
-            res = new SizeF((float)(c.CurrentAutoScaleDimensions.Width / 96.0),
-                            (float)(orig.Height / 96.0));
-
-            return res;
+            return new SizeF((float)(c.CurrentAutoScaleDimensions.Width / 96.0),
+                             (float)(orig.Height / 96.0));
         }
 
         public static void fixToolStripScaling(Form owner, ToolStrip ts)
         {
             
-            ToolStripItem tsi = null;
-            IEnumerator tsiEnum = null;
             Size size;
             
             // The ratio comes from the owner form, not the tool strip, so the strip follows the
@@ -257,16 +237,16 @@ namespace FrontEnd_DotNet
             Size s=ts.ImageScalingSize;
             // Casting to int truncates. A 16x16 image size at ratio 1.5 becomes 24x24, and at 1.25
             // it becomes 20x20.
-            size = new Size((int)((float)s.Width * ratio.Width), (int)((float)s.Height * ratio.Height));
+            size = new Size((int)(s.Width * ratio.Width), (int)(s.Height * ratio.Height));
             ts.ImageScalingSize = size;
             
-            tsiEnum = ts.Items.GetEnumerator();
+            IEnumerator tsiEnum = ts.Items.GetEnumerator();
             
             while(tsiEnum.MoveNext())
             {
                 // Items are walked through the non-generic enumerator, so each one is cast back to
                 // ToolStripItem.
-                tsi=(ToolStripItem)tsiEnum.Current;
+                ToolStripItem tsi=(ToolStripItem)tsiEnum.Current;
                 
                 // Since .Net Magic interferes with changing the image size from code
                 // set .ImageScaling=ToolStripItemImageScaling.SizeToFit affects it
@@ -276,7 +256,7 @@ namespace FrontEnd_DotNet
                 
                 // Each item's current width and height are multiplied by the same ratio as the
                 // image size, so buttons grow with their images.
-                size = new Size((int)((float)tsi.Width * ratio.Width), (int)((float)tsi.Height * ratio.Height));
+                size = new Size((int)(tsi.Width * ratio.Width), (int)(tsi.Height * ratio.Height));
                 tsi.Size = size;
             }
         }        
@@ -344,9 +324,7 @@ namespace FrontEnd_DotNet
         {
             // A new ResourceManager is built on every call, bound to the same resource set and
             // assembly as the static constructor.
-            System.Resources.ResourceManager rm 
-                = new System.Resources.ResourceManager("FrontEnd_DotNet.Resources", typeof(BBIcons).Assembly);
-            return rm;
+            return new System.Resources.ResourceManager("FrontEnd_DotNet.Resources", typeof(BBIcons).Assembly);
         }
 
         // Retrieves an image from the resource library based upon the supplied name.
@@ -354,8 +332,7 @@ namespace FrontEnd_DotNet
         {
             // GetObject returns null for an unknown name, so callers may get null back. The cast
             // throws if the resource is not an Image.
-            Image stateImage = (Image)GetResourceManager().GetObject(name);
-            return stateImage;
+            return (Image)GetResourceManager().GetObject(name);
         }
         
         // Since these are static, the first time any member is accessed this constructor is called
@@ -420,13 +397,11 @@ namespace FrontEnd_DotNet
         
         [return: MarshalAs(UnmanagedType.U1)]        
         public Boolean isBackedUp() {
-            Boolean res;
             // Reading before setBackedUp has been called throws, rather than quietly defaulting to
             // false.
             if (_isBackedUp == null)
                 throw new Exception("isBackedUp not set");
-            res = (Boolean)_isBackedUp;
-            return res;
+            return (Boolean)_isBackedUp;
         }
         
         public void setBackedUp(ValueType val) {
@@ -435,11 +410,9 @@ namespace FrontEnd_DotNet
         
         [return: MarshalAs(UnmanagedType.U1)]
         public Boolean containsBackups() {
-            Boolean res;
             if (_containsBackups == null)
                 throw new Exception("containsBackups not set");
-            res = (Boolean)_containsBackups;
-            return res;
+            return (Boolean)_containsBackups;
         }
         
         public void setContainsBackups(ValueType val) {
@@ -447,13 +420,11 @@ namespace FrontEnd_DotNet
         }
         
         public SafetyNet.BackedUpLevel backupLevel() {
-            SafetyNet.BackedUpLevel res; // Enum
             if (_backupLevelInt == null)
                 throw new Exception("Backup level not set");
             // The stored value is unboxed as int and then converted to the enum. Passing a boxed
             // value of another type, such as a long, throws InvalidCastException.
-            res = (SafetyNet.BackedUpLevel)(int)_backupLevelInt;
-            return res;
+            return (SafetyNet.BackedUpLevel)(int)_backupLevelInt;
         }
         
         /// <summary>
@@ -514,9 +485,7 @@ namespace FrontEnd_DotNet
         
         public List<string> getCheckedFiles()
         {
-            List<string> list = null;
-            
-            list = new List<string>();
+            List<string> list = new List<string>();
             // A null unchecked list makes the helper collect checked paths only.
             getCheckedFiles(list, null);
             
@@ -541,7 +510,7 @@ namespace FrontEnd_DotNet
             int i;
             String pathEntry, key, parentKey, parentPath;
             TreeNode item, parentNode, childItem = null;
-            object[] myObj = null;
+            object[] invokeArgs = null;
             
             // Calls after the tree view has been disposed are silently ignored.
             if (treeView == null || treeView.IsDisposed) return;
@@ -549,10 +518,10 @@ namespace FrontEnd_DotNet
             if (treeView.InvokeRequired)
             {
                 // Marshal the call onto the tree view's own thread
-                myObj = new object[] {path, comment};
+                invokeArgs = new object[] {path, comment};
                 // Control.Invoke is synchronous, so the caller's thread waits while addFile runs
                 // again on the UI thread, where the else branch does the work.
-                treeView.Invoke(new AddFileDelegate(addFile), myObj);                
+                treeView.Invoke(new AddFileDelegate(addFile), invokeArgs);                
             }
             else
             {

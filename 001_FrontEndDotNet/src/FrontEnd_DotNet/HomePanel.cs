@@ -2,7 +2,6 @@ namespace FrontEnd_DotNet {
 	using System;
 	using System.Drawing;
 	using System.ComponentModel;
-	// Project-added
 	using System.Windows.Forms;
 	using System.Globalization;
 
@@ -31,7 +30,7 @@ namespace FrontEnd_DotNet {
 				// the "space" panel is visible
 				backupsViewExpanded = true;
 				this.backupsViewInitialSize = this.statusPanel.Size;
-				expandBackupsView();
+				toggleBackupsView();
 	
 				// Set the system icons in the list view
 				this.listView1.SmallImageList = SystemIconList.Instance.getImageList();
@@ -65,8 +64,7 @@ namespace FrontEnd_DotNet {
 		public event NoArgsDel ChooseBackups;
 		protected void raise_ChooseBackups()
 		{
-		  NoArgsDel del = null;
-		  del = ChooseBackups;
+		  NoArgsDel del = ChooseBackups;
 		  if (del != null)
 		  {
 			 del();
@@ -76,8 +74,7 @@ namespace FrontEnd_DotNet {
 		public event NoArgsDel AddBuddies;
 		protected void raise_AddBuddies()
 		{
-		  NoArgsDel del = null;
-		  del = AddBuddies;
+		  NoArgsDel del = AddBuddies;
 		  if (del != null)
 		  {
 			 del();
@@ -87,8 +84,7 @@ namespace FrontEnd_DotNet {
 		public event NoArgsDel BrowseBackups;
 		protected void raise_BrowseBackups()
 		{
-		  NoArgsDel del = null;
-		  del = BrowseBackups;
+		  NoArgsDel del = BrowseBackups;
 		  if (del != null)
 		  {
 			 del();
@@ -98,8 +94,7 @@ namespace FrontEnd_DotNet {
 		public event NoArgsDel IncreaseBackupSpace;
 		protected void raise_IncreaseBackupSpace()
 		{
-		  NoArgsDel del = null;
-		  del = IncreaseBackupSpace;
+		  NoArgsDel del = IncreaseBackupSpace;
 		  if (del != null)
 		  {
 			 del();
@@ -109,8 +104,7 @@ namespace FrontEnd_DotNet {
 		public event NoArgsDel ChangeBandwidthThrottle;
 		protected void raise_ChangeBandwidthThrottle()
 		{
-		  NoArgsDel del = null;
-		  del = ChangeBandwidthThrottle;
+		  NoArgsDel del = ChangeBandwidthThrottle;
 		  if (del != null)
 		  {
 			 del();
@@ -120,8 +114,7 @@ namespace FrontEnd_DotNet {
 		public event NoArgsDel ResumeBackups;
 		protected void raise_ResumeBackups()
 		{
-		  NoArgsDel del = null;
-		  del = ResumeBackups;
+		  NoArgsDel del = ResumeBackups;
 		  if (del != null)
 		  {
 			 del();
@@ -132,7 +125,7 @@ namespace FrontEnd_DotNet {
 
 		#region Methods
 
-		private void expandBackupsView() {
+		private void toggleBackupsView() {
 			if (backupsViewExpanded) {
 				// Shrink the view
 				SizeF scaleRatio = DotNetUtils.getScaleRatio(this);
@@ -234,9 +227,8 @@ namespace FrontEnd_DotNet {
 			int percent = DotNetUtils.setProgressPercent(
 				amount, total, progressBar, true
 			);
-			int returnValue = percent;
 			label.Text = percent.ToString(CultureInfo.CurrentCulture) + "%";
-			return returnValue;
+			return percent;
 		}
 
 		/// <summary>
@@ -246,7 +238,6 @@ namespace FrontEnd_DotNet {
 			int percent = DotNetUtils.setProgressPercent(
 				amount, total, progressBar, true
 			);
-			int returnValue = percent;
 			if (amount <= total) {
 				label.Text = WindowsInterfaceHelper.fileSizeStringShort((ulong)(total-amount)) + " free";
 				label.ForeColor = System.Drawing.Color.Black;
@@ -254,7 +245,7 @@ namespace FrontEnd_DotNet {
 				label.Text = WindowsInterfaceHelper.fileSizeStringShort((ulong)(amount-total)) +  " over limit";
 				label.ForeColor = System.Drawing.Color.Red;
 			}
-			return returnValue;
+			return percent;
 		}
 
 		#endregion // Methods
@@ -608,7 +599,7 @@ namespace FrontEnd_DotNet {
 		#region EventHandlers
 
 		private void backupsExpandLinkLabel_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e) {
-			expandBackupsView();
+			toggleBackupsView();
 		}
 
 		private void backupsLinkLabel_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e) {

@@ -1,5 +1,5 @@
 /*
- * The state of the client that its windows share: for now whether UPnP is to be used (a setting).
+ * The state of the client that its windows share: whether UPnP is to be used (a setting).
  */
 using SafetyNet;
 
