@@ -34,17 +34,16 @@ namespace FrontEnd_DotNet
 		}
 		protected void raise_UpdateTree()
 		{
-			UpdateTreeDelegate updateTree = null;
 			// Copying the delegate first means that a handler removed on another thread after the
 			// null check cannot make the call fail.
-			updateTree = this._UpdateTree;
+			UpdateTreeDelegate updateTree = this._UpdateTree;
 			if (updateTree != null)
 				updateTree();
 		}
 
 		private bool cancel = false;
 		private bool running = false;
-		private IntPtr temp;
+		private IntPtr treeViewHandle;
 		private ProgressBar progressBar;
 		private TreeView dummyTreeView;
 		private TreeView treeView;
@@ -63,7 +62,7 @@ namespace FrontEnd_DotNet
 			this.treeView.Parent.Controls.Add(dummyTreeView);
 			// Reading Handle forces the window handle to be created now, so Invoke can carry calls
 			// over from the worker even while the tree is hidden.
-			temp = treeView.Handle;
+			treeViewHandle = treeView.Handle;
 			treeView.Visible = false;
 			progressBar.Visible = true;
 			progressBar.Style = ProgressBarStyle.Marquee;

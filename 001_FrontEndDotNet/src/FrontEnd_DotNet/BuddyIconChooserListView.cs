@@ -25,12 +25,12 @@ namespace FrontEnd_DotNet
 			HideSelection = false;
 
 			ListViewItem lvi = null;
-			for (int i=0;i<=44;i++)
+			for (int i=0;i < (int)BuddyIconList.BuddyIconId.LAST_ITEM;i++)
 			{
-				BuddyIconList.BuddyIconId bii = (BuddyIconList.BuddyIconId)i;
+				BuddyIconList.BuddyIconId iconId = (BuddyIconList.BuddyIconId)i;
 				lvi = new ListViewItem();
 
-				switch (bii)
+				switch (iconId)
 				{
 					// don't display local and network drives
 					case BuddyIconList.BuddyIconId.diskBuddy:
@@ -40,8 +40,8 @@ namespace FrontEnd_DotNet
 						// network drives
 						break;
 					default:
-						lvi.ImageIndex = buddyIconList.getIconIndex(bii,true,false,false);
-						lvi.Tag = bii;
+						lvi.ImageIndex = buddyIconList.getIconIndex(iconId,true,false,false);
+						lvi.Tag = iconId;
 						Items.Add(lvi);
 						break;
 				}
@@ -61,8 +61,7 @@ namespace FrontEnd_DotNet
 		}
 
 		private void this_SelectedIndexChanged(object sender,EventArgs e) {
-			ListView.SelectedIndexCollection idx = null;
-			idx = SelectedIndices;
+			ListView.SelectedIndexCollection idx = SelectedIndices;
 			if (idx.Count == 1) {
 				chosen = (BuddyIconList.BuddyIconId)Items[idx[0]].Tag;
 				setupPictureBox();

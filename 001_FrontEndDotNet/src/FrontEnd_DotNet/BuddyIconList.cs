@@ -11,7 +11,6 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Resources;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace FrontEnd_DotNet
@@ -113,15 +112,11 @@ namespace FrontEnd_DotNet
     	* @param incoming set to true add a big arrow
     	*/
 		
-		public int getIconIndex(BuddyIconId id, [MarshalAs(UnmanagedType.U1)] bool online, [MarshalAs(UnmanagedType.U1)] bool full, [MarshalAs(UnmanagedType.U1)] bool incoming)
+		public int getIconIndex(BuddyIconId id, bool online, bool full, bool incoming)
 		{
 			// check cache for icon
-			Object o = null;
-			o = this.imageMap[id];
-			Image im = null;
-			Image fullim = null;
-			Image inim = null;
-			int index = 0;
+			Object o = this.imageMap[id];
+			int index;
 			
 			if ( null == o )
 			{
@@ -129,11 +124,11 @@ namespace FrontEnd_DotNet
 				// 10 images already present, this avatar fills 10 to 14 and 10 is stored.
 				index = this.imageList.Images.Count;
 				// load normal icons
-				im = loadImage(id, true);
+				Image im = loadImage(id, true);
                    this.imageList.Images.Add(im);
 
 				// Calls loadImage again rather than reusing im, which was already added plainly.
-				fullim = this.loadImage(id, true);
+				Image fullim = this.loadImage(id, true);
 				SystemIconList.addOverlayToImage(fullim,this.fullOverlayIm,false);
                    this.imageList.Images.Add(fullim);
 
@@ -146,7 +141,7 @@ namespace FrontEnd_DotNet
 
 				// The incoming variant starts from the grey image, so incoming always yields the
 				// offline look.
-				inim = this.loadImage(id,false);
+				Image inim = this.loadImage(id,false);
 				SystemIconList.addOverlayToImage(inim, this.incomingOverlayIm, true, 0, 32);
                    this.imageList.Images.Add(inim);
 
@@ -178,13 +173,11 @@ namespace FrontEnd_DotNet
 
 		private Image loadImage(String resourceName)
 		{
-			Image im = null;
-			ResourceManager rm = null;
 			// A new ResourceManager is built on every load, reading "FrontEnd_DotNet.Resources"
 			// from this assembly.
-			rm = new ResourceManager("FrontEnd_DotNet.Resources",
+			ResourceManager rm = new ResourceManager("FrontEnd_DotNet.Resources",
 				this.GetType().Assembly);
-			im = (Image)rm.GetObject(resourceName);
+			Image im = (Image)rm.GetObject(resourceName);
 			return im;	
 		}
 		
@@ -192,16 +185,14 @@ namespace FrontEnd_DotNet
 		/**
 * load an image, as grayscale when offline
 */
-		private Image loadImage(BuddyIconId id, [MarshalAs(UnmanagedType.U1)] bool online)
+		private Image loadImage(BuddyIconId id, bool online)
 		{
 			Image im;
 			String resName;
 			Image ret;
-			im = null;
 			// For example, angelBuddy becomes "angelBuddy.Image".
 			resName = Enum.GetName(typeof(BuddyIconId),id)+".Image";
 			im = loadImage(resName);
-			ret = null;
 			if (!online)
 			{
 				ret = SystemIconList.ConvertToGrayscale(im);
@@ -216,10 +207,8 @@ namespace FrontEnd_DotNet
 			this.imageMap = new Hashtable();
 			this.imageList = new ImageList();
 			this.imageList.ColorDepth = ColorDepth.Depth32Bit;
-			Size siz = new Size(48, 48);
-			this.imageList.ImageSize = siz;
-			Color c = Color.Transparent;
-			this.imageList.TransparentColor = c;
+			this.imageList.ImageSize = new Size(48, 48);
+			this.imageList.TransparentColor = Color.Transparent;
 			// Loaded here so getIconIndex can use them on its first cache miss.
 			this.fullOverlayIm = this.loadImage(fullOverlayImage);
 			this.incomingOverlayIm = loadImage(incomingOverlayImage);
@@ -228,19 +217,17 @@ namespace FrontEnd_DotNet
 
 		private void releaseImages()
 		{
-			IDisposable tmp ;
-			tmp = this.imageList;
-			if (null !=  tmp )
-				tmp.Dispose();
+			if (imageList != null)
+				imageList.Dispose();
 		}
 
 		/// <summary>
 		/// Only a true argument releases anything; with no finalizer declared, this runs through
 		/// the public Dispose.
 		/// </summary>
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool toDispose)
+		protected virtual void Dispose(bool disposing)
 		{
-			if (toDispose)
+			if (disposing)
 			{
 				releaseImages();
 			}

@@ -18,7 +18,7 @@ namespace FrontEnd_DotNet
 
 		//We need to put a ListView inside this control's boundaries
 		//And if there are too many tiles at times, we'll slide them back and forth to conserve space
-		private DBListView listView;
+		private DoubleBufferedListView listView;
 	
 		/// <summary>
 		/// If any setup step throws, the control is disposed before the exception is rethrown.
@@ -33,7 +33,7 @@ namespace FrontEnd_DotNet
 				// This call is required by the Windows Form Designer.
 				InitializeComponent();
 
-				listView = new DBListView();
+				listView = new DoubleBufferedListView();
 				listView.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Bottom;
 				listView.FullRowSelect = false;
 				listView.Scrollable = false;
@@ -153,16 +153,14 @@ namespace FrontEnd_DotNet
 			//So we gotta manually set the width of the ListView when we get a Resize event.
 			if (listView != null)
 			{
-				Size mysize = Size;
-
 				//Don't adjust the X value, so we don't interfere with the positioning of the bar
-				listView.Size = new Size(listView.Size.Width, mysize.Height);
+				listView.Size = new Size(listView.Size.Width, Size.Height);
 			}
 		}
 
-		private class DBListView : ListView
+		private class DoubleBufferedListView : ListView
 		{
-			public DBListView()
+			public DoubleBufferedListView()
 			{
 				try
 				{

@@ -40,11 +40,10 @@ namespace FrontEnd_DotNet
 			bool incoming = pubkey.StartsWith(incomingMarker);
 			string id = incoming ? pubkey.Substring(incomingMarker.Length) : pubkey;
 			LocationInfo location = Engine.Instance.Locations().Find(l => l.Id == id && l.IncomingOnly == incoming);
-			BuddyPropertiesDialog dialog = null;
 
 			if (location != null)
 			{
-				dialog = new BuddyPropertiesDialog(location);
+				BuddyPropertiesDialog dialog = new BuddyPropertiesDialog(location);
 				dialog.ShowDialog(owner);
 				dialog.Dispose();
 			}

@@ -89,13 +89,12 @@ namespace FrontEnd_DotNet
 		private static List<LocationInfo> fillItems(ListView list, bool debugMode)
 		{
 			List<LocationInfo> locations = Engine.Instance.Locations();
-			ListViewItem item = null;
 
 			list.BeginUpdate();
 			list.Items.Clear();
 			foreach (LocationInfo location in locations)
 			{
-				item = new ListViewItem(location.Name);
+				ListViewItem item = new ListViewItem(location.Name);
 				item.Tag = tagOf(location);
 				item.ImageIndex = BuddyIconList.Instance.getIconIndex((BuddyIconList.BuddyIconId)location.Icon, location.Online, location.Full, location.IncomingOnly);
 				// The sub-items follow the columns of addNormalColumns or addDebugColumns.

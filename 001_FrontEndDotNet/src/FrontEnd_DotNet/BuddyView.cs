@@ -7,7 +7,6 @@
  * closes.
  */
 using System;
-using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -112,9 +111,7 @@ namespace FrontEnd_DotNet
 		/// </summary>
 		public void addNewBackupLocation()
 		{
-			AddBackupLocation addBackupLocationWindow = null;
-
-			addBackupLocationWindow = new AddBackupLocation();
+			AddBackupLocation addBackupLocationWindow = new AddBackupLocation();
 			addBackupLocationWindow.ShowDialog(this);
 			addBackupLocationWindow.Dispose();
 
@@ -123,7 +120,7 @@ namespace FrontEnd_DotNet
 
 		public void flipDebugMode()
 		{
-			buddyViewDebugMode = buddyViewDebugMode? false : true;
+			buddyViewDebugMode = !buddyViewDebugMode;
 			if (buddyViewDebugMode)
 			{
 				listView.View = System.Windows.Forms.View.Details;
@@ -230,38 +227,29 @@ namespace FrontEnd_DotNet
 		{
             // Off the owning thread, Invoke blocks the caller until _update has run on the thread
             // that owns this control; on that thread the call is made directly.
-            DelClass.NoArgsDelegate function = null;
-            
 			if (!InvokeRequired)
 			{
 				_update();
 			}
 			else
 			{
-				function = new DelClass.NoArgsDelegate(this._update);
+				DelClass.NoArgsDelegate function = new DelClass.NoArgsDelegate(this._update);
                 Invoke( function );
 			}
 		}
 
 		private void addBuddyBuddyViewContextMenuItem_Click(object sender, System.EventArgs e)
 		{
-			string rawpubkey;
-			ListView.SelectedListViewItemCollection selecteditems = null;
-			ArrayList selectedpubkeylist = null;
-
-			rawpubkey = null;
-
-			selecteditems = TheListView.SelectedItems;
-			selectedpubkeylist = new ArrayList();
+			ListView.SelectedListViewItemCollection selecteditems = TheListView.SelectedItems;
 			
 			// Only a single selection can be promoted; no selection or several selected items fall
 			// through to the add dialog.
 			if (selecteditems.Count == 1)
 			{
-				rawpubkey = (string)selecteditems[0].Tag;
+				string rawpubkey = (string)selecteditems[0].Tag;
 				// Keys with the 13-character marker ____incoming# mark incoming-only partners;
 				// Substring(13) strips the marker, so ____incoming#k1 becomes k1.
-				if (rawpubkey.StartsWith("____incoming#"))
+				if (rawpubkey.StartsWith(incomingMarker))
 				{
 					makeIncomingOnlyBuddyFullBuddy(rawpubkey.Substring(13));
 				}
@@ -278,32 +266,22 @@ namespace FrontEnd_DotNet
 
 		private void propertiesBuddyViewContextMenuItem_Click(object sender, System.EventArgs e)
 		{
-			ListView.SelectedListViewItemCollection selecteditems = null;
-			string pubkey = null;
-
-			selecteditems = TheListView.SelectedItems;
+			ListView.SelectedListViewItemCollection selecteditems = TheListView.SelectedItems;
 			// With several items selected, only the first one's key is used.
 			if (selecteditems.Count > 0)
 			{
-				pubkey = (string)selecteditems[0].Tag;
+				string pubkey = (string)selecteditems[0].Tag;
 				BuddyPropertiesDialog.ShowAsDialog(FindForm(), pubkey);
 			}
 		}
 
 		private void chatContextMenuItem_Click(object sender, System.EventArgs e)
 		{
-			ListView.SelectedListViewItemCollection selecteditems = null;
-			string pubkey;
-			ArrayList selectedpubkeylist = null;
-
-			pubkey = null;
-
-			selecteditems = TheListView.SelectedItems;
-			selectedpubkeylist = new ArrayList();
+			ListView.SelectedListViewItemCollection selecteditems = TheListView.SelectedItems;
 			
 			if (selecteditems.Count > 0)
 			{
-				pubkey = (string)selecteditems[0].Tag;
+				string pubkey = (string)selecteditems[0].Tag;
 
 				// Without a chat object attached, choosing Chat has no effect.
 				if (jabberChat != null)
@@ -315,15 +293,10 @@ namespace FrontEnd_DotNet
 
 		private void TheListView_DoubleClick(object sender, EventArgs e)
 		{
-			ListView.SelectedListViewItemCollection selecteditems = null;
-			string userpubkey;
-
-			userpubkey = null;
-
-			selecteditems = TheListView.SelectedItems;
+			ListView.SelectedListViewItemCollection selecteditems = TheListView.SelectedItems;
 			if (selecteditems.Count > 0)
 			{
-				userpubkey = (string)selecteditems[0].Tag;
+				string userpubkey = (string)selecteditems[0].Tag;
 				// Items whose Tag is null are ignored.
 				if (userpubkey != null)
 				{

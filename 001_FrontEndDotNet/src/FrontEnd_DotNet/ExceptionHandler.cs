@@ -1,7 +1,6 @@
 namespace FrontEnd_DotNet
 {
 	using System;
-	using Environment = System.Environment;
 
 	public partial class ExceptionHandler
 	{
@@ -10,37 +9,29 @@ namespace FrontEnd_DotNet
 		static ExceptionHandler ()
 		{
 			ExceptionHandler.@lock = new object();
-			return;
 		}
 
 		public static void UnhandledException (object sender, UnhandledExceptionEventArgs e)
 		{
-			Exception exception = null;
-			exception = (Exception)e.ExceptionObject;
+			Exception exception = (Exception)e.ExceptionObject;
 			ExceptionHandler.fatalError(null, 0, exception.Message, exception, 0);
-			return;
 		}
 
-		public static void ThreadException (object sender, System.Threading.ThreadExceptionEventArgs t)
+		public static void ThreadException (object sender, System.Threading.ThreadExceptionEventArgs e)
 		{
-			Exception exception = null;
-			exception = t.Exception;
+			Exception exception = e.Exception;
 			ExceptionHandler.fatalError(null, 0, exception.Message, exception, 0);
-			return;
 		}
 
 		public static void fatalError (Exception exception)
 		{
 			ExceptionHandler.fatalError(null, 0, exception.Message, exception, 0);
-			return;
 		}
 
 		public static void fatalError (string message, Exception exception)
 		{
-			string text = null;
-			text = message + ": " + exception.Message;
+			string text = message + ": " + exception.Message;
 			ExceptionHandler.fatalError(null, 0, text, exception, 0);
-			return;
 		}
 	}
 }

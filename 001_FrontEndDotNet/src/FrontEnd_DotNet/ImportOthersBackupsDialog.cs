@@ -68,20 +68,17 @@ namespace FrontEnd_DotNet
 
         private void othersReportResults()
         {
-            ImportFilesResult ifr = null;
             String buffer;
             String s;
             int successes;
             int failures;
 
-            buffer = null;
             s = null;
             failures = 0;
             successes = 0;
 
-            foreach (ImportFilesResult ifr2 in importResults)
+            foreach (ImportFilesResult ifr in importResults)
             {
-                ifr = ifr2;
                 buffer = "";
 
                 buffer += ifr.id + " - ";
@@ -120,8 +117,7 @@ namespace FrontEnd_DotNet
 
         private void doImportOthers(String loc, String id, String desc)
         {
-            ImportFilesResult ifr = null;
-            ifr = new ImportFilesResult();
+            ImportFilesResult ifr = new ImportFilesResult();
             ifr.location = loc;
             ifr.id = id;
             BusyDialog.ShowBusyDialog(new System.ComponentModel.DoWorkEventHandler(importOthersFilesAsync),
@@ -132,15 +128,11 @@ namespace FrontEnd_DotNet
         private bool mineFinish()
         {
             List<String> inDirs = new List<String>();
-            String loc;
+            String message;
             String desc;
             String buffer;
-            ImportFilesResult ifr;
 
-            desc = null;
-            buffer = null;
-            loc = null;
-            ifr = null;
+            message = null;
 
             int steps = 1;
             //scrape our data for the parameters we need
@@ -157,9 +149,7 @@ namespace FrontEnd_DotNet
                 desc = "";
                 if (inDirs.Count > 1)
                 {
-                    int cointCount = inDirs.Count;
-                    uint stepsuint = Convert.ToUInt32(steps);
-                    desc += "Step " + stepsuint.ToString() + " of " + cointCount.ToString() + ": ";
+                    desc += "Step " + steps.ToString() + " of " + inDirs.Count.ToString() + ": ";
                 }
                 desc += "Importing Backups";
                 doImportMine(inDir, desc);
@@ -170,10 +160,8 @@ namespace FrontEnd_DotNet
             {
                 buffer = "";
                 bool partialSuccess = false;
-                foreach (ImportFilesResult ifr2 in importResults)
+                foreach (ImportFilesResult ifr in importResults)
                 {
-                    ifr = ifr2;
-                  
                     if (ifr.errorMessage != null)
                     {
                         buffer += "Failed to import data from " + ifr.location + ": " + ifr.errorMessage + "\n\n";
@@ -187,21 +175,21 @@ namespace FrontEnd_DotNet
                 {
                     if (partialSuccess)
                     {
-                        loc = "Not all of the locations could be imported. Details:\n\n";
-                        loc += buffer;
+                        message = "Not all of the locations could be imported. Details:\n\n";
+                        message += buffer;
                     }
                     else
                     {
-                        loc = "The data could not imported. Details:\n\n";
-                        loc += buffer;
+                        message = "The data could not imported. Details:\n\n";
+                        message += buffer;
                     }
                 }
                 else
                 {
-                    loc = "Your backups were successfully reloaded. You can now restore your files as normal.\n\n" +
+                    message = "Your backups were successfully reloaded. You can now restore your files as normal.\n\n" +
                         "The backup location will be automatically removed next time you restart DalnoVan";
                 }
-                WindowsInterfaceHelper.instance().genericMessageBox(loc, false, false, true);
+                WindowsInterfaceHelper.instance().genericMessageBox(message, false, false, true);
             }
 
             return (inDirs.Count > 0);
@@ -209,8 +197,7 @@ namespace FrontEnd_DotNet
 
         private void doImportMine(String loc, String desc)
         {
-            ImportFilesResult ifr = null;
-            ifr = new ImportFilesResult();
+            ImportFilesResult ifr = new ImportFilesResult();
             ifr.location = loc;
             BusyDialog.ShowBusyDialog(new System.ComponentModel.DoWorkEventHandler(importMyFilesAsync), ifr, 
                 ActiveForm, desc, true);

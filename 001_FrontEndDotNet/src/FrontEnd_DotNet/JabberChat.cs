@@ -105,11 +105,10 @@ namespace FrontEnd_DotNet
 			// The chat window records the message before the send is attempted.
 			chatWindowHandler.chatSent(buddy, message);
 
-			System.String jid = null;
 			try 
 			{
 				// For buddy "alice" and server "srv", the JID is "alice@srv".
-				jid = buddy + "@" + client.Server; // build the jid from the buddy and the server
+				System.String jid = buddy + "@" + client.Server; // build the jid from the buddy and the server
 				client.Message(MessageType.chat, jid, message);
 			}
 			catch (Exception)
@@ -152,7 +151,7 @@ namespace FrontEnd_DotNet
 			if (disposing)
 			{
 				if (client != null)
-					((IDisposable)client).Dispose();
+					client.Dispose();
 			}
 		}
 

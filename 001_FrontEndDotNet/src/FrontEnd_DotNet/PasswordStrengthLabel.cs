@@ -24,8 +24,8 @@ namespace FrontEnd_DotNet
 			this.matchesLabel = matchesLabel;
 			this.password = password;
 			this.passwordAgain = passwordAgain;
-			password.TextChanged += new EventHandler(passwordKeyPress);
-			passwordAgain.TextChanged += new EventHandler(passwordAgainKeyPress);
+			password.TextChanged += new EventHandler(passwordTextChanged);
+			passwordAgain.TextChanged += new EventHandler(passwordAgainTextChanged);
 			strengthLabel.Text = "";
 			matchesLabel.Text = "";
 			startedTypingPasswordAgain = false;
@@ -36,8 +36,8 @@ namespace FrontEnd_DotNet
 			// Removing a newly created delegate still works because delegates with the same target
 			// and method compare equal, so the handlers added in the constructor are the ones
 			// removed.
-			password.TextChanged -= new EventHandler(this.passwordKeyPress);
-			passwordAgain.TextChanged -= new EventHandler(this.passwordAgainKeyPress);
+			password.TextChanged -= new EventHandler(this.passwordTextChanged);
+			passwordAgain.TextChanged -= new EventHandler(this.passwordAgainTextChanged);
 		}
 
 		/// <summary>
@@ -117,7 +117,7 @@ namespace FrontEnd_DotNet
 			return true;
 		}
 
-		private void passwordKeyPress(object sender, EventArgs args)
+		private void passwordTextChanged(object sender, EventArgs args)
 		{
 			// Length is checked before scoring, so a password shorter than minPasswordLen is never
 			// rated, whatever its mix of characters.
@@ -154,7 +154,7 @@ namespace FrontEnd_DotNet
 			updateMatch(password.Text, passwordAgain.Text);
 		}
 
-		private void passwordAgainKeyPress(object sender, EventArgs args)
+		private void passwordAgainTextChanged(object sender, EventArgs args)
 		{
 			// The flag is never cleared, so after the first edit here the match label follows
 			// every change in either box.

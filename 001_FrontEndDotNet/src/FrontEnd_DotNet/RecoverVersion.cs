@@ -27,7 +27,7 @@ namespace FrontEnd_DotNet
 			InitializeComponent();
 		}
 
-		public DialogResult ShowDialog(IWin32Window owner, string path, _WatchedFilesType wft)
+		public DialogResult ShowDialog(IWin32Window owner, string path, _WatchedFilesType watchedFilesType)
 		{
 			this.path = path;
 			label1.Text = "Versions of \"" + Path.GetFileName(path) + "\":";

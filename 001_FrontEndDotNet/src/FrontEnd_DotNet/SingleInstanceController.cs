@@ -12,20 +12,17 @@ namespace FrontEnd_DotNet
 		static SingleInstanceController ()
 		{
 			SingleInstanceController.setupDialog = null;
-			return;
 		}
 
 		public SingleInstanceController (bool singleInstance)
 		{
 			this.IsSingleInstance = singleInstance;
 			this.StartupNextInstance += new StartupNextInstanceEventHandler(this.this_StartupNextInstance);
-			return;
 		}
 
 		public void this_StartupNextInstance (object sender, StartupNextInstanceEventArgs e)
 		{
-			MainForm mainForm = null;
-			mainForm = ((MainForm)this.MainForm);
+			MainForm mainForm = ((MainForm)this.MainForm);
 			if (mainForm == null)
 			{
 				if (e.CommandLine.Contains("-exit") || e.CommandLine.Contains("-uninstall"))
@@ -51,16 +48,11 @@ namespace FrontEnd_DotNet
 
 		protected void showAndActivate (Form f)
 		{
-			ShowAndActivateDel showActivateDel = null;
-			object[] objArray1 = null;
 			if (f != null)
 			{
 				if (f.InvokeRequired)
 				{
-					showActivateDel = new ShowAndActivateDel(this.showAndActivate);
-					objArray1 = new object[1];
-					objArray1[0] = f;
-					f.Invoke(showActivateDel, objArray1);
+					f.Invoke(new ShowAndActivateDel(this.showAndActivate), new object[] { f });
 				}
 				else
 				{
@@ -68,7 +60,6 @@ namespace FrontEnd_DotNet
 					f.Activate();
 				}
 			}
-			return;
 		}
 
 		protected delegate void ShowAndActivateDel (Form f);

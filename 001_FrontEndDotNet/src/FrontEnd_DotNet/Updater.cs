@@ -4,10 +4,6 @@ namespace FrontEnd_DotNet
 	using System.Diagnostics;
 	using System.IO;
 	using System.Text;
-	using StringBuilder = System.Text.StringBuilder;
-	using Process = System.Diagnostics.Process;
-	using ProcessStartInfo = System.Diagnostics.ProcessStartInfo;
-	using Directory = System.IO.Directory;
 
 	public partial class Updater
 	{
@@ -16,25 +12,19 @@ namespace FrontEnd_DotNet
 		public static void runUpdater ()
 		{
 			Updater.runUpdaterHelper(false);
-			return;
 		}
 
 		public static bool isUpdateNeeded ()
 		{
-			bool flag = Updater.runUpdaterHelper(true);
-			return flag;
+			return Updater.runUpdaterHelper(true);
 		}
 
 		private static Process runUpdaterHelper (bool checkOnly, string updaterBinary, string[] restartArgs)
 		{
-			StringBuilder args = null;
-			ProcessStartInfo info = null;
 			int i;
-			Process updaterProc = null;
-			args = null;
-			info = new ProcessStartInfo();
+			ProcessStartInfo info = new ProcessStartInfo();
 			info.FileName = updaterBinary;
-			args = new StringBuilder();
+			StringBuilder args = new StringBuilder();
 			if (checkOnly)
 			{
 				args.Append(" -c ");
@@ -60,8 +50,7 @@ namespace FrontEnd_DotNet
 			info.WorkingDirectory = Directory.GetParent(updaterBinary).FullName;
 			info.UseShellExecute = false;
 			info.Arguments = args.ToString();
-			updaterProc = Process.Start(info);
-			return updaterProc;
+			return Process.Start(info);
 		}
 	}
 }
