@@ -157,13 +157,13 @@ namespace DalnoVan.Tests
 		}
 
 		/// <summary>
-		/// Presses a key in the one shown window of that title; false while none shows.
+		/// Presses a key in the one shown window of that title; false while none shows. The key goes
+		/// to the focused window rather than to the one found, so that its release isn't lost when
+		/// the window closes on the press: a key left down spoils what the next program is sent.
 		/// </summary>
 		public static bool Press(string title, string key)
 		{
-			Process xdotool = Run("xdotool", "search --onlyvisible --name \"^" + title + "$\" windowfocus --sync key " + key, "/", null);
-			xdotool.WaitForExit();
-			return xdotool.ExitCode == 0;
+			return Shell("xdotool search --onlyvisible --name \"^" + title + "$\" windowfocus --sync && xdotool key " + key);
 		}
 
 		/// <summary>
