@@ -231,12 +231,9 @@ internal unsafe partial class Module1 {
     internal static bool TryFindUser(SafetyNet.User *a, UniqueID *id) => SyncUserBackup(a, id, true, null);
 
     internal static bool RunUserSetupWizard(WindowsInterface *a, SafetyNet.User *user) {
-        UserSetupWizard wizard = null;
-        string text = null;
-        wizard = null;
-        text = "";
+        string text = "";
         while (true) {
-            wizard = new UserSetupWizard();
+            UserSetupWizard wizard = new UserSetupWizard();
             wizard.userNameTextBox.Text = text;
             wizard.passwordTextBox.Text = "";
             if (wizard.ShowDialog() == DialogResult.OK) {
@@ -245,12 +242,12 @@ internal unsafe partial class Module1 {
                 bool flag = Setup.setupUserUI(wizard.userNameTextBox.Text, wizard.passwordTextBox.Text, null, null, false,
                                               helper.getWindowToShowFrom(), false);
                 text = wizard.userNameTextBox.Text;
-                (wizard).Dispose();
+                wizard.Dispose();
                 if (flag)
                     return true;
             }
             else {
-                (wizard).Dispose();
+                wizard.Dispose();
                 return false;
             }
         }
